@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace AWCS
+{
+    /// <summary>
+    /// It declares no members, so all behaviour comes from the Application base class.
+    /// </summary>
+    public class App : Application
+    {
+    }
+}

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace AWCS
+{
+    //1. 통계관리
+    public partial class ctrlCallStts : UserControl  //분류별 통계
+    {
+        /// <summary>
+        /// Loads the campaign record for one customer key into DataGrid3, formatting counts, times
+        /// and dates for display.
+        /// </summary>
+        private void selectCustInfo(string custkey)
+        {
+            // The grid is cleared first, so an empty key or a failed query never leaves the
+            // previous customer's rows on screen.
+            DataGrid3.ItemsSource = null;
+
+            if (string.IsNullOrEmpty(custkey))
+                return;
+
+            try
+            {
+                string strQuery = " SELECT A.RESULT, D.SECOND_NAME, A.PRIMARY_GID, A.SECOND_GID, A.DEPT_GID, C.CAMPKIND, E.NAME AS KINDNM, C.DEPTNAME, A.CUST_NAME, A.CUST_ETC, A.CUST_KEY, ";
+                strQuery += " A.TELNO, A.STARTDATE, A.STARTTIME, A.ENDDATE, A.ENDTIME, A.TIME_CNT, A.OBDAYS, A.CUST_COUNT, A.MENT_NO, A.TRY_CNT, IFNULL(A.MAKE_CNT,0) AS MAKE_CNT,";
+                strQuery += " A.INSERTDATE, IFNULL(A.CUST_LEVEL,1) AS CUST_LEVEL, A.STOPDATE, A.MAKE_CNT, A.INSERTNAME, A.MEMO, A.UPDATEDATE, F.NAME AS RESULTNM ";
+                strQuery += " FROM TB_CUST_INFO A LEFT JOIN TB_OB_QUEUE B ON ( A.CUST_KEY = B.CUST_KEY) ";
+                strQuery += " JOIN TB_DEPT_INFO C ON (A.DEPT_GID = C.DEPTGID AND A.SECOND_GID = C.SECONDGID) ";
+                strQuery += " JOIN TB_CUST_GROUP D ON (A.SECOND_GID = D.SECOND_GID) ";
+                strQuery += " JOIN TB_CODEMAST E ON (C.CAMPKIND = E.CODE AND E.GUBUN ='CAMPKIND') ";
+                strQuery += " JOIN TB_CODEMAST F ON (A.RESULT = F.CODE AND F.GUBUN = 'STATE') ";
+                // Backslashes are doubled and single quotes doubled inside the literal, so O'Neil
+                // becomes O''Neil.
+                strQuery += " WHERE A.CUST_KEY = '" + custkey.Replace("\\", "\\\\").Replace("'", "''") + "' ";
+
+
+                // Slot 8 of the shared recordset array is used. Rows are built only when the open
+                // returns 1; otherwise the grid stays cleared.
+                if (Mod_dbmySQL.myRs_Open(8, strQuery) == 1)
+                {
+                    // A new list is made on each call, so rows from an earlier customer are not
+                    // carried over.
+                    _CustInfo = new List<MOD_Define.CustInfo>();
+
+                    for (int i = 0; i < Mod_dbmySQL.myRs[8].RecordCount; i++)
+                    {
+                        // STARTTIME and ENDTIME must hold at least six digits, HHmmss. For
+                        // example, 130342 gives stime 13:03 and stimeR 13:03:42. A shorter value
+                        // throws, and the catch below leaves the grid empty.
+                        string s = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["STARTTIME"].Value);
+                        string e = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["ENDTIME"].Value);
+                        // TIME_CNT must parse as an integer, or int.Parse throws. Values of 1 or
+                        // less are shown as continuous.
+                        string t = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["TIME_CNT"].Value);
+                        string o = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["OBDAYS"].Value);
+                        string c = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CUST_COUNT"].Value);
+                        // For an INSERTDATE beginning 20210901, Substring(2, 6) gives 210901 and
+                        // the two inserts give 21/09/01. The insert at 4 runs first so the insert
+                        // at 2 does not shift it. Fewer than eight characters throws.
+                        string i1 = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["INSERTDATE"].Value);
+                        string u = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["UPDATEDATE"].Value);
+                        string m = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["MEMO"].Value);
+                        string tr = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["TRY_CNT"].Value);
+                        string so = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["STOPDATE"].Value);
+
+                        //통화시간
+                        if (int.Parse(t) <= 1)
+                            t = "연속";
+                        else
+                            t = Mod_etc.time_return(long.Parse(t));
+
+                        //일수
+                        if (o == "0")
+                            o = "무제한";
+                        else
+                            o += "일";
+
+                        //회차
+                        if (c == "0")
+                            c = "무제한";
+                        else
+                            c += "회";
+
+                        //시간 : 2021/09/01 13:03:42
+                        i1 = (i1).Substring(2, 6).Insert(4, "/").Insert(2, "/");
+
+                        //시간 : 2021/09/01 13:03:42
+                        //널인 경우 널값
+                        u = string.IsNullOrEmpty(u) ? "" : (u).Substring(2, 6).Insert(4, "/").Insert(2, "/");
+
+                        //시도횟수
+                        if (tr == "0")
+                            tr = "무제한";
+                        else
+                            tr += "회";
+
+                        //시간 : 2021/09/01 13:03:42
+                        //널인 경우 널값
+                        so = string.IsNullOrEmpty(so) ? "" : (so).Substring(2, 6).Insert(4, "/").Insert(2, "/");
+
+                        //고객리스트
+                        var seq = new MOD_Define.CustInfo
+                        {
+                            orderby = (i + 1),
+                            result = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["RESULT"].Value),
+                            primarycd = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["PRIMARY_GID"].Value),
+                            secondnm = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["SECOND_NAME"].Value),
+                            secondcd = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["SECOND_GID"].Value),
+                            deptcd = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["DEPT_GID"].Value),
+                            deptnm = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["DEPTNAME"].Value),
+                            campkindnm = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["KINDNM"].Value),
+                            custnm = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CUST_NAME"].Value),
+                            etc = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CUST_ETC"].Value),
+                            telno = Mod_etc.TelNo_Ins(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["TELNO"].Value)),
+                            sdate = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["STARTDATE"].Value),
+                            stime = (s).Substring(0, 4).Insert(2, ":"),
+                            stimeR = (s).Substring(0, 6).Insert(4, ":").Insert(2, ":"),
+                            edate = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["ENDDATE"].Value),
+                            etime = (e).Substring(0, 4).Insert(2, ":"),
+                            etimeR = (e).Substring(0, 6).Insert(4, ":").Insert(2, ":"),
+                            timegap = t,
+                            obdays = o,
+                            custcount = c,
+                            insertdt = i1,
+                            updatedt = u,
+                            ment = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["MENT_NO"].Value),
+                            custlevel = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CUST_LEVEL"].Value),
+                            trycnt = tr,
+                            insertnm = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["INSERTNAME"].Value),
+                            memo = m.Replace("'", "''").Replace("\\", "/"), //"'" -> ''
+                            campnm = "all",
+                            makecnt = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["MAKE_CNT"].Value),
+                            IsSelected = false,
+                            custkey = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CUST_KEY"].Value),
+                            resultnm = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["RESULTNM"].Value),
+                            campkindcd = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CAMPKIND"].Value),
+                            stopdate = so
+                        };
+
+                        _CustInfo.Add(seq);
+
+                        // Each pass reads the current record, so without MoveNext every row would
+                        // repeat the first record.
+                        Mod_dbmySQL.myRs[8].MoveNext();
+                    }
+
+                    // The grid is bound only after every row is built, so an exception partway
+                    // through never shows a partial list.
+                    DataGrid3.ItemsSource = _CustInfo;
+                }
+            }
+            catch (Exception ex)
+            {
+                // Errors are only logged, not rethrown, and the grid stays cleared.
+                Mod_etc.SQL_log("ctrlCallStts DataGrid2_SelectedCellsChanged Exception :" + ex.Message);
+            }
+        }
+    }
+}

@@ -1,0 +1,225 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media.Animation;
+using Utils;
+
+namespace FENDADEX
+{
+    public partial class ctrlCitizen : UserControl
+    {
+        private List<MOD_Define.CitizenInfo> _arrCitizenList { get; set; }
+
+        private void ShowPopup_Click(object sender, RoutedEventArgs e)
+        {
+            // Each click adds another 300 to the current height, independent of the ▼/▲ state.
+            DoubleAnimation heightAnimation = new DoubleAnimation
+            {
+                From = caTab1.ActualHeight,
+                To = caTab1.ActualHeight + 300, // ✅ 팝업창 크기를 300 늘림
+                Duration = TimeSpan.FromSeconds(0.5), // ✅ 자연스럽게 확장 (0.5초)
+                EasingFunction = new SineEase { EasingMode = EasingMode.EaseInOut } // ✅ 부드러운 확장 효과 추가
+            };
+
+            // ✅ 팝업창(Canvas) 높이에 애니메이션 적용
+            caTab1.BeginAnimation(FrameworkElement.HeightProperty, heightAnimation);
+        }
+
+        private void btnUpDown_Click(object sender, RoutedEventArgs e)
+        {
+            // The button's text holds the panel state: ▼ means collapsed, so the click grows the
+            // panel by 320, and ▲ shrinks it by the same 320.
+            if (this.btnUpDown.Content.ToString() == "▼") // 버튼 상태에 따라 동작
+            {
+                // From is the current ActualHeight, so a click during a running animation starts
+                // from the height reached so far.
+                DoubleAnimation heightAnimation = new DoubleAnimation
+                {
+                    From = caTab1.ActualHeight,
+                    To = caTab1.ActualHeight + 320, // ✅ 팝업창 크기를 320 늘림
+                    Duration = TimeSpan.FromSeconds(0.2), // ✅ 자연스럽게 확장 (0.2초)
+                    EasingFunction = new SineEase { EasingMode = EasingMode.EaseInOut } // ✅ 부드러운 확장 효과 추가
+                };
+
+                btnUpDown.Content = "▲"; // 버튼 텍스트 변경
+
+                // ✅ 팝업창(Canvas) 높이에 확장 애니메이션 적용
+                caTab1.BeginAnimation(FrameworkElement.HeightProperty, heightAnimation);
+
+            }
+            else
+            {
+                DoubleAnimation heightAnimation = new DoubleAnimation
+                {
+                    From = caTab1.ActualHeight,
+                    To = caTab1.ActualHeight - 320, // ✅ 팝업창 크기를 320 줄임
+                    Duration = TimeSpan.FromSeconds(0.5), // ✅ 자연스럽게 축소 (0.5초)
+                    EasingFunction = new SineEase { EasingMode = EasingMode.EaseInOut } // ✅ 부드러운 축소 효과 추가
+                };
+
+                btnUpDown.Content = "▼"; // 버튼 텍스트 변경
+                // ✅ 팝업창(Canvas) 높이에 축소 애니메이션 적용
+                caTab1.BeginAnimation(Canvas.HeightProperty, heightAnimation);
+            }
+        }
+        private void caTab1_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+        }
+        private static string SqlEscape(string value)
+        {
+            // Doubles backslashes and single quotes so the value fits inside a quoted SQL literal,
+            // e.g. O'Neil becomes O''Neil. A null value becomes an empty string.
+            return value == null ? "" : value.Replace("\\", "\\\\").Replace("'", "''");
+        }
+        private async void MenuItemAccept_Click(object sender, RoutedEventArgs e)
+        {
+
+            try
+            {
+                if (MessageBox.Show("선택된 대상자를 승인 하시겠습니까?", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OKCancel) == MessageBoxResult.Cancel)
+                    return;
+
+                // One timestamp is taken before the loop, so every row approved in this batch gets
+                // the same CHECK_DATE (14 digits: year, month, day, hour, minute, second).
+                string lsSYSTEMDATE = DateTime.Now.ToString("yyyyMMddHHmmss");
+
+                // The selection is fixed with ToList before any update. A null list gives null and
+                // leads to the "none selected" message.
+                var selectedItems = this._arrCitizenList?.Where(item => item.IsSelected).ToList();
+
+                if (selectedItems != null && selectedItems.Any()) // ⬅️ 컬렉션 크기가 0이면 false 반환
+                {
+                    foreach (var item in selectedItems)
+                    {
+                        string ORDERBY = item.ORDERBY;
+
+                        string sQuery = " UPDATE TB_CITIZEN_INFO SET ";
+                        sQuery += " CITIZEN_KIND = '2', ";
+                        sQuery += " CHECK_ID = '" + SqlEscape(MOD_Define.gs_ID) + "', ";
+                        sQuery += " CHECK_NAME = '" + SqlEscape(MOD_Define.gs_Name) + "', ";
+                        sQuery += " CHECK_DATE = '" + lsSYSTEMDATE + "', ";
+                        sQuery += " REJECT_COMMENT = '' ";
+                        // The match also requires the logged-in SECOND_GID, so an entry under
+                        // another group is never changed.
+                        sQuery += " WHERE CUST_KEY = '" + SqlEscape(item.CUST_KEY) + "' AND SECOND_GID = '" + SqlEscape(MOD_Define.gs_GroupLoginCD2) + "'";
+
+                        // Each entry is its own statement. If one throws, the earlier updates
+                        // stay, the rest are skipped, and the error is only logged.
+                        Mod_dbmySQL.myRs_Execute(sQuery);
+                    }
+                    DataGrid1.Items.Refresh();
+                    MessageBox.Show("선택대상자를 삭제 하였습니다..", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                    // The search handler gets null event args, so it must not read e.
+                    btnSearch_Click(this, null);
+
+
+                }
+                else
+                {
+                    MessageBox.Show("선택된 대상자가 없습니다. ", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                }
+            }
+            catch (Exception ex)
+            {
+                Mod_etc.SQL_log("ctrlCitizen.xaml.cs btnAccept_Click Exception :" + ex.Message);
+            }
+        }
+        private async void MenuItemCustAdd_Click(object sender, RoutedEventArgs e)
+        {
+
+            try
+            {
+                if (MessageBox.Show("선택된 대상자를 배송대상자로 변경하시겠습니까?", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OKCancel) == MessageBoxResult.Cancel)
+                    return;
+
+                var selectedItems = this._arrCitizenList?.Where(item => item.IsSelected).ToList();
+
+                if (selectedItems != null && selectedItems.Any()) // ⬅️ 컬렉션 크기가 0이면 false 반환
+                {
+                    foreach (var item in selectedItems)
+                    {
+                        // If arrDeptKindList is null or has no matching DEPT_GID, DEPT_CD becomes
+                        // empty instead of throwing.
+                        var deptItem = arrDeptKindList?.FirstOrDefault(deptItem => deptItem.deptgid == item.DEPT_GID);
+                        string DEPT_CD = deptItem != null ? deptItem.deptcode : ""; // Check for null to avoid exceptions
+                        string SHOP_NM = item.SHOP_NM;
+                        string CITIZEN_AREA_NM = item.CITIZEN_AREA_NM;
+
+                        // Only entries that already have a customer record are converted. The
+                        // first entry without one shows a message and ends the loop, so earlier
+                        // entries stay converted and later ones are untouched.
+                        if (await DAO_FACTORY.CustService.SelectCustomerCount(MOD_Define.gs_GroupLoginCD2, item.CUST_KEY, item.CITIZEN_KEY) > 0)
+                        {
+                            await DAO_FACTORY.CustService.UpdateCustomerAsDeliveryTarget(MOD_Define.gs_GroupLoginCD2, item.CUST_KEY);
+                            // History is written per entry right after its update, keyed by
+                            // CUST_KEY.
+                            SQLExecuter.ExecuteHistoryByKey("", "", MOD_Define.SubModuleItem.BATCH_CUST_EDIT, item.CUST_KEY, $"C.P.MOD:Citizen->Customer({item.CUST_KEY})", MOD_Define.gs_ID, MOD_Define.gs_Name);
+                            
+                        }
+                        else
+                        {
+                            MessageBox.Show("배송고객DB가 없습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                            return; 
+                        }
+
+                    }
+                }
+                else
+                {
+                    MessageBox.Show("선택된 대상자가 없습니다. ", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                }
+            }
+            catch (Exception ex)
+            {
+                Mod_etc.SQL_log("ctrlCitizen.xaml.cs btnAccept_Click Exception : " + ex.Message);
+            }
+        }
+        private List<MOD_Define.arrDeptKindList> arrDeptKindList { get; set; }
+        private void chkAll_Checked(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                // Sets IsSelected on every loaded item. Refresh then redraws the rows from the
+                // changed items. Nothing happens while the list is null or empty.
+                if (this._arrCitizenList != null && this._arrCitizenList.Any()) // ⬅️ 빈 리스트 방지
+                {
+                    foreach (var by in this._arrCitizenList)
+                    {
+                        by.IsSelected = true;
+                    }
+
+                    DataGrid1.Items.Refresh();
+                }
+            }
+            catch (Exception ex)
+            {
+                Mod_etc.SQL_log("ctrlCust chkAll_Checked Exception :" + ex.Message);
+            }
+        }
+
+        private void chkAll_Unchecked(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                if (this._arrCitizenList != null && this._arrCitizenList.Any()) // ⬅️ 빈 리스트 방지
+                {
+                    foreach (var by in this._arrCitizenList)
+                    {
+                        by.IsSelected = false;
+                    }
+
+                    DataGrid1.Items.Refresh();
+                }
+            }
+            catch (Exception ex)
+            {
+                Mod_etc.SQL_log("ctrlCust chkAll_Unchecked Exception :" + ex.Message);
+            }
+        }
+
+    }
+}
