@@ -5,7 +5,7 @@ namespace AWCS
     /// <summary>
     /// It declares no members, so all behaviour comes from the Application base class.
     /// </summary>
-    public class App : Application
+    public partial class App : Application
     {
     }
 }

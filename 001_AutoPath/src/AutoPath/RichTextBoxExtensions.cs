@@ -1,3 +1,4 @@
+using AWCS;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;

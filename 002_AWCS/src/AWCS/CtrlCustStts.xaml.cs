@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Net.Http;
-using static MOD_Define;
+using static AWCS.MOD_Define;
 using static MOD_Global;
 using LiveCharts;
 using LiveCharts.Wpf;

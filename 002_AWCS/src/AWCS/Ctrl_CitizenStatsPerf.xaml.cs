@@ -2,7 +2,7 @@ using System;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
-using MOD_Define;
+using static AWCS.MOD_Define;
 using System.Windows;
 using Microsoft.Win32;
 using System.Windows.Threading;

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using AW3Message;
 
 namespace AWCS
 {

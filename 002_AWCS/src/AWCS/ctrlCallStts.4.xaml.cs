@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Net.Http;
-using static MOD_Define;
+using static AWCS.MOD_Define;
 using System.Windows.Threading;
 using JalnovoPhone;
 using LiveCharts;

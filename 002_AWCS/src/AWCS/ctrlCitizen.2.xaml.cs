@@ -1,5 +1,5 @@
 using AWCS.Class;
-using MOD_Define;
+using static AWCS.MOD_Define;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,7 +2,7 @@ using Dapper;
 using LiveCharts;
 using LiveCharts.Definitions.Charts;
 using LiveCharts.Wpf;
-using MOD_Define;
+using static AWCS.MOD_Define;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;

@@ -1,5 +1,5 @@
 using AWCS.Common.CTRL;
-using MOD_Define;
+using static AWCS.MOD_Define;
 using System;
 using System.Collections.Generic;
 using System.Windows;

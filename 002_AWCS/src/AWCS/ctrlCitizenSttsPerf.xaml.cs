@@ -1,6 +1,6 @@
 using AWCS.Manager;
 using AWCS.Models;
-using MOD_Define;
+using static AWCS.MOD_Define;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Security.Policy;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using MOD_Define;
+using static AWCS.MOD_Define;
 
 
 namespace AWCS

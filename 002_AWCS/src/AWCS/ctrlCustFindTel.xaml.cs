@@ -1,5 +1,5 @@
 using Microsoft.Win32;
-using MOD_Define;
+using static AWCS.MOD_Define;
 using System;
 using System.Collections.Generic;
 using System.Linq;

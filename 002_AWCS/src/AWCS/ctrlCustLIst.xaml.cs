@@ -13,7 +13,7 @@ using System.Windows.Media.Imaging;
 
 using NAudio.Wave;
 
-using MOD_Define = AWCS.mod.MOD_Define;
+using MOD_Define = AWCS.MOD_Define;
 using excel = Microsoft.Office.Interop.Excel;
 
 namespace AWCS

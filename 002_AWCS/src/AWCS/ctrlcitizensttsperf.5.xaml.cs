@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
-using MOD_Define;
+using static AWCS.MOD_Define;
 using System.Data.SqlClient;
 using System.Windows.Threading;
 using Excel = Microsoft.Office.Interop.Excel;

@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using static MOD_Define;
+using static AWCS.MOD_Define;
 
 namespace AWCS
 {

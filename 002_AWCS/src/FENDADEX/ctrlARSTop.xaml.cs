@@ -10,7 +10,7 @@ using System.Windows.Controls;
 using Label = System.Windows.Controls.Label;
 using TextBox = System.Windows.Controls.TextBox;
 
-namespace FENDADEX
+namespace AWCS
 {
     public partial class ctrlARSTop : System.Windows.Controls.UserControl
     {

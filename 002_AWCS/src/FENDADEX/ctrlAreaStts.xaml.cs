@@ -1,4 +1,4 @@
-using MOD_Define;
+using static AWCS.MOD_Define;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -14,7 +14,7 @@ using LiveCharts.Wpf;
 using System.Net.Http;
 using System.Windows.Controls.Primitives;
 
-namespace FENDADEX
+namespace AWCS
 {
     /// <summary>
     /// ctrlAreaStts.xaml에 대한 상호 작용 논리

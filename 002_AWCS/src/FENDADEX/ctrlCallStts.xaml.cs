@@ -1,4 +1,4 @@
-using MOD_Define;
+using static AWCS.MOD_Define;
 using System.Collections.Generic;
 using System.Runtime.Remoting.Lifetime;
 using System.Timers;
@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 
-namespace FENDADEX
+namespace AWCS
 {
     /// <summary>
     /// ctrlCallStts.xaml에 대한 상호 작용 논리

@@ -8,7 +8,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using Utils;
 
-namespace FENDADEX
+namespace AWCS
 {
     public partial class ctrlCitizen : UserControl
     {

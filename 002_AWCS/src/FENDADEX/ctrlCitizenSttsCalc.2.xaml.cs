@@ -7,7 +7,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Security.Cryptography;
 
-namespace FENDADEX
+namespace AWCS
 {
     public partial class ctrlCitizenSttsCalc : UserControl
     {

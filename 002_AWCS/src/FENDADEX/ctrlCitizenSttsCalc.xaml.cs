@@ -8,9 +8,9 @@ using System.Windows.Shapes;
 using System.IO;
 
 using Path = System.IO.Path;
-using static FENDADEX.MOD_Define;
+using static AWCS.MOD_Define;
 
-namespace FENDADEX
+namespace AWCS
 {
     /// <summary>
     /// ctrlCitizenSttsCalc.xaml에 대한 상호 작용 논리

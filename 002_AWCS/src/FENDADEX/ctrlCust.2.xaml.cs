@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 
-namespace FENDADEX
+namespace AWCS
 {
     /// <summary>
     /// ctrlCust.xaml에 대한 상호 작용 논리

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace FENDADEX
+namespace AWCS
 {
     public partial class ctrlCust : UserControl
     {

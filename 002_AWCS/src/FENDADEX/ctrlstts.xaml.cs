@@ -5,14 +5,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
-using static FENDADEX.Mod_etc;
-using static FENDADEX.Mod_event;
-using static FENDADEX.Mod_query;
-using static FENDADEX.Mod_tcp;
-using static FENDADEX.RF_Event;
-using static FENDADEX.windowMain;
+using static AWCS.Mod_etc;
 
-namespace FENDADEX
+namespace AWCS
 {
     /// <summary>
     /// ctrlStts.xaml에 대한 상호 작용 논리

@@ -7,7 +7,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows.Controls.Primitives;
 
-namespace FENDADEX
+namespace AWCS
 {
     /// <summary>
     /// windowMain.xaml에 대한 상호 작용 논리
