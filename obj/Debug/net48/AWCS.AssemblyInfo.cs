@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("AWCS")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+2166a8a439279c0699269e4beff852464f344cae")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+179ab841e2a1018fa70b1391d6c447077f1e909d")]
 [assembly: System.Reflection.AssemblyProductAttribute("AWCS")]
 [assembly: System.Reflection.AssemblyTitleAttribute("AWCS")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
