@@ -10,6 +10,17 @@ namespace AWCS
 {
     public static class Mod_dbmySQL
     {
+        /// <summary>
+        /// Recordset slot numbers (myRs index), eRs0 to eRs39.
+        /// </summary>
+        public enum eRs
+        {
+            eRs0, eRs1, eRs2, eRs3, eRs4, eRs5, eRs6, eRs7, eRs8, eRs9,
+            eRs10, eRs11, eRs12, eRs13, eRs14, eRs15, eRs16, eRs17, eRs18, eRs19,
+            eRs20, eRs21, eRs22, eRs23, eRs24, eRs25, eRs26, eRs27, eRs28, eRs29,
+            eRs30, eRs31, eRs32, eRs33, eRs34, eRs35, eRs36, eRs37, eRs38, eRs39
+        }
+
         public static ADODB.Connection Cur_myConn = new Connection();
         public static SqlConnection myConn = new SqlConnection();
         /// <summary>
@@ -67,16 +78,16 @@ namespace AWCS
 
         /// <summary>
         /// Returns 1 when the query yields at least one row, 0 when it yields none, and -99 when it
-        /// fails and no reconnect succeeds.
+        /// fails and no reconnect succeeds. args, when given, fill the '?' placeholders in order.
         /// </summary>
-        public static int myRs_Open(int Index, string str_sql)
+        public static int myRs_Open(int Index, string str_sql, params object[] args)
         {
             try
             {
                 myRs[Index] = null;
                 myRs[Index] = new Recordset();
 
-                myRs[Index].Open(str_sql, Cur_myConn, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, 1);
+                myRs[Index].Open(mySource(str_sql, args), Cur_myConn, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, 1);
 
                 // Queries on slots 8 and 10 are left out of the SQL log.
                 if (Index != 8 && Index != 10) Mod_etc.SQL_log(str_sql);
@@ -105,7 +116,7 @@ namespace AWCS
                         myRs[Index] = new Recordset();
                         // An exception from this second attempt is not caught here and reaches the
                         // caller.
-                        myRs[Index].Open(str_sql, Cur_myConn, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, 1);
+                        myRs[Index].Open(mySource(str_sql, args), Cur_myConn, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, 1);
                         Mod_etc.SQL_log("myRs_Open RE : " + str_sql);
 
                         if (myRs[Index].EOF) return 0;
@@ -131,16 +142,14 @@ namespace AWCS
         }
 
         /// <summary>
-        /// Returns 1 on success and -1 on failure.
+        /// Returns 1 on success and -1 on failure. args, when given, fill the '?' placeholders in order.
         /// </summary>
-        public static int myRs_Execute(string str)
+        public static int myRs_Execute(string str, params object[] args)
         {
             try
             {
-                object t;
-
-                Cur_myConn.Execute(str, out t, -1);
-                Mod_etc.SQL_log("myRsRec_Execute : " + str);
+                myExecute(str, args);
+                Mod_etc.SQL_log("myRs_Execute : " + str);
 
                 return 1;
             }
@@ -155,9 +164,7 @@ namespace AWCS
                     myDB_Close();
                     if (myDB_Connect() == true)
                     {
-                        object t;
-
-                        Cur_myConn.Execute(str, out t, -1);
+                        myExecute(str, args);
                         Mod_etc.SQL_log("myRs_Execute RE : " + str);
                         return 1;
                     }
@@ -165,6 +172,27 @@ namespace AWCS
 
                 return -1;
             }
+        }
+
+        /// <summary>
+        /// The SQL text itself when there are no args, else a Command whose parameters fill the
+        /// '?' placeholders in order.
+        /// </summary>
+        private static object mySource(string str_sql, object[] args)
+        {
+            if (args == null || args.Length == 0) return str_sql;
+
+            ADODB.Command cmd = new ADODB.Command { ActiveConnection = Cur_myConn, CommandText = str_sql };
+            foreach (object arg in args) cmd.Parameters.Append(cmd.CreateParameter(Value: arg));
+            return cmd;
+        }
+
+        private static void myExecute(string str, object[] args)
+        {
+            object t, p = Type.Missing;
+
+            if (mySource(str, args) is ADODB.Command cmd) cmd.Execute(out t, ref p, -1);
+            else Cur_myConn.Execute(str, out t, -1);
         }
     }
 }
