@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Net.Http;
 using static AWCS.MOD_Define;
-using static MOD_Global;
 using LiveCharts;
 using LiveCharts.Wpf;
 using LiveCharts.Defaults;

@@ -69,7 +69,7 @@ namespace AWCS
 
                 //전체
                 strSQL = " SELECT SUBSTRING(INSERTDATE,5,2) AS DT, IFNULL(COUNT(*),0) AS CNT, A.SECOND_GID, B.SECOND_NAME ";
-                strSQL += " FROM TB_CUST_INSERT  A JOIN tb_cust_group B ON ( A.second_gid = B.SECOND_GID) ";
+                strSQL += " FROM TB_CUST_INSERT  A JOIN TB_CUST_GROUP B ON ( A.second_gid = B.SECOND_GID) ";
                 // The comparison is on yyyyMMdd text, which sorts the same way as the dates. Both
                 // ends are inclusive.
                 strSQL += " WHERE SUBSTRING(INSERTDATE, 1, 8) BETWEEN '" + strDT1 + "' AND '" + strDT2 + "'";
@@ -105,8 +105,7 @@ namespace AWCS
                         allItem.all = (Convert.ToInt32(_arrCustMonthGroupInsert[0].all.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
 
                         string sSecondGID = Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["SECOND_GID"].Value);
-                        // Only group ids 10000–10006 have per-group columns. Rows for other ids
-                        // count toward all only, so the group columns can add up to less than all.
+                        // Each group id adds into its G column; ids without one count toward all only.
                         switch (sSecondGID)
                         {
                             case "10000":
@@ -172,6 +171,16 @@ namespace AWCS
 
                                     MOD_Define.arrCustMonthGroupInsert monthItem2 = _arrCustMonthGroupInsert[iIndex];
                                     monthItem2.G10006 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10006.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    break;
+                                }
+                            default:
+                                {
+                                    // Groups from 10007 on go into their own G column the same way.
+                                    System.Reflection.PropertyInfo gProp = typeof(MOD_Define.arrCustMonthGroupInsert).GetProperty("G" + sSecondGID);
+                                    int iCnt = Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value));
+                                    if (gProp != null)
+                                        foreach (MOD_Define.arrCustMonthGroupInsert row in new[] { _arrCustMonthGroupInsert[0], _arrCustMonthGroupInsert[iIndex] })
+                                            gProp.SetValue(row, (Convert.ToInt32(Convert.ToString(gProp.GetValue(row)).Replace(",", "")) + iCnt).ToString("N0"));
                                     break;
                                 }
                         }

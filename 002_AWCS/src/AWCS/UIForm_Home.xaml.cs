@@ -12,11 +12,6 @@ using LiveCharts.Wpf;
 using LiveCharts.Defaults;
 
 
-using AWCS.Content.ViewModel;
-using AWCS.Content.View;
-using AWCS.Util;
-using AWCS.Content;
-using AWCS.Manage.Interface;
 
 namespace AWCS
 {

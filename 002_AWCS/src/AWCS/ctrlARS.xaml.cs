@@ -118,7 +118,7 @@ namespace AWCS
                             resultnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["RESULTNM"].Value).ToString(),
                             secondnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["SECOND_NAME"].Value).ToString(),
 							campkindnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKINDNM"].Value).ToString(),
-                            campcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKIND"].Value).ToString(),
+                            campkindcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKIND"].Value).ToString(),
 							custnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_NAME"].Value).ToString(),
                             deptnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["DEPTNAME"].Value).ToString(),
                             deptcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["DEPTGID"].Value).ToString(),
@@ -446,7 +446,7 @@ namespace AWCS
 			}
 			catch (Exception ex)
 			{
-				Mod_etc.SQL_log("ctrlCust MenuItemStop_Click Exception :" + ex.Message);
+				Mod_etc.SQL_log("ctrlARS MenuItemStop_Click Exception :" + ex.Message);
 			}
 		}
 		#endregion MenuItemStop_Click

@@ -9,8 +9,6 @@ using System.Windows.Input.StylusPlugIns;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
-using AWCS.Code;
-using AWCS.View;
 using System.Xml.Schema;
 using System.Threading.Tasks;
 
@@ -384,6 +382,10 @@ namespace AWCS
                 rSql1 += " ) TT";
                 rSql1 += " GROUP BY DT";
                 rSql1 += " ORDER BY DT";
+
+                // Reset here, because the count below is set only when the per-number query
+                // returns rows.
+                lbcnt.Content = " (총 0개)";
 
                 //Task가 반환하는 작업을 완료 할 때까지 실행을 비동기 적으로 일시 중지합니다.
                 if (await Task.Run(() =>

@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Net.Http;
 using static AWCS.MOD_Define;
 using System.Windows.Threading;
-using JalnovoPhone;
 using LiveCharts;
 using LiveCharts.Wpf;
 using LiveCharts.Defaults;
@@ -22,7 +21,7 @@ namespace AWCS
     /// <summary>
     /// ctrlCallStts.xaml에 대한 상호 작용 논리
     /// </summary>
-    public partial class ctrlCallStts : UserControl,System.Windows.Markup.IComponentConnector
+    public partial class ctrlCallStts : UserControl
     {
         private void btnGoup_Click(object sender, RoutedEventArgs e)
         {

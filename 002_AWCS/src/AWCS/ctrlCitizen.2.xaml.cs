@@ -1,4 +1,3 @@
-using AWCS.Class;
 using static AWCS.MOD_Define;
 using System;
 using System.Windows;

@@ -27,9 +27,10 @@ namespace AWCS
                 chkAll.IsChecked = false;
 
                 //검색 쿼리
-                sSql = " SELECT *, C.DEPTNAME , D.CITIZEN_NAME AS CITIZEN1_NAME, D.CITIZEN_NAME AS CITIZEN2_NAME FROM TB_CITIZEN_INFO A ";
+                sSql = " SELECT *, C.DEPTNAME , E.CITIZEN_NAME AS CITIZEN1_NAME, D.CITIZEN_NAME AS CITIZEN2_NAME FROM TB_CITIZEN_INFO A ";
                 sSql += " JOIN TB_DEPT_INFO C ON (A.DEPT_GID = C.DEPTGID AND A.SECOND_GID = C.SECONDGID) ";
                 sSql += " JOIN TB_CITIZEN_GROUP D ON (A.SECOND_GID = D.CITIZEN_GID) ";
+                sSql += " LEFT JOIN TB_CITIZEN_GROUP E ON (D.PARENT_GID = E.CITIZEN_GID) ";
 
                 // Any combo text other than these two labels falls through to filtering on
                 // CITIZEN_DATE.
@@ -73,12 +74,12 @@ namespace AWCS
                 // Index 0 on each of these combos means "all", so no condition is added.
                 if (cboGroup1.SelectedIndex != 0)
                 {
-                    sSql += string.Format(@" AND CITIZEN1_NAME = '{0}' ", EscapeSql(Convert.ToString(cboGroup1.SelectedItem)));
+                    sSql += string.Format(@" AND E.CITIZEN_NAME = '{0}' ", EscapeSql(Convert.ToString(cboGroup1.SelectedItem)));
                 }
 
                 if (cboGroup2.SelectedIndex != 0)
                 {
-                    sSql += string.Format(@" AND CITIZEN2_NAME = '{0}' ", EscapeSql(Convert.ToString(cboGroup2.SelectedItem)));
+                    sSql += string.Format(@" AND D.CITIZEN_NAME = '{0}' ", EscapeSql(Convert.ToString(cboGroup2.SelectedItem)));
                 }
 
                 if (txtCustNM.Text != "")

@@ -63,6 +63,7 @@ namespace AWCS
 
                     _custInfo.custcount = _arrDeptKindList[index].cust_count;
                     _custInfo.ment = _arrDeptKindList[index].ment;
+                    _custInfo.deptcd = _arrDeptKindList[index].deptgid;
 
                     if (_custInfo.campkindcd == "5")
                     {
@@ -74,8 +75,10 @@ namespace AWCS
 					}
 
 
-                    sSQL = "SELECT * FROM TB_CUST_INFO WHERE TELNO = '" + SqlText(item.TELNO) + "' AND RESULT = '2' ";
+                    sSQL = "SELECT * FROM TB_CUST_INFO WHERE TELNO = '" + SqlText(item.TELNO.Replace("-", "")) + "' AND RESULT = '2' ";
                     sSQL = sSQL + " AND PRIMARY_GID = '" + MOD_Define.gs_GroupLoginCD + "'  AND SECOND_GID = '" + MOD_Define.gs_GroupLoginCD2 + "' ";
+
+                    strCustKey = _custInfo.custkey;
 
                     if (Mod_dbmySQL.myRs_Open(0, sSQL) == 1)
                     {
@@ -90,8 +93,6 @@ namespace AWCS
                         }
 
                     }
-
-                    strCustKey = _custInfo.custkey;
 
                     if (strCustKey == "" || strCustKey == null)
                     {

@@ -10,7 +10,6 @@ using System.Windows.Interop;
 using System.Media;
 using System.Net.Sockets;
 using static AWCS.MOD_Define;
-using static AWCS.MainWindow;
 
 namespace AWCS
 {
@@ -19,6 +18,48 @@ namespace AWCS
     /// </summary>
     public partial class ctrlCitizen : UserControl
     {
+        private windowMain _windowMain;
+        private List<arrCitizenGroupList> _arrCitizenGroupList { get; set; }
+        private List<arrCampKindList> _arrCampKindList { get; set; }
+        private List<arrStateList> _arrStateList { get; set; }
+        private List<arrCitizenStateList> _arrCitizenStateList { get; set; }
+        private ctrlCitizenInfo _ctrlCitizenInfo;
+        public string SelectCitizenKey;
+        string notInsetIMGFile;
+        string notInsetIMGFile2;
+
+        public ctrlCitizen(windowMain windowMain1)
+        {
+            InitializeComponent();
+            _windowMain = windowMain1;
+
+            //달력기본표시를 한글로 표시 
+            dpt1_1.Language = System.Windows.Markup.XmlLanguage.GetLanguage("ko-KR");
+            dpt1_2.Language = System.Windows.Markup.XmlLanguage.GetLanguage("ko-KR");
+
+            //기본값으로 오늘로 지정.
+            dpt1_1.SelectedDate = DateTime.Today;
+            dpt1_2.SelectedDate = DateTime.Today;
+
+            // Tabcontrol별 내용지정 하기 
+            _ctrlCitizenInfo = new ctrlCitizenInfo(_windowMain, this);
+            Tab1.Content = _ctrlCitizenInfo;
+
+            SelectCitizenKey = "";
+        }
+
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                initSetting();
+            }
+            catch (Exception ex)
+            {
+                Mod_etc.SQL_log("ctrlCitizen UserControl_Loaded Exception :" + ex.Message);
+            }
+        }
+
         #region Init
         #region initSetting()
         private void initSetting()

@@ -15,7 +15,6 @@ namespace AWCS
     public partial class ctrlCitizenInfo : UserControl
     {
         windowMain _windowMain;
-        ctrlCust _ctrlCust;
         ctrlCitizen _ctrlCitizen;
         windowImagePopup _windowImagePopup;
 
@@ -140,10 +139,10 @@ namespace AWCS
         {
             try
             {
-                MOD_Define.arrImageList item = DataGrid1.SelectedItem as MOD_Define.arrImageList;
+                MOD_Define.arrCitizenImageList item = DataGrid1.SelectedItem as MOD_Define.arrCitizenImageList;
                 if (item != null)
                 {
-                    IMGDown(item.imgpath);
+                    BothIMGDown(item.imgpath1, item.imgpath2);
                 }
             }
             catch (Exception ex)
@@ -739,11 +738,11 @@ namespace AWCS
             try
             {
 
-                MOD_Define.arrImageList item = DataGrid1.SelectedItem as MOD_Define.arrImageList;
+                MOD_Define.arrCitizenImageList item = DataGrid1.SelectedItem as MOD_Define.arrCitizenImageList;
                 if (item != null)
                 {
                     string custkey = item.custkey;
-                    string img_path = item.imgpath;
+                    string img_path = item.imgpath1;
                     string ins_dt = item.insertdt.Replace(" ", "").Replace("-", "").Replace(":", "");
 
                     String sqlstring = " DELETE FROM TB_IMAGE_TABLE "
@@ -784,7 +783,7 @@ namespace AWCS
                     beforeInfo = _Selectcitizeninfo;
                     if (beforeInfo == null)
                     {
-                        Mod_etc.SQL_log("ctrlCustInfo btnUP_Click 선택된 대상자 [X]" + _ctrlCust.SelectCusyKey);
+                        Mod_etc.SQL_log("ctrlCustInfo btnUP_Click 선택된 대상자 [X]" + _ctrlCitizen.SelectCitizenKey);
                         MessageBox.Show("선택된 대상자가 없습니다. 확인 부탁드립니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
 
                         return;
@@ -823,13 +822,13 @@ namespace AWCS
 
                 tempInfo.CUST_ETC = txtEtc.Text;
 
+                tempInfo.TELNO = txtTelno.Text.Replace("-", "").Replace("\r\n", "");
                 if (tempInfo.TELNO == "")
                 {
                     MessageBox.Show("전화번호를 입력해주세요.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     return;
 
                 }
-                tempInfo.TELNO = txtTelno.Text.Replace("-", "").Replace("\r\n", "");
 
                 if (Convert.ToString(Mod_dbmySQL.myRs[0].Fields["REJECT_COMMENT"].Value) != tempInfo.REJECT_COMMENT)
                 {
@@ -854,7 +853,7 @@ namespace AWCS
 
                 if (Mod_dbmySQL.myRs_Execute(sqlstring) == 1)
                 {
-                    MessageBox.Show("수정이 완료 되었습니다. 전화번호는 수정되지 않습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                    MessageBox.Show("수정이 완료 되었습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     await _ctrlCitizen.Query();
                     ClearData();
                 }
@@ -936,7 +935,7 @@ namespace AWCS
                     beforeInfo = _Selectcitizeninfo;
                     if (beforeInfo == null)
                     {
-                        Mod_etc.SQL_log("ctrlCitizenInfo btnReject_Click 선택된 대상자 [X]" + _ctrlCust.SelectCusyKey);
+                        Mod_etc.SQL_log("ctrlCitizenInfo btnReject_Click 선택된 대상자 [X]" + _ctrlCitizen.SelectCitizenKey);
                         MessageBox.Show("선택된 대상자가 없습니다. 확인 부탁드립니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
 
                         return;

@@ -451,7 +451,7 @@ namespace AWCS
                 {
                     // The clicked button is in this list too, and the else branch re-checks it, so
                     // only the clicked month stays checked.
-                    foreach (var btn in new ToggleButton[] { btn1, btn2, btn3, btn4, btn5, btn6, btn7, btn8, btn9, btn10, btn11, btn12, btnbefore, btnafter, btnquarter1, btnquarter2, btnquarter3, btnquarter4, btntoday })
+                    foreach (var btn in new ToggleButton[] { btn1, btn2, btn3, btn4, btn5, btn6, btn7, btn8, btn9, btn10, btn11, btn12, btnbefore, btnafter, btnall, btnquarter1, btnquarter2, btnquarter3, btnquarter4, btntoday })
                     {
                         // 클릭한 버튼이 아닌 다른 버튼을 체크 해제
                         if (btn != clickedButton)
@@ -490,7 +490,7 @@ namespace AWCS
                 else
                 {
                     //이벤트 버튼 체크 해제
-                    foreach (var btn in new ToggleButton[] { btn1, btn2, btn3, btn4, btn5, btn6, btn7, btn8, btn9, btn10, btn11, btn12, btnbefore, btnafter, btnquarter1, btnquarter2, btnquarter3, btnquarter4, btntoday })
+                    foreach (var btn in new ToggleButton[] { btn1, btn2, btn3, btn4, btn5, btn6, btn7, btn8, btn9, btn10, btn11, btn12, btnbefore, btnafter, btnall, btnquarter1, btnquarter2, btnquarter3, btnquarter4, btntoday })
                     {
                         btn.IsChecked = false;
                     }

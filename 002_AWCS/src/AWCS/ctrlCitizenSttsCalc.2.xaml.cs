@@ -70,7 +70,7 @@ namespace AWCS
                     workSheet.Cells[5, 1] = "지역구";
                     workSheet.Cells[5, 2] = "소속";
                     workSheet.Cells[5, 3] = "이름";
-                    workSheet.Cells[5, 4] = "분로";   
+                    workSheet.Cells[5, 4] = "분류";   
                     workSheet.Cells[5, 5] = "수량합계";
                     workSheet.Cells[5, 6] = "정산합계";
                     workSheet.Cells[5, 7] = "1월";

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
-using static MOD_Define.Class_Enum;
 
 namespace AWCS
 {

@@ -1,7 +1,3 @@
-using Dapper;
-using LiveCharts;
-using LiveCharts.Definitions.Charts;
-using LiveCharts.Wpf;
 using static AWCS.MOD_Define;
 using System.Collections.Generic;
 using System.Data;
@@ -9,12 +5,10 @@ using System.Data.SqlClient;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Documents;
-using static AWCS.clsMain;
-using Axis = LiveCharts.Wpf.Axis;
 using DataTable = System.Data.DataTable;
 using Point = System.Windows.Point;
-using Series = LiveCharts.Wpf.Series;
 
 namespace AWCS {
     public partial class ctrlCitizenSttsCalc : UserControl {
@@ -63,6 +57,8 @@ namespace AWCS {
         /// <summary>
         /// Builds the layout in code: a fixed 250-wide tree column spanning both rows, and to its
         /// right the count label in an auto-height top row above the grid, which fills the rest.
+        /// The tree shows citizenName with SubCitizenGroupInfo as children and IsExpanded bound to
+        /// Expand; Loaded fills it through citizenGroupQuery.
         /// </summary>
         private void InitializeComponent() {
             Grid layoutRoot = new Grid();
@@ -72,6 +68,15 @@ namespace AWCS {
             layoutRoot.RowDefinitions.Add(new RowDefinition());
 
             citizenGroupTreeView = new TreeView();
+            HierarchicalDataTemplate groupTemplate = new HierarchicalDataTemplate { ItemsSource = new Binding("SubCitizenGroupInfo") };
+            FrameworkElementFactory groupText = new FrameworkElementFactory(typeof(TextBlock));
+            groupText.SetBinding(TextBlock.TextProperty, new Binding("citizenName"));
+            groupTemplate.VisualTree = groupText;
+            citizenGroupTreeView.ItemTemplate = groupTemplate;
+            Style groupItemStyle = new Style(typeof(TreeViewItem));
+            groupItemStyle.Setters.Add(new Setter(TreeViewItem.IsExpandedProperty, new Binding("Expand") { Mode = BindingMode.TwoWay }));
+            citizenGroupTreeView.ItemContainerStyle = groupItemStyle;
+            citizenGroupTreeView.SelectedItemChanged += citizenGroupTreeView_SelectedItemChanged;
             Grid.SetColumn(citizenGroupTreeView, 0);
             Grid.SetRow(citizenGroupTreeView, 0);
             Grid.SetRowSpan(citizenGroupTreeView, 2);
@@ -83,11 +88,18 @@ namespace AWCS {
             layoutRoot.Children.Add(lbcnt);
 
             DataGrid1 = new DataGrid();
+            DataGrid1.AutoGeneratingColumn += DataGrid1_AutoGeneratingColumn;
             Grid.SetColumn(DataGrid1, 1);
             Grid.SetRow(DataGrid1, 1);
             layoutRoot.Children.Add(DataGrid1);
 
             Content = layoutRoot;
+            Loaded += UserControl_Loaded;
+        }
+
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            citizenGroupQuery();
         }
     }
 }

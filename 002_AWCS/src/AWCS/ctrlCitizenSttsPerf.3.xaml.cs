@@ -1,4 +1,3 @@
-using AWCS.Common.CTRL;
 using static AWCS.MOD_Define;
 using System;
 using System.Collections.Generic;
@@ -18,9 +17,11 @@ namespace AWCS
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             citizenGroupQuery();
+            // 트리 항목 컨테이너를 먼저 생성해야 최상위 노드를 선택할 수 있다.
+            this.citizenGroupTreeView.UpdateLayout();
             // 최상위 노드를 선택하도록 한다.
             TreeViewItem item = this.citizenGroupTreeView.ItemContainerGenerator.ContainerFromIndex(0) as TreeViewItem;
-            // The container can be null if the tree has not generated it yet; Query still runs.
+            // The container is null only when the tree is empty; Query still runs.
             if (item != null)
             {
                 item.IsSelected = true;            //Set the IsSelected property true

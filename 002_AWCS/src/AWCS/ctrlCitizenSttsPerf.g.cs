@@ -127,7 +127,7 @@ namespace AWCS {
                     ssql = ssql + " SELECT " + comInfo;
                     ssql += " SUM(CASE WHEN DEPT_GID = '1001' THEN 1 ELSE 0 END) AS CNT10, ";
                     ssql += " SUM(CASE WHEN DEPT_GID = '1002' THEN 1 ELSE 0 END) AS CNT11, C.CITIZEN_GID, C.PARENT_GID  ";
-                    ssql += " FROM TB_CITIZEN_INFO A LEFT JOIN TB_DEPT_INFO B ON (A.DEPT_GID = B.DeptGID) ";
+                    ssql += " FROM TB_CITIZEN_INFO A LEFT JOIN TB_DEPT_INFO B ON (A.DEPT_GID = B.DeptGID AND A.SECOND_GID = B.SECONDGID) ";
                     ssql += " JOIN TB_CITIZEN_GROUP C ON ( A.CITIZEN_AREA = C.CITIZEN_NAME) ";
                     if (_ctrlCitizenStts.cboDate.Text == "등록일자")
                     {
@@ -146,7 +146,7 @@ namespace AWCS {
                     ssql1 = " SELECT  " + sDtType2;
                     ssql1 += " SUM(CASE WHEN DEPT_GID = '1001' THEN 1 ELSE 0 END) AS CNT10, ";
                     ssql1 += " SUM(CASE WHEN DEPT_GID = '1002' THEN 1 ELSE 0 END) AS CNT11, C.CITIZEN_GID, C.PARENT_GID ";
-                    ssql1 += " FROM TB_CITIZEN_INFO A LEFT JOIN TB_DEPT_INFO B ON (A.DEPT_GID = B.DeptGID) ";
+                    ssql1 += " FROM TB_CITIZEN_INFO A LEFT JOIN TB_DEPT_INFO B ON (A.DEPT_GID = B.DeptGID AND A.SECOND_GID = B.SECONDGID) ";
                     ssql1 += " JOIN TB_CITIZEN_GROUP C ON ( A.CITIZEN_AREA = C.CITIZEN_NAME) ";
 
                     if (_ctrlCitizenStts.cboDate.Text == "등록일자")
@@ -302,6 +302,92 @@ namespace AWCS {
                 _isQueryRunning = false;
                 Mod_etc.SQL_log("ctrlCallStts Query Exception :" + ex.Message);
             }
+        }
+
+        /// <summary>
+        /// 지역구 / 발견지역별 월별 등록 건수 (DataGrid2). 행은 InitSetting 이 채운 nodeArea 의 3레벨 지역.
+        /// </summary>
+        private void SelectMonthAreaPerfInsert()
+        {
+            try
+            {
+                string sDtType = "CITIZEN_DATE";
+                if (_ctrlCitizenStts.cboDate.Text == "등록일자")
+                {
+                    sDtType = "INSERTDATE";
+                }
+                else if (_ctrlCitizenStts.cboDate.Text == "승인일자")
+                {
+                    sDtType = "CHECK_DATE";
+                }
+                string fDate = _ctrlCitizenStts.dpt1_1.SelectedDate.Value.ToString("yyyyMMdd");
+                string tDate = _ctrlCitizenStts.dpt1_2.SelectedDate.Value.ToString("yyyyMMdd");
+
+                string sSql = " SELECT CITIZEN_AREA, SUBSTRING(" + sDtType + ", 5, 2) AS MM, COUNT(*) AS CNT FROM TB_CITIZEN_INFO ";
+                sSql += " WHERE SUBSTRING(" + sDtType + ", 1, 8) BETWEEN ? AND ? ";
+                sSql += " GROUP BY CITIZEN_AREA, SUBSTRING(" + sDtType + ", 5, 2) ";
+
+                // 발견지역별 1~12월 건수
+                Dictionary<string, int[]> areaCnt = new Dictionary<string, int[]>();
+                if (Mod_dbmySQL.myRs_Open(1, sSql, fDate, tDate) == 1)
+                {
+                    for (int i = 0; i < Mod_dbmySQL.myRs[1].RecordCount; i++)
+                    {
+                        string area = Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CITIZEN_AREA"].Value);
+                        int mon;
+                        if (int.TryParse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["MM"].Value), out mon) && mon >= 1 && mon <= 12)
+                        {
+                            if (!areaCnt.ContainsKey(area))
+                            {
+                                areaCnt[area] = new int[13];
+                            }
+                            areaCnt[area][mon] += Convert.ToInt32(Mod_dbmySQL.myRs[1].Fields["CNT"].Value);
+                        }
+                        Mod_dbmySQL.myRs[1].MoveNext();
+                    }
+                }
+
+                _arrPerfMonthGroupInsert = new List<MOD_Define.arrPerfMonthGroupInsert>();
+                int[] total = new int[13];
+                foreach (MOD_Define.CitizenGroupInfo node in nodeArea)
+                {
+                    if (node.level != 3)
+                    {
+                        continue;
+                    }
+                    int[] cnt;
+                    if (!areaCnt.TryGetValue(node.citizenName, out cnt))
+                    {
+                        cnt = new int[13];
+                    }
+                    for (int m = 1; m <= 12; m++)
+                    {
+                        total[m] += cnt[m];
+                    }
+                    _arrPerfMonthGroupInsert.Add(MonthAreaPerfRow(node.parentName, node.citizenName, cnt));
+                }
+                _arrPerfMonthGroupInsert.Insert(0, MonthAreaPerfRow("합계", "", total));
+
+                DataGrid2.ItemsSource = _arrPerfMonthGroupInsert;
+                DataGrid2.Items.Refresh();
+            }
+            catch (Exception ex)
+            {
+                Mod_etc.SQL_log("ctrlCitizenSttsPerf SelectMonthAreaPerfInsert Exception :" + ex.Message);
+            }
+        }
+
+        private static MOD_Define.arrPerfMonthGroupInsert MonthAreaPerfRow(string group1, string group2, int[] cnt)
+        {
+            MOD_Define.arrPerfMonthGroupInsert row = new MOD_Define.arrPerfMonthGroupInsert() { group1 = group1, group2 = group2 };
+            int all = 0;
+            for (int m = 1; m <= 12; m++)
+            {
+                all += cnt[m];
+                typeof(MOD_Define.arrPerfMonthGroupInsert).GetProperty("month" + m).SetValue(row, cnt[m].ToString("N0"), null);
+            }
+            row.all = all.ToString("N0");
+            return row;
         }
     }
 }

@@ -1,5 +1,3 @@
-using AWCS.Manager;
-using AWCS.Models;
 using static AWCS.MOD_Define;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

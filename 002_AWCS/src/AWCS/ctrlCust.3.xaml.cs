@@ -207,7 +207,7 @@ namespace AWCS
                                 custlevel = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CUST_LEVEL"].Value),
                                 trycnt = trycnt,
                                 insertnm = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["INSERTNAME"].Value),
-                                memo = memo.Replace("'", "''").Replace("\\", "/"),
+                                memo = memo.Replace("\\", "/"),
                                 campnm = "all",
                                 makecnt = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["MAKE_CNT"].Value),
                                 IsSelected = false,

@@ -95,6 +95,9 @@ namespace AWCS
                     cboSecond.IsEnabled = false;
                 }
 
+                //기본값으로 오늘로 지정.
+                dpt1.SelectedDate = dpt2.SelectedDate = dpt3.SelectedDate = dpt4.SelectedDate = DateTime.Today;
+
                 ComboBox[] cboBoxArr = { cboHH1, cboHH2, cboHH3, cboHH4, cboMM1, cboMM2, cboMM3, cboMM4, cboResult1, cboResult2, cboResult3, cboResult4 };
                 foreach (ComboBox cbo in cboBoxArr)
                 {

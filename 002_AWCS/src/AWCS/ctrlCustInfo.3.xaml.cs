@@ -41,7 +41,7 @@ namespace AWCS
         private void rdoETime2_Checked(object sender, RoutedEventArgs e)
         {
             cboETime.IsEnabled = true;
-            cboETime.Text = (string)cboSTime.Items[18];
+            cboETime.Text = (string)cboETime.Items[18];
         }
 
         private void rdoGapTime1_Checked(object sender, RoutedEventArgs e)
@@ -330,7 +330,7 @@ namespace AWCS
 
                 if (MessageBox.Show("대상자를 삭제 하시겠습니까?", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
-                    Mod_dbmySQL.myRs_Execute(" INSERT INTO TB_DELETE_CUST SELECT *, '" + DateTime.Today.ToString("yyyyMMddHHmmss") + "','" + MOD_Define.gs_ID + "','" + MOD_Define.gs_Name + "'  FROM TB_CUST_INFO WHERE CUST_KEY = '" + SelectKEY + "'");
+                    Mod_dbmySQL.myRs_Execute(" INSERT INTO TB_DELETE_CUST SELECT *, '" + DateTime.Now.ToString("yyyyMMddHHmmss") + "','" + MOD_Define.gs_ID + "','" + MOD_Define.gs_Name + "'  FROM TB_CUST_INFO WHERE CUST_KEY = '" + SelectKEY + "'");
                     if (Mod_dbmySQL.myRs_Execute("DELETE FROM TB_CUST_INFO WHERE CUST_KEY = '" + SelectKEY + "'") == 1)
                     {
                         Mod_dbmySQL.myRs_Execute("DELETE FROM TB_OB_QUEUE " + " WHERE CUST_KEY = '" + SelectKEY + "'");
@@ -526,7 +526,7 @@ namespace AWCS
                     //불러온 이미지가 있으나, 불러온 이미지 없는 상태 아님
                     Console.WriteLine(imgPicSave.Source.ToString()); // pack://application:,,,/AWCS;component/Resources/pic.png
 
-                    if (imgPicSave.Source.ToString() != "pack://application:,,,/AWCS;component/Resources/pic.png")
+                    if (!imgPicSave.Source.ToString().EndsWith("/AWCS;component/Resources/pic.png"))
                     {
                         if (imgPicSave.Source != null)
                         {
@@ -640,7 +640,7 @@ namespace AWCS
                             SQL += " TRY_CNT, MAKE_CNT, QTIME, RESULT, MENT_NO,";
                             SQL += " INSERTDATE, CAMP_KIND, SECOND_GID ) VALUES (";
                             SQL += " '" + _custinfo.campcd + "', '" + MOD_Define.gs_GroupLoginCD + "', '" + _selectCustKey + "', '" + _custinfo.telno + "', '" + _custinfo.timegap + "',";
-                            SQL += " '0', '" + _custinfo.trycnt + "', '0', '1', '" + _custinfo.ment + "',";
+                            SQL += " '" + _custinfo.trycnt + "', '0', '0', '1', '" + _custinfo.ment + "',";
                             SQL += " '0', '" + fData + "', '" + MOD_Define.gs_GroupLoginCD2 + "') ";
                         }
 

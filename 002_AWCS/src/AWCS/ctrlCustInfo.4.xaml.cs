@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 namespace AWCS {
-    public partial class ctrlCustInfo : UserControl, IComponentConnector, IStyleConnector {
+    public partial class ctrlCustInfo : UserControl {
         /// <summary>
         /// Checks whether the typed number is already a call target in the login group.
         /// flagoverlapping stays true unless the user cancels loading an existing record.
@@ -61,7 +61,7 @@ namespace AWCS {
                     // An empty value is left as is, because Substring would throw on it.
                     if(updateDate1 == "") { updateDate1 = ""; } else { updateDate1 = updateDate1.Substring(2, 6).Insert(4, "/").Insert(2, "/"); }
                     if(tryCnt1 == "0") { tryCnt1 = "무제한"; } else { tryCnt1 += "회"; }
-                    if(stopDate1 == "") { stopDate1 = ""; } else { stopDate1 = stopDate1.Substring(0, 6).Insert(4, "/").Insert(2, "/"); }
+                    if(stopDate1 == "") { stopDate1 = ""; } else { stopDate1 = stopDate1.Substring(2, 6).Insert(4, "/").Insert(2, "/"); }
 
                     ci.campcd = "all";
                     ci.concnt = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CONCNT"].Value);
@@ -69,17 +69,17 @@ namespace AWCS {
                     ci.deptcd = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["DEPT_GID"].Value);
                     ci.edate = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["ENDDATE"].Value);
                     ci.etc = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CUST_ETC"].Value);
-                    // "HHmm…" becomes "HH:mm". This needs at least 4 characters.
+                    // "HHmm…" becomes "HH:mm"; the R form keeps "HH:mm:ss" as ctrlCust.Query does.
                     ci.etime = etime.Substring(0, 4).Insert(2, ":");
-                    ci.etimeR = etime.Substring(0, 4).Insert(2, ":");
+                    ci.etimeR = etime.Substring(0, 6).Insert(4, ":").Insert(2, ":");
                     ci.memo = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["MEMO"].Value);
-                    // Quotes are doubled and backslashes become slashes in the memo kept on ci.
-                    ci.memo = ci.memo.Replace("'", "''").Replace(@"\", "/");
+                    // Backslashes become slashes in the memo kept on ci; quotes are escaped on save.
+                    ci.memo = ci.memo.Replace(@"\", "/");
                     ci.ment = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["MENT_NO"].Value);
                     ci.obdays = obdays1;
                     ci.sdate = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["STARTDATE"].Value);
                     ci.stime = stime.Substring(0, 4).Insert(2, ":");
-                    ci.stimeR = stime.Substring(0, 4).Insert(2, ":");
+                    ci.stimeR = stime.Substring(0, 6).Insert(4, ":").Insert(2, ":");
                     ci.telno = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TELNO"].Value);
                     ci.timegap = timeCnt1;
                     ci.trycnt = tryCnt1;

@@ -50,6 +50,7 @@ namespace AWCS
                     else
                     {
                         this.cboDeptKind.SelectedIndex = 0;         // 담당부서명
+                        index = 0;                                  // 유형이 없으면 "전체" 항목과 비교 (기본값 없음)
                     }
 
                     this.txtCustNM.Text = cInfo.custnm; // 업체명
@@ -195,19 +196,6 @@ namespace AWCS
                 Mod_etc.SQL_log("ctrlCustInfo selectCustInfo Exception :" + e.Message);
 
             }           
-        }
-
-        // SQL 문자열 값 이스케이프
-        private static string EscapeSql(string value)
-        {
-            if (value == null)
-            {
-                return null;
-            }
-
-            // Backslashes are doubled before quotes are doubled. A null value goes into the
-            // concatenation as an empty string, so the condition becomes ''.
-            return value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
         private void selectIMGData(string custkey)

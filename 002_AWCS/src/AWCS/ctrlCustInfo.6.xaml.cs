@@ -75,7 +75,7 @@ namespace AWCS
                     MessageBox.Show("등록된 부서의 대상자가 아니어서 수정을 하지 못합니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     return;
                 }
-                tmpCust.DeepCopy();
+                tmpCust = tmpCust.DeepCopy();
                 sCustKey = _ctrlCust.SelectCusyKey;
                 dtOut = DateTime.Now;
                 sDatetime = dtOut.ToString("yyyyMMddHHmmss");
@@ -282,6 +282,7 @@ namespace AWCS
                     // The queue is looked up by the key selected in the list, not by the key read
                     // from TB_CUST_INFO.
                     sSql = "SELECT * FROM TB_OB_QUEUE WHERE CUST_KEY = '" + EscapeSql(sCustKey) + "'";
+                    object[] sArgs = new object[0];
 
                     if (Mod_dbmySQL.myRs_Open(0, sSql) == 1)
                     {
@@ -295,7 +296,14 @@ namespace AWCS
                         sSql = sSql + " CAMP_KIND = '" + sNewkindcd + "'";
                         sSql = sSql + " WHERE CUST_KEY = '" + EscapeSql(sCustKey) + "' AND SECOND_GID = '" + EscapeSql(MOD_Define.gs_GroupLoginCD2) + "' ";
                     }
-                    if (Mod_dbmySQL.myRs_Execute(sSql) == 1)
+                    else
+                    {
+                        // 대기열에 없으면 새로 넣는다.
+                        sSql = " INSERT INTO TB_OB_QUEUE (CAMPAIGN_CODE, PRIMARY_GID, CUST_KEY, TELNO, TIME_CNT, TRY_CNT, MAKE_CNT, QTIME, RESULT, MENT_NO, INSERTDATE, CAMP_KIND, SECOND_GID ) ";
+                        sSql = sSql + " VALUES ( ?, ?, ?, ?, ?, ?, '0', '0', '1', ?, '0', ?, ? ) ";
+                        sArgs = new object[] { tmpCust.campcd, MOD_Define.gs_GroupLoginCD, tmpCust.custkey, tmpCust.telno, tmpCust.timegap, tmpCust.trycnt, tmpCust.ment, sNewkindcd, MOD_Define.gs_GroupLoginCD2 };
+                    }
+                    if (Mod_dbmySQL.myRs_Execute(sSql, sArgs) == 1)
                     {
                         // RESULT is set to 1 on the target as well, matching the reset queue
                         // entry.

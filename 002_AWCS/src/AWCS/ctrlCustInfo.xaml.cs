@@ -19,7 +19,7 @@ namespace AWCS
         private List<MOD_Define.arrImageList> _arrImageList { get; set; }
         private windowImagePopup _windowImagePopup;
 
-        private MOD_Define.CustInfo CheckcustInfo = new MOD_Define.CustInfo();
+        private MOD_Define.CustInfo CheckcustInfo = null;
         private String newImagePath = "/AWCS;component/Resources/pic.png";
         MOD_Define.CustInfo _Selectcustinfo = new MOD_Define.CustInfo();
 

@@ -339,7 +339,8 @@ namespace AWCS
         {
             try
             {
-                System.Diagnostics.Process.Start("http://203.0.113.10:50908/upload/example/upload/AWCS SAMPLE.xlsx");
+                // 양식 파일은 이미지 서버의 FORM 폴더에서 받는다 (config.ini [URL] IMGDOWN_URL).
+                System.Diagnostics.Process.Start(MOD_Define.gs_IMGDownURL + "/FORM/CUST_UPLOAD_SAMPLE.xlsx");
             }
             catch (Exception ex)
             {
@@ -876,7 +877,7 @@ namespace AWCS
                                 sSQL += " TRY_CNT, MAKE_CNT, QTIME, RESULT, MENT_NO,";
                                 sSQL += " INSERTDATE, CAMP_KIND, SECOND_GID ) VALUES (";
                                 sSQL += " 'all', '" + SqlStr(MOD_Define.gs_GroupLoginCD) + "', '" + SqlStr(sCustKey) + "', '" + SqlStr(custInfo1.telno) + "', '" + SqlStr(custInfo1.timegap) + "',";
-                                sSQL += " '0', '" + SqlStr(custInfo1.trycnt) + "', '0', '1', '" + SqlStr(custInfo1.ment) + "',";
+                                sSQL += " '" + SqlStr(custInfo1.trycnt) + "', '0', '0', '1', '" + SqlStr(custInfo1.ment) + "',";
                                 sSQL += " '0', '" + campGubun + "', '" + SqlStr(MOD_Define.gs_GroupLoginCD2) + "') ";
                             }
 

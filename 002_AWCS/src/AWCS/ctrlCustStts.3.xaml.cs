@@ -1,4 +1,3 @@
-using AWCS.MOD_General;
 using static AWCS.MOD_Define;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -125,6 +127,92 @@ namespace AWCS
             catch (Exception ex)
             {
                 Mod_etc.SQL_log("ctrlCustStts SelectMonthCustInsert Exception :" + ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Fills DataGrid3 with 13 rows, 합계 and 01월..12월, counting the registrations of the date
+        /// range per group into the column named G plus the group code. SID is 'all' (quotes
+        /// included) or the quoted codes of the checked groups.
+        /// </summary>
+        private void SelectMonthAreaCustInsert(string SID)
+        {
+            try
+            {
+                string strSQL;
+                List<object> args = new List<object>();
+
+                //일자
+                args.Add(_ctrlStts.dpt1_1.SelectedDate.Value.ToString("yyyyMMdd"));
+                args.Add(_ctrlStts.dpt1_2.SelectedDate.Value.ToString("yyyyMMdd"));
+
+                _arrCustMonthGroupInsert = new List<MOD_Define.arrCustMonthGroupInsert>();
+
+                // The new list makes DataGrid3 generate its columns again, so the column count
+                // kept by DataGrid3_AutoGeneratingColumn starts over.
+                columnIndex = 0;
+                for (int i = 0; i <= 12; i++)
+                {
+                    var tmpItem = new MOD_Define.arrCustMonthGroupInsert
+                    {
+                        mon = (i == 0) ? "합계" : i.ToString("D2") + "월", all = "0",
+                        G10000 = "0", G10001 = "0", G10002 = "0", G10003 = "0", G10004 = "0", G10005 = "0", G10006 = "0", G10007 = "0", G10008 = "0", G10009 = "0",
+                        G10010 = "0", G10011 = "0", G10012 = "0", G10013 = "0", G10014 = "0", G10015 = "0", G10016 = "0", G10017 = "0", G10018 = "0", G10019 = "0",
+                        G10020 = "0", G10021 = "0", G10022 = "0", G10023 = "0", G10024 = "0", G10025 = "0", G10026 = "0", G10027 = "0", G10028 = "0", G10029 = "0",
+                        G10030 = "0", G10031 = "0", G10032 = "0", G10033 = "0", G10034 = "0", G10035 = "0", G10036 = "0", G10037 = "0", G10038 = "0", G10039 = "0",
+                        G10040 = "0"
+                    };
+                    _arrCustMonthGroupInsert.Add(tmpItem);
+                }
+
+                strSQL = " SELECT SUBSTRING(A.INSERTDATE,5,2) AS DT, IFNULL(COUNT(*),0) AS CNT, A.SECOND_GID, B.SECOND_NAME ";
+                strSQL += " FROM TB_CUST_INSERT A JOIN TB_CUST_GROUP B ON ( A.SECOND_GID = B.SECOND_GID) ";
+                strSQL += " WHERE SUBSTRING(A.INSERTDATE, 1, 8) BETWEEN ? AND ?";
+                if (SID != "'all'")
+                {
+                    string[] arrSID = SID.Replace("'", "").Split(',');
+                    strSQL += " AND A.SECOND_GID IN (" + string.Join(",", arrSID.Select(x => "?")) + ")";
+                    args.AddRange(arrSID);
+                }
+                strSQL += " GROUP BY SUBSTRING(A.INSERTDATE,5,2), A.SECOND_GID, B.SECOND_NAME ";
+
+                if (Mod_dbmySQL.myRs_Open((int)Mod_dbmySQL.eRs.eRs13, strSQL, args.ToArray()) == 1)
+                {
+                    for (int i = 0; i < Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].RecordCount; ++i)
+                    {
+                        string searchStr = Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["DT"].Value) + "월";
+                        int iIndex = _arrCustMonthGroupInsert.FindIndex(item => item.mon == searchStr);
+                        int iCnt = Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value));
+                        // The group's column, as DataGrid3_AutoGeneratingColumn and ExcelExport name
+                        // it. A code without a G column counts toward all only.
+                        PropertyInfo prop = typeof(MOD_Define.arrCustMonthGroupInsert).GetProperty("G" + Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["SECOND_GID"].Value));
+
+                        // Each count goes into the month row and into the 합계 row.
+                        foreach (MOD_Define.arrCustMonthGroupInsert row in new[] { _arrCustMonthGroupInsert[iIndex], _arrCustMonthGroupInsert[0] })
+                        {
+                            row.all = (Convert.ToInt32(row.all.Replace(",", "")) + iCnt).ToString("N0");
+                            if (prop != null)
+                                prop.SetValue(row, (Convert.ToInt32(Convert.ToString(prop.GetValue(row)).Replace(",", "")) + iCnt).ToString("N0"));
+                        }
+
+                        Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].MoveNext();
+                    }
+                }
+
+                DataGrid3.ItemsSource = _arrCustMonthGroupInsert;
+                DataGrid3.CellStyle = (Style)FindResource("RightAlignedCellStyle");
+                foreach (DataGridColumn col in DataGrid3.Columns)
+                {
+                    col.HeaderStyle = (Style)FindResource("RightAlignedHeaderStyle");
+                }
+                // Column 0 is the month label.
+                DataGrid3.Columns[0].CellStyle = (Style)FindResource("CenterAlignedCellStyle");
+                DataGrid3.Columns[0].HeaderStyle = (Style)FindResource("CenterAlignedHeaderStyle");
+                DataGrid3.Items.Refresh();
+            }
+            catch (Exception ex)
+            {
+                Mod_etc.SQL_log("ctrlCustStts SelectMonthAreaCustInsert Exception :" + ex.Message);
             }
         }
     }

@@ -174,7 +174,7 @@ namespace AWCS
                         st = st + 1;
                     }
 
-                    Excel.Range rs = ws.Range[ws.Cells[6, 13], ws.Cells[listInsert.Count + 5, 14 + addFind]];
+                    Excel.Range rs = ws.Range[ws.Cells[6, 13], ws.Cells[listByStoreOffice.Count + 5, 14 + addFind]];
                     rs.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
                     rs.Borders.Weight = Excel.XlBorderWeight.xlThin;
                     rs.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;

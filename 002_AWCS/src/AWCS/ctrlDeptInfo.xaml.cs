@@ -278,9 +278,8 @@ namespace AWCS
                         {
                             MessageBox.Show("유형이 삭제 되었습니다.\r\n대상자가 있는경우 문제가 생길수도 있습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
 
-                            // Raising Click on the customer screen's search button makes it run
-                            // its own refresh.
-                            _ctrlCust.btnSearch.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                            // 유형 리스트 다시 조회
+                            Query();
                         }
                         else
                         {

@@ -166,7 +166,8 @@ namespace AWCS
 
                 if (DataGrid1.SelectedItem is MOD_Define.arrCustInsert selectedCustInsert)
                 {
-                    SelectMonthCustInsert(selectedCustInsert.secondCD);
+                    // The group code is quoted like the selection lists, so the 합계 row gives 'all'.
+                    SelectMonthCustInsert("'" + selectedCustInsert.secondCD + "'");
                 }
 
             }
@@ -197,6 +198,154 @@ namespace AWCS
                 Mod_etc.SQL_log("ctrlHome DataGrid4_SelectedCellsChanged Exception :" + ex.Message);
             }
         }
+        // 그룹 데이터 가져오기
+        private void SelectGroup()
+        {
+            try
+            {
+                grpGroup.Children.Clear();
+
+                string sql = " SELECT * FROM TB_CUST_GROUP WHERE USE_YN = 'Y'";
+
+                if (Mod_dbmySQL.myRs_Open(1, sql) == 1)
+                {
+                    arraySecondCD = new string[Mod_dbmySQL.myRs[1].RecordCount];
+                    arraySecondNM = new string[Mod_dbmySQL.myRs[1].RecordCount];
+
+                    // 전체 버튼
+                    CreateDynamicToggleButton("전체", "btn_all", 0);
+
+                    for (int i = 0; i < Mod_dbmySQL.myRs[1].RecordCount; i++)
+                    {
+                        arraySecondCD[i] = Convert.ToString(Mod_dbmySQL.myRs[1].Fields["SECOND_GID"].Value);
+                        arraySecondNM[i] = Convert.ToString(Mod_dbmySQL.myRs[1].Fields["SECOND_NAME"].Value);
+
+                        // The group id becomes the button Tag; "all" uses 0.
+                        CreateDynamicToggleButton(arraySecondNM[i], "btn_", int.Parse(arraySecondCD[i]));
+                        Mod_dbmySQL.myRs[1].MoveNext();
+                    }
+                }
+
+                ToggleButton btnall = grpGroup.Children.OfType<ToggleButton>().FirstOrDefault(tb => tb.Name == "btn_all");
+                if (btnall != null)
+                    btnall.IsChecked = true;
+            }
+            catch (Exception ex)
+            {
+                Mod_etc.SQL_log("ctrlHome SelectGroup Exception :" + ex.Message);
+            }
+        }
+
+        // 조회 : 선택된 그룹으로 그룹별, 월별, 유형별 현황을 채운다.
+        private async void btnSearch_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                string selectGroup = "";
+                SelectionSNM = "";
+
+                foreach (var child in GetVisualChildren(grpGroup))
+                {
+                    if (child is ToggleButton toggleButton && toggleButton.Name.StartsWith("btn") && toggleButton.IsChecked == true)
+                    {
+                        // Tags 10000 and 10001 give "'10000','10001',"; the last comma is removed below.
+                        selectGroup = selectGroup + "'" + toggleButton.Tag + "',";
+                        TextBlock textBlock = (toggleButton.Content as StackPanel)?.Children.OfType<TextBlock>().FirstOrDefault();
+                        if (textBlock != null)
+                        {
+                            SelectionSNM = SelectionSNM + "'" + textBlock.Text + "',";
+                        }
+                    }
+                }
+
+                if (selectGroup != "")
+                {
+                    selectGroup = selectGroup.Substring(0, selectGroup.Length - 1);
+                }
+                if (SelectionSNM != "")
+                {
+                    SelectionSNM = SelectionSNM.Substring(0, SelectionSNM.Length - 1);
+                }
+
+                // "전체"만 선택했거나 아무것도 선택하지 않으면 전체 조회
+                if (selectGroup == "'0'" || selectGroup == "")
+                {
+                    selectGroup = "'all'";
+                }
+                SelectionSid = selectGroup;
+
+                // DataGrid3 regenerates its columns, so the header counters start over.
+                Gindex = 0;
+                columnIndex = 0;
+
+                SelectCustInsert(SelectionSid);
+                SelectMonthCustInsert(SelectionSid);
+                SelectMonthAreaCustInsert(SelectionSid);
+                await Query(SelectionSid);
+                await Query1(SelectionSid);
+            }
+            catch (Exception ex)
+            {
+                Mod_etc.SQL_log("ctrlHome btnSearch_Click Exception :" + ex.Message);
+            }
+        }
+
+        // 그룹별 대상자 등록 건수 (DataGrid1), row 0 is the total.
+        private void SelectCustInsert(string SID)
+        {
+            try
+            {
+                string frDate = dpt1_1.SelectedDate.Value.ToString("yyyyMMdd");
+                string toDate = dpt1_2.SelectedDate.Value.ToString("yyyyMMdd");
+                string[] arr2SID = SID.Replace("'", "").Split(',');
+                List<object> args = new List<object> { frDate, toDate };
+
+                string strSQL = " SELECT IFNULL(COUNT(*),0) AS CNT, SECOND_GID FROM TB_CUST_INSERT ";
+                strSQL += " WHERE SUBSTRING(INSERTDATE,1,8) BETWEEN ? AND ? ";
+                if (SID != "'all'")
+                {
+                    strSQL += " AND SECOND_GID IN (" + string.Join(",", arr2SID.Select(x => "?")) + ")";
+                    args.AddRange(arr2SID);
+                }
+                strSQL += " GROUP BY SECOND_GID ";
+
+                _arrCustinsert = new List<MOD_Define.arrCustInsert>();
+                for (int i = 0; i < arraySecondCD.Length; i++)
+                {
+                    if (SID == "'all'" || arr2SID.Contains(arraySecondCD[i]))
+                    {
+                        _arrCustinsert.Add(new MOD_Define.arrCustInsert { secondCD = arraySecondCD[i], mon = arraySecondNM[i], InsertCnt = 0 });
+                    }
+                }
+                //합계 Row 추가
+                _arrCustinsert.Insert(0, new MOD_Define.arrCustInsert { secondCD = "all", mon = "합계", InsertCnt = 0 });
+
+                if (Mod_dbmySQL.myRs_Open(1, strSQL, args.ToArray()) == 1)
+                {
+                    for (int i = 0; i < Mod_dbmySQL.myRs[1].RecordCount; i++)
+                    {
+                        string searchStr = Convert.ToString(Mod_dbmySQL.myRs[1].Fields["SECOND_GID"].Value);
+                        int idx = _arrCustinsert.FindIndex(item => item.secondCD == searchStr);
+
+                        if (idx > 0)
+                        {
+                            int cnt = int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value));
+                            _arrCustinsert[0].InsertCnt += cnt;
+                            _arrCustinsert[idx].InsertCnt += cnt;
+                        }
+                        Mod_dbmySQL.myRs[1].MoveNext();
+                    }
+                }
+
+                DataGrid1.ItemsSource = _arrCustinsert;
+                DataGrid1.Items.Refresh();
+            }
+            catch (Exception ex)
+            {
+                Mod_etc.SQL_log("ctrlHome SelectCustInsert Exception :" + ex.Message);
+            }
+        }
+
         public static IEnumerable<DependencyObject> GetVisualChildren(DependencyObject parent)
         {
             // This walks depth-first and lazily, yielding each child before its descendants.

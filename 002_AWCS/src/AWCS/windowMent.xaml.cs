@@ -25,7 +25,7 @@ namespace AWCS
         string TTSurl;
         string TTSid;
         string TTSkey;
-        string SelectMentNo = null;
+        string SelectMentNo = "";
 
         public windowMent(windowMain windowMain1)
         {
@@ -124,7 +124,7 @@ namespace AWCS
                     }
                 }
 
-                if(gs_GroupLoginCD2 == "3")
+                if(gs_SearchFlag == "3")
                 {
                     cboSecond.IsEnabled = false;
                 }
@@ -287,7 +287,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
-                Mod_etc.SQL_log($"windowMent InitSetting Exception :{ex.Message}");
+                Mod_etc.SQL_log($"windowMent btnPlay_Click Exception :{ex.Message}");
             }
 
         }
@@ -296,7 +296,6 @@ namespace AWCS
         {
             string txtconvert = txt;
             // Rewrites symbols into words or spaces before sending, e.g. "50%" -> "50퍼센트".
-            // Removing % also keeps it from starting a percent-escape in the form-encoded body.
             txtconvert = txtconvert.Replace("%","퍼센트").Replace("-", " ").Replace("*","별");
 
             string gender1 = gender;
@@ -324,7 +323,7 @@ namespace AWCS
                 request.Method = "POST";
                 // format=wav matters because SoundPlayer plays only WAV data. The zero volume,
                 // speed and pitch values are sent as given.
-                byte[] byteDataParams = System.Text.Encoding.UTF8.GetBytes("speaker=" + speaker + "&volume=0&speed=0&pitch=0&format=wav&text=" + txtconvert);
+                byte[] byteDataParams = System.Text.Encoding.UTF8.GetBytes("speaker=" + speaker + "&volume=0&speed=0&pitch=0&format=wav&text=" + Uri.EscapeDataString(txtconvert));
 
                 request.ContentType = "application/x-www-form-urlencoded";
                 request.ContentLength = byteDataParams.Length;
@@ -437,6 +436,13 @@ namespace AWCS
                 txtMentTitle.Text =Ment.mentnm;
                 txtMentTitle.Foreground = Brushes.Black;
 
+                // 멘트의 그룹을 그룹 콤보에 표시 (저장시 사용)
+                int index = _arrGroupList == null ? -1 : _arrGroupList.FindIndex(item => item.secondgid == Ment.secondCD);
+                if (index >= 0)
+                {
+                    cboSecond.SelectedIndex = index;
+                }
+
                 // Any gender other than "여자" shows as male.
                 if(Ment.mentgender == "여자")
                 {
@@ -541,9 +547,8 @@ namespace AWCS
                     Ment.ment =txtMent.Text;
                 }
 
-                // The group code and inserting user come from the logged-in session, not from the
-                // group combo.
-                Ment.secondCD = gs_GroupLoginCD2;
+                // The group code comes from the group combo, the inserting user from the session.
+                Ment.secondCD = cboSecond.SelectedIndex >= 0 ? _arrGroupList[cboSecond.SelectedIndex].secondgid : gs_GroupLoginCD2;
                 Ment.mentinsertID = gs_ID;
                 Ment.mentinsertNm = gs_Name;
 
@@ -553,8 +558,8 @@ namespace AWCS
                     // Both null and "" mean no row is selected, so the save becomes an INSERT.
                     if (String.IsNullOrEmpty(SelectMentNo))
                     {
-                        // PRIMARY_GID comes from gs_GroupLoginCD and SECOND_GID from
-                        // gs_GroupLoginCD2.
+                        // PRIMARY_GID comes from gs_GroupLoginCD and SECOND_GID from the group
+                        // combo.
                         sSql = " INSERT INTO TB_MENTLIST (PRIMARY_GID, SECOND_GID, MENT_NO, MENT_COMMENT, MENT, USE_YN, INSERTID, INSERTNAME, GENDER, BATCHFLAG) VALUES ( ";
                         sSql = sSql + " '"+ SqlText(gs_GroupLoginCD) + "', '" + SqlText(Ment.secondCD) + "', '" + SqlText(Ment.mentcd) + "', '" + SqlText(Ment.mentnm) + "',";
                         sSql = sSql + " '" + SqlText(Ment.ment) + "', '" + SqlText(Ment.useyn) + "', '" + SqlText(Ment.mentinsertID) + "', '" + SqlText(Ment.mentinsertNm) + "', '" + SqlText(Ment.mentgender) + "', 'N') ";
@@ -618,7 +623,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
-                Mod_etc.SQL_log($"windowMent btnStop_Click Exception :{ex.Message}");
+                Mod_etc.SQL_log($"windowMent btnDelete_Click Exception :{ex.Message}");
             }
         }
         private void DataGrid1_SelectedCellsChanged(object sender, SelectedCellsChangedEventArgs e)

@@ -17,7 +17,7 @@ namespace AWCS
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-
+            txtBeforePW.Focus();
         }
        
 

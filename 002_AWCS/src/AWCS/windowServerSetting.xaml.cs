@@ -52,7 +52,7 @@ namespace AWCS
                 MOD_Define.gs_myDBPW = Mod_etc.AES256_De(ini.ReadString("MYSQLDB", "DBPW", ""));
                 MOD_Define.gs_myDBName = Mod_etc.AES256_De(ini.ReadString("MYSQLDB", "DBNM", ""));
                 MOD_Define.gs_myDBIP = Mod_etc.AES256_De(ini.ReadString("MYSQLDB", "DBIP", ""));
-                MOD_Define.gs_myDBPort = Mod_etc.AES256_De(ini.ReadString("MYSQLDB", "DBPORT", "56033"));
+                MOD_Define.gs_myDBPort = Mod_etc.AES256_De(ini.ReadString("MYSQLDB", "DBPORT", Mod_etc.AES256_En("56033")));
 
                 // Every value is encrypted on its own with AES256_En before writing. The port is
                 // written as entered, without checking that it is a number.

@@ -432,10 +432,11 @@ namespace AWCS
                     query += " AND PRIMARYGID = '" + gs_GroupLoginCD + "' AND SECONDGID = '" + gs_GroupLoginCD2 + "' ";
 
                     string _GID;
-                    // The new ID is zero-padded to four digits, so 7 becomes "0007". When the
-                    // query does not return 1, the first ID is "0001".
+                    // The query already adds 1 to the highest ID; it is zero-padded to four digits, so
+                    // 7 becomes "0007". With no type yet (MAX is NULL), or when the query does not
+                    // return 1, the first ID is "0001".
                     if (Mod_dbmySQL.myRs_Open(4, query) == 1)
-                        _GID = (Int32.Parse(Convert.ToString(Mod_dbmySQL.myRs[4].Fields["DEPTGID"].Value)) + 1).ToString("0000"); 
+                        _GID = Int32.Parse(Mod_etc.chk_null(Convert.ToString(Mod_dbmySQL.myRs[4].Fields["DEPTGID"].Value), "1")).ToString("0000"); 
                     else
                         _GID = "0001";
                     query = " INSERT INTO TB_DEPT_INFO (PRIMARYGID, SECONDGID, DEPTGID, DEPTNAME, MENT_NO, TIME_CNT, USE_YN, CAMPKIND, STIME, ETIME, OBDAYS, TRYCNT, CUST_COUNT) VALUES ";

@@ -61,12 +61,12 @@ namespace AWCS
                 strQuery += " A.MENT_NO, A.TRY_CNT, IFNULL(A.MAKE_CNT,0) AS MAKE_CNT, A.INSERTDATE, ";
                 strQuery += " IFNULL(A.CUST_LEVEL,1) AS CUST_LEVEL, A.STOPDATE, A.MAKE_CNT, A.INSERTNAME, A.MEMO, ";
                 strQuery += " A.UPDATEDATE,  A.STOPYN, A.STOPDATE,  F.NAME AS RESULTNM, A.INSERTDATE , ";
-                strQuery += " A.STARTDATE, A.ENDDATE, A.STARTTIME, A.ENDTIME, G.SECOND_GID, G.SECOND_NAME ";
+                strQuery += " A.STARTDATE, A.ENDDATE, A.STARTTIME, A.ENDTIME, G.SECOND_GID, G.SECOND_NAME, D.CAMPKIND AS CAMPKINDCD ";
                 strQuery += " FROM TB_CUST_INFO A LEFT JOIN TB_OB_QUEUE B ON (A.CUST_KEY = B.CUST_KEY) ";
-                strQuery += " JOIN TB_DEPT_INFO D ON (A.DEPT_GID = D.DEPTGID AND B.PRIMARY_GID = D.PRIMARYGID AND B.SECOND_GID = D.SECONDGID) ";
+                strQuery += " JOIN TB_DEPT_INFO D ON (A.DEPT_GID = D.DEPTGID AND A.PRIMARY_GID = D.PRIMARYGID AND A.SECOND_GID = D.SECONDGID) ";
                 strQuery += " JOIN TB_CODEMAST C ON (D.CAMPKIND = C.CODE AND GUBUN = 'CAMPKIND') ";
                 strQuery += " JOIN TB_CODEMAST F ON (A.RESULT = F.CODE AND F.GUBUN = 'STATE') ";
-                strQuery += " JOIN TB_CUST_GROUP G ON (B.PRIMARY_GID = G.PRIMARY_GID AND G.SECOND_GID = B.SECOND_GID)  ";
+                strQuery += " JOIN TB_CUST_GROUP G ON (A.PRIMARY_GID = G.PRIMARY_GID AND G.SECOND_GID = A.SECOND_GID)  ";
 
                 strQuery += " WHERE 1=1";
 
@@ -75,7 +75,7 @@ namespace AWCS
                 // flags show every group.
                 if (MOD_Define.gs_SearchFlag == "3")
                 {
-                    strQuery = strQuery + " AND B.SECOND_GID = '" + SqlText(MOD_Define.gs_GroupLoginCD2) + "'";
+                    strQuery = strQuery + " AND A.SECOND_GID = '" + SqlText(MOD_Define.gs_GroupLoginCD2) + "'";
                 }
 
                 // Rows come back oldest registration first, and the "No" column numbers them 1..n
@@ -124,6 +124,10 @@ namespace AWCS
                             secondcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["SECOND_GID"].Value).ToString(),
 
                             campkindnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKIND"].Value).ToString(),
+                            campkindcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKINDCD"].Value).ToString(),
+                            primarycd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["PRIMARY_GID"].Value).ToString(),
+                            timegap = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TIME_CNT"].Value).ToString(),
+                            ment = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["MENT_NO"].Value).ToString(),
                             custnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_NAME"].Value).ToString(),
                             deptnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["DEPTNAME"].Value).ToString(),
                             deptcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["DEPT_GID"].Value).ToString(),
@@ -156,7 +160,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
-                Mod_etc.SQL_log("ctrlARS Query Exception :" + ex.Message);
+                Mod_etc.SQL_log("ctrlARSTop Query Exception :" + ex.Message);
             }
         }
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -241,7 +245,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
-                Mod_etc.SQL_log("ctrlARS DataGrid1_SelectedCellsChanged Exception :" + ex.Message);
+                Mod_etc.SQL_log("ctrlARSTop DataGrid1_SelectedCellsChanged Exception :" + ex.Message);
             }
         }
 
@@ -485,7 +489,8 @@ namespace AWCS
         }
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-
+            // 화면을 벗어나면 진행 중인 문구 표시를 멈춘다.
+            _cts?.Cancel();
         }
     }
 }

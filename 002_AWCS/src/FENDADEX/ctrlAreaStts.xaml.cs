@@ -21,18 +21,6 @@ namespace AWCS
     /// </summary>
     public partial class ctrlAreaStts : UserControl
     {
-        internal Button StartTyping;
-        internal TextBlock txtEtc1;
-        internal WrapPanel grpGroup;
-        internal DataGrid DataGrid1;
-        internal RadioButton rdoETime1;
-        internal RadioButton rdoETime2;
-        internal RadioButton rdoETime3;
-        internal RadioButton rdoETime4;
-        internal Label lbcnt;
-        internal DataGrid DataGrid2;
-        internal CartesianChart chart;
-
         private windowMain _windowMain;
         private ctrlStts _ctrlStts;
         public List<arrMonthCallstts> _arrMonthCallstts { get; set; }

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
-using Utils;
 
 namespace AWCS
 {
@@ -95,7 +94,7 @@ namespace AWCS
                 {
                     foreach (var item in selectedItems)
                     {
-                        string ORDERBY = item.ORDERBY;
+                        string ORDERBY = item.ORDERBY.ToString();
 
                         string sQuery = " UPDATE TB_CITIZEN_INFO SET ";
                         sQuery += " CITIZEN_KIND = '2', ";
@@ -112,7 +111,7 @@ namespace AWCS
                         Mod_dbmySQL.myRs_Execute(sQuery);
                     }
                     DataGrid1.Items.Refresh();
-                    MessageBox.Show("선택대상자를 삭제 하였습니다..", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                    MessageBox.Show("선택대상자를 승인 하였습니다..", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     // The search handler gets null event args, so it must not read e.
                     btnSearch_Click(this, null);
 
@@ -128,57 +127,7 @@ namespace AWCS
                 Mod_etc.SQL_log("ctrlCitizen.xaml.cs btnAccept_Click Exception :" + ex.Message);
             }
         }
-        private async void MenuItemCustAdd_Click(object sender, RoutedEventArgs e)
-        {
-
-            try
-            {
-                if (MessageBox.Show("선택된 대상자를 배송대상자로 변경하시겠습니까?", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OKCancel) == MessageBoxResult.Cancel)
-                    return;
-
-                var selectedItems = this._arrCitizenList?.Where(item => item.IsSelected).ToList();
-
-                if (selectedItems != null && selectedItems.Any()) // ⬅️ 컬렉션 크기가 0이면 false 반환
-                {
-                    foreach (var item in selectedItems)
-                    {
-                        // If arrDeptKindList is null or has no matching DEPT_GID, DEPT_CD becomes
-                        // empty instead of throwing.
-                        var deptItem = arrDeptKindList?.FirstOrDefault(deptItem => deptItem.deptgid == item.DEPT_GID);
-                        string DEPT_CD = deptItem != null ? deptItem.deptcode : ""; // Check for null to avoid exceptions
-                        string SHOP_NM = item.SHOP_NM;
-                        string CITIZEN_AREA_NM = item.CITIZEN_AREA_NM;
-
-                        // Only entries that already have a customer record are converted. The
-                        // first entry without one shows a message and ends the loop, so earlier
-                        // entries stay converted and later ones are untouched.
-                        if (await DAO_FACTORY.CustService.SelectCustomerCount(MOD_Define.gs_GroupLoginCD2, item.CUST_KEY, item.CITIZEN_KEY) > 0)
-                        {
-                            await DAO_FACTORY.CustService.UpdateCustomerAsDeliveryTarget(MOD_Define.gs_GroupLoginCD2, item.CUST_KEY);
-                            // History is written per entry right after its update, keyed by
-                            // CUST_KEY.
-                            SQLExecuter.ExecuteHistoryByKey("", "", MOD_Define.SubModuleItem.BATCH_CUST_EDIT, item.CUST_KEY, $"C.P.MOD:Citizen->Customer({item.CUST_KEY})", MOD_Define.gs_ID, MOD_Define.gs_Name);
-                            
-                        }
-                        else
-                        {
-                            MessageBox.Show("배송고객DB가 없습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
-                            return; 
-                        }
-
-                    }
-                }
-                else
-                {
-                    MessageBox.Show("선택된 대상자가 없습니다. ", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
-                }
-            }
-            catch (Exception ex)
-            {
-                Mod_etc.SQL_log("ctrlCitizen.xaml.cs btnAccept_Click Exception : " + ex.Message);
-            }
-        }
-        private List<MOD_Define.arrDeptKindList> arrDeptKindList { get; set; }
+        private List<MOD_Define.arrDeptKindList> _arrDeptKindList { get; set; }
         private void chkAll_Checked(object sender, RoutedEventArgs e)
         {
             try

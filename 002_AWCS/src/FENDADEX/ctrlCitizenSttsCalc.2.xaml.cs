@@ -92,7 +92,6 @@ namespace AWCS
 
                 string query = "";
                 DateTime dateTime = DateTime.Now;
-                cDataTable cDt = new cDataTable();
                 // Only the current year, taken from the local clock at call time, is requested.
                 int year = dateTime.Year;
                 // 응답내용

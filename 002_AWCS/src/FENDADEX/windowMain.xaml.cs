@@ -31,6 +31,8 @@ namespace AWCS
         windowMent _windowMent;
         windowManager _windowManager;
         windowAlram _windowAlram;
+        // 종료 확인을 거쳤는지 (Window_Closing)
+        bool _bExit = false;
 
         /// <summary>
         /// Reads the MOD_Define login globals, so this window must be created only after those have
@@ -75,6 +77,7 @@ namespace AWCS
             // Cancel aborts the exit. OK shuts down the whole application, not just this window.
             if (MessageBox.Show("프로그램을 종료 하시겠습니까?", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OKCancel) == MessageBoxResult.Cancel) return;
 
+            _bExit = true;
             Application.Current.Shutdown();
         }
 
@@ -134,6 +137,12 @@ namespace AWCS
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
+            // Alt+F4 등으로 닫을 때도 종료 버튼과 같이 확인 후 종료
+            if (!_bExit)
+            {
+                e.Cancel = true;
+                CloseButton_Click(this, null);
+            }
         }
 
         private void InitSetting()
@@ -239,7 +248,7 @@ namespace AWCS
         // 도움말
         private void btnhelp_Click(object sender, RoutedEventArgs e)
         {
-            string strUrl = "http://manual.example/upload/FENDADEX_MANUAL_Ver2.0.pdf";
+            string strUrl = "http://manual.example/upload/AWCS_MANUAL_Ver2.0.pdf";
 
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = strUrl, UseShellExecute = true });
         }
@@ -444,7 +453,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
-                Mod_etc.SQL_log("windowMain btnAreaStts_Click Exception :" + ex.Message);
+                Mod_etc.SQL_log("windowMain btnDeptStts_Click Exception :" + ex.Message);
             }
         }
         #endregion
@@ -499,7 +508,7 @@ namespace AWCS
                 {
                     // Prints the whole window as it is drawn, including the title and menu bars,
                     // at its on-screen size with no scaling.
-                    pt.PrintVisual(this, "FENDADEX");
+                    pt.PrintVisual(this, "AWCS");
                 }
             }
             catch (Exception ex)

@@ -17,7 +17,7 @@ namespace AWCS
         /// The ID of the grid row last selected, used as the key in update, delete and reset
         /// statements. "" means no row is selected.
         /// </summary>
-        private string SelectManID;
+        private string SelectManID = "";
 
         public windowManager(windowMain windowMain1)
         {
@@ -37,6 +37,16 @@ namespace AWCS
                 return value;
             }
             return value.Replace("\\", "\\\\").Replace("'", "''");
+        }
+
+        // 그룹 조회(rdoAuthor3)일 때 선택된 민원 그룹 코드
+        private string CitizenGid()
+        {
+            if (rdoAuthor3.IsChecked == true && _arrCitizenGroupList != null && cboCitizenGroup.SelectedIndex >= 0)
+            {
+                return _arrCitizenGroupList[cboCitizenGroup.SelectedIndex].citizenGid;
+            }
+            return "";
         }
 
         private void initSetting()
@@ -88,7 +98,7 @@ namespace AWCS
                 // department is shown. With no rows at all, Items[index] throws and the exception
                 // is only logged.
                 cboSecond.Text = (string)cboSecond.Items[index];
-                if (MOD_Define.gs_GroupLoginCD2 == "3")
+                if (MOD_Define.gs_SearchFlag == "3")
                 {
                     cboSecond.IsEnabled = false;
                 }
@@ -111,8 +121,8 @@ namespace AWCS
         /// <summary>
         /// Only with group authority (rdoAuthor3) are citizen groups loaded, matched by the parent
         /// group's name against the selected department name. Otherwise the group box just copies
-        /// the department text. Checking rdoAuthor3 does not reload this list. It is refilled only
-        /// when the department selection changes.
+        /// the department text. The list is refilled when the department selection changes and
+        /// when rdoAuthor3 is checked.
         /// </summary>
         private void cboSecond_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -157,7 +167,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
-                Mod_etc.SQL_log("windowManager initSetting Exception :" + ex.Message);
+                Mod_etc.SQL_log("windowManager cboSecond_SelectionChanged Exception :" + ex.Message);
             }
         }
 
@@ -316,9 +326,9 @@ namespace AWCS
         }
 
         /// <summary>
-        /// Validates the inputs in order and stops at the first missing one. The new account always
-        /// gets the login's own group codes, whatever cboSecond shows, and starts with a failure
-        /// count of 0.
+        /// Validates the inputs in order and stops at the first missing one. The new account gets
+        /// the group codes of the department chosen in cboSecond and starts with a failure count
+        /// of 0.
         /// </summary>
         private void btnManAdd_Click(object sender, RoutedEventArgs e)
         {
@@ -326,7 +336,7 @@ namespace AWCS
             {
                 MOD_Define.arrManagerList m = new MOD_Define.arrManagerList();
 
-                if (txtManID.Text == "")
+                if (txtManID.Text.Replace("내용 입력", "") == "")
                 {
                     MessageBox.Show("사용자 ID를 입력해주세요.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     return;
@@ -336,7 +346,7 @@ namespace AWCS
                     m.manid = txtManID.Text;
                 }
 
-                if (txtManNM.Text == "")
+                if (txtManNM.Text.Replace("내용 입력", "") == "")
                 {
                     MessageBox.Show("사용자 명을 입력해주세요.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     return;
@@ -383,7 +393,7 @@ namespace AWCS
                     m.useyn = "N";
                 }
 
-                string sql = " SELECT * FROM TB_MANAGER_INFO A JOIN TB_CUST_GROUP WHERE MAN_ID = '" + SqlText(txtManID.Text) + "'";
+                string sql = " SELECT * FROM TB_MANAGER_INFO A LEFT JOIN TB_CUST_GROUP B ON ( A.SECONDGID = B.SECOND_GID) WHERE MAN_ID = '" + SqlText(txtManID.Text) + "'";
                 // Any row returned means the ID is already registered, and its department name is
                 // shown.
                 if (Mod_dbmySQL.myRs_Open(6, sql) == 1)
@@ -393,9 +403,10 @@ namespace AWCS
                     return;
                 }
 
-                sql = " INSERT INTO TB_MANAGER_INFO (PRIMARYGID, SECONDGID, MAN_ID, MAN_NAME, MAN_PW, PWD_FAIL_CNT, W_AUTH, USE_YN ) VALUES ( ";
-                sql += " '" + SqlText(MOD_Define.gs_GroupLoginCD) + "', '" + SqlText(MOD_Define.gs_GroupLoginCD2) + "', '" + SqlText(m.manid) + "', '" + SqlText(m.mannm) + "', ";
-                sql += " '" + Mod_etc.SHA256(m.mannm) + "', '0', '" + m.searchLevel + "', '" + m.useyn + "') ";
+                MOD_Define.arrGroupList g = _arrGroupList[cboSecond.SelectedIndex];
+                sql = " INSERT INTO TB_MANAGER_INFO (PRIMARYGID, SECONDGID, MAN_ID, MAN_NAME, MAN_PW, PWD_FAIL_CNT, W_AUTH, USE_YN, CITIZENGID ) VALUES ( ";
+                sql += " '" + SqlText(g.primarygid) + "', '" + SqlText(g.secondgid) + "', '" + SqlText(m.manid) + "', '" + SqlText(m.mannm) + "', ";
+                sql += " '" + Mod_etc.SHA256(m.mannm) + "', '0', '" + m.searchLevel + "', '" + m.useyn + "', '" + SqlText(CitizenGid()) + "') ";
 
                 if (Mod_dbmySQL.myRs_Execute(sql) == 1)
                 {
@@ -433,7 +444,7 @@ namespace AWCS
                     return;
                 }
 
-                if (txtManID.Text == "")
+                if (txtManID.Text.Replace("내용 입력", "") == "")
                 {
                     MessageBox.Show("사용자 ID를 입력해주세요.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     return;
@@ -443,7 +454,7 @@ namespace AWCS
                     m.manid = txtManID.Text;
                 }
 
-                if (txtManNM.Text == "")
+                if (txtManNM.Text.Replace("내용 입력", "") == "")
                 {
                     MessageBox.Show("사용자 명을 입력해주세요.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     return;
@@ -495,7 +506,8 @@ namespace AWCS
                              " SECONDGID = '"+ SqlText(_arrGroupList[cboSecond.SelectedIndex].secondgid) +"', " +
                              " MAN_NAME = '"+ SqlText(m.mannm) +"', " +
                              " W_AUTH = '"+ m.searchLevel +"'," +
-                             " USE_YN  = '"+ m.useyn +"'" +
+                             " USE_YN  = '"+ m.useyn +"'," +
+                             " CITIZENGID = '"+ SqlText(CitizenGid()) +"'" +
                              " WHERE MAN_ID = '"+ SqlText(SelectManID) +"'";
 
                 if (Mod_dbmySQL.myRs_Execute(sql) == 1)
@@ -640,15 +652,6 @@ namespace AWCS
                     cboSecond.Text = (string)cboSecond.Items[index];
                 }
 
-                // _arrCitizenGroupList stays null until a department change under group authority
-                // has loaded it.
-                int indexCit = _arrCitizenGroupList == null ? -1 : _arrCitizenGroupList.FindIndex(item => item.citizenGid == Man.citizengid);
-                if (indexCit >= 0)
-                {
-                    cboCitizenGroup.Text = (string)cboCitizenGroup.Items[indexCit];
-                }
-                
-
                 txtManID.Text = Man.manid;
                 txtManID.Foreground = Brushes.Black;
                 txtManNM.Text = Man.mannm;
@@ -662,6 +665,12 @@ namespace AWCS
                 else
                     rdoAuthor1.IsChecked = true;
 
+                // _arrCitizenGroupList is loaded for the department under group authority.
+                int indexCit = _arrCitizenGroupList == null || Man.searchLevel != "5" ? -1 : _arrCitizenGroupList.FindIndex(item => item.citizenGid == Man.citizengid);
+                if (indexCit >= 0)
+                {
+                    cboCitizenGroup.Text = (string)cboCitizenGroup.Items[indexCit];
+                }
 
                 if (Man.useyn == "Y")
                     rdoUSEY.IsChecked = true;
@@ -715,7 +724,7 @@ namespace AWCS
                     
                     // Clearing PWD_CHG_DATE makes the password change column show blank.
                     string sql = " UPDATE TB_MANAGER_INFO SET " +
-                                 " MAN_PW = '" + Mod_etc.SHA256(txtManID.Text) + "', " +
+                                 " MAN_PW = '" + Mod_etc.SHA256(SelectManID) + "', " +
                                  " PWD_CHG_DATE ='', " +
                                  " LOGIN_DATE = '" + System.DateTime.Today.ToString("yyyyMMdd") + "'" +
                                  " WHERE  MAN_ID = '" + SqlText(SelectManID) + "'";
@@ -723,7 +732,7 @@ namespace AWCS
                     if (Mod_dbmySQL.myRs_Execute(sql) == 1)
                     {
                         DataClear();
-                        MessageBox.Show("로그인 비밀번호 초기화 완료 되었습니다.\r\n비밀번호는 대상자의 아이와 같습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                        MessageBox.Show("로그인 비밀번호 초기화 완료 되었습니다.\r\n비밀번호는 대상자의 아이디와 같습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     }
                     else
                     {
@@ -733,7 +742,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
-                Mod_etc.SQL_log("windowManager DataGrid1_SelectedCellsChanged Exception :" + ex.Message);
+                Mod_etc.SQL_log("windowManager btnManPW_Click Exception :" + ex.Message);
             }
         }
 
@@ -747,6 +756,8 @@ namespace AWCS
             {
                 cboCitizenGroup.Text = "";
                 cboCitizenGroup.IsEnabled = true;
+                // 선택된 부서의 민원 그룹 목록
+                cboSecond_SelectionChanged(cboSecond, null);
             }
             catch (Exception ex)
             {
