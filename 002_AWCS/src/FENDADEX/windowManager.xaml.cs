@@ -406,9 +406,9 @@ namespace AWCS
                 MOD_Define.arrGroupList g = _arrGroupList[cboSecond.SelectedIndex];
                 sql = " INSERT INTO TB_MANAGER_INFO (PRIMARYGID, SECONDGID, MAN_ID, MAN_NAME, MAN_PW, PWD_FAIL_CNT, W_AUTH, USE_YN, CITIZENGID ) VALUES ( ";
                 sql += " '" + SqlText(g.primarygid) + "', '" + SqlText(g.secondgid) + "', '" + SqlText(m.manid) + "', '" + SqlText(m.mannm) + "', ";
-                sql += " '" + Mod_etc.SHA256(m.mannm) + "', '0', '" + m.searchLevel + "', '" + m.useyn + "', '" + SqlText(CitizenGid()) + "') ";
+                sql += " '" + Mod_etc.SHA256(m.mannm) + "', '0', '" + m.searchLevel + "', '" + m.useyn + "', ?) ";
 
-                if (Mod_dbmySQL.myRs_Execute(sql) == 1)
+                if (Mod_dbmySQL.myRs_Execute(sql, CitizenGid()) == 1)
                 {
                     // Reloads before DataClear. DataClear resets SelectManID, so a row has to be
                     // selected again before any further edit.
@@ -507,10 +507,10 @@ namespace AWCS
                              " MAN_NAME = '"+ SqlText(m.mannm) +"', " +
                              " W_AUTH = '"+ m.searchLevel +"'," +
                              " USE_YN  = '"+ m.useyn +"'," +
-                             " CITIZENGID = '"+ SqlText(CitizenGid()) +"'" +
+                             " CITIZENGID = ?" +
                              " WHERE MAN_ID = '"+ SqlText(SelectManID) +"'";
 
-                if (Mod_dbmySQL.myRs_Execute(sql) == 1)
+                if (Mod_dbmySQL.myRs_Execute(sql, CitizenGid()) == 1)
                 {
                     Query();
                     DataClear();
