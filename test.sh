@@ -13,9 +13,10 @@ if ! command -v mariadbd >/dev/null 2>&1; then
 fi
 
 # 2. Start it if it does not answer. Table names are case-insensitive, as on Windows: the given SQL also
-#    writes tb_dept_info, tb_citizen_info, tb_cust_group. A server started otherwise is restarted.
+#    writes tb_dept_info, tb_citizen_info, tb_cust_group. The mode is not strict: the given SQL quotes numbers
+#    and writes '' for an empty one. A server started otherwise is restarted.
 if mariadb-admin -uroot ping >/dev/null 2>&1 \
-   && [ "$(mariadb -uroot -N -e 'SELECT @@lower_case_table_names')" != 1 ]; then
+   && [ "$(mariadb -uroot -N -e 'SELECT @@lower_case_table_names, @@GLOBAL.sql_mode')" != $'1\tNO_ENGINE_SUBSTITUTION' ]; then
     mariadb-admin -uroot shutdown
 fi
 if ! mariadb-admin -uroot ping >/dev/null 2>&1; then
@@ -25,7 +26,8 @@ if ! mariadb-admin -uroot ping >/dev/null 2>&1; then
         mariadb-install-db --user=mysql --datadir="$DATADIR" >/tmp/awcs-mariadb-install.log 2>&1
     fi
     setsid mariadbd --user=mysql --datadir="$DATADIR" --bind-address=127.0.0.1 --port=3306 \
-        --socket=/run/mysqld/mysqld.sock --lower-case-table-names=1 </dev/null >/tmp/awcs-mariadb.log 2>&1 &
+        --socket=/run/mysqld/mysqld.sock --lower-case-table-names=1 \
+        --sql-mode=NO_ENGINE_SUBSTITUTION </dev/null >/tmp/awcs-mariadb.log 2>&1 &
     for _ in $(seq 1 60); do
         mariadb-admin -uroot ping >/dev/null 2>&1 && break
         sleep 1

@@ -66,6 +66,8 @@ namespace AWCS.Tests
             Assert.Equal(1, Mod_dbmySQL.myRs_Execute("INSERT INTO TB_CODEMAST (GUBUN, CODE, NAME, USE_YN, ORDERBY) VALUES ('DBTEST', '1', '벽보 테스트', 'Y', 1)"));
             Assert.Equal(1, Mod_dbmySQL.myRs_Open(0, "SELECT NAME FROM TB_CODEMAST WHERE GUBUN = 'DBTEST' AND NAME LIKE '%테스트%'"));
             Assert.Equal("벽보 테스트", Field(0, "NAME"));
+            // The given SQL quotes numbers and writes '' for an empty one (ctrlCustInfo's 지정 횟수).
+            Assert.Equal(1, Mod_dbmySQL.myRs_Execute("INSERT INTO TB_CODEMAST (GUBUN, CODE, NAME, USE_YN, ORDERBY) VALUES ('DBTEST', '4', '', 'Y', '')"));
             Assert.Equal(-1, Mod_dbmySQL.myRs_Execute("UPDATE TB_NO_SUCH_TABLE SET NAME = ''"));
         }
 

@@ -300,6 +300,7 @@ namespace AWCS
 
                         using (System.Net.WebClient wc = new System.Net.WebClient())
                         {
+                            if (changeIMG111 != "")
                             using (MemoryStream stream = new MemoryStream(wc.DownloadData(imgPathInsertURL)))
                             {
                                 System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage();
@@ -328,6 +329,7 @@ namespace AWCS
                                     Mod_etc.SQL_log("실패2");
                                 }
                             }
+                            if (originIMG222 != "")
                             using (MemoryStream stream = new MemoryStream(wc.DownloadData(imgPathInsertURL2)))
                             {
                                 System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage();

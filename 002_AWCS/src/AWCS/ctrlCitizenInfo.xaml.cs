@@ -24,7 +24,7 @@ namespace AWCS
         private List<MOD_Define.arrImageList> _arrImageList { get; set; }
         private List<MOD_Define.arrCitizenImageList> _arrCitizenImageList { get; set; }
         private List<MOD_Define.arrCitizenCheckList> _arrCitizenCheckList { get; set; }
-        MOD_Define.CitizenInfo CheckcitizenInfo = new MOD_Define.CitizenInfo();
+        MOD_Define.CitizenInfo CheckcitizenInfo = null;
         string newImagePath = "/AWCS;component/Resources/pic.png";
         string newImagePath1 = "/AWCS;component/Resources/PicBefore.png";
         string newImagePath2 = "/AWCS;component/Resources/PicAfter.png";
@@ -780,7 +780,7 @@ namespace AWCS
                 if (beforeInfo == null)
                 {
                     Mod_etc.SQL_log("ctrlCustInfo btnUP_Click 선택된 대상자 [X]--> 중복에서 확인.");
-                    beforeInfo = _Selectcitizeninfo;
+                    beforeInfo = CheckcitizenInfo;
                     if (beforeInfo == null)
                     {
                         Mod_etc.SQL_log("ctrlCustInfo btnUP_Click 선택된 대상자 [X]" + _ctrlCitizen.SelectCitizenKey);
@@ -879,7 +879,7 @@ namespace AWCS
                 if (beforeInfo == null)
                 {
                     Mod_etc.SQL_log("ctrlCitizenInfo btnAccept_Click 선택된 대상자 [X]--> 중복에서 확인.");
-                    beforeInfo = _Selectcitizeninfo;
+                    beforeInfo = CheckcitizenInfo;
                     if (beforeInfo == null)
                     {
                         Mod_etc.SQL_log("ctrlCitizenInfo btnAccept_Click 선택된 대상자 [X]" + _ctrlCitizen.SelectCitizenKey);
@@ -932,7 +932,7 @@ namespace AWCS
                 if (beforeInfo == null)
                 {
                     Mod_etc.SQL_log("ctrlCitizenInfo btnReject_Click 선택된 대상자 [X]--> 중복에서 확인.");
-                    beforeInfo = _Selectcitizeninfo;
+                    beforeInfo = CheckcitizenInfo;
                     if (beforeInfo == null)
                     {
                         Mod_etc.SQL_log("ctrlCitizenInfo btnReject_Click 선택된 대상자 [X]" + _ctrlCitizen.SelectCitizenKey);

@@ -94,6 +94,7 @@ namespace AWCS
                 MOD_Define.CustInfo tmpCust2 = tmpCust;
                 // The key from the stored row is the one the main UPDATE targets.
                 tmpCust2.custkey = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CUST_KEY"].Value);
+                string sTelno = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TELNO"].Value);
 
                 // Index 0 is treated as no category chosen.
                 if (cboCampKind.SelectedIndex == 0)
@@ -301,7 +302,7 @@ namespace AWCS
                         // 대기열에 없으면 새로 넣는다.
                         sSql = " INSERT INTO TB_OB_QUEUE (CAMPAIGN_CODE, PRIMARY_GID, CUST_KEY, TELNO, TIME_CNT, TRY_CNT, MAKE_CNT, QTIME, RESULT, MENT_NO, INSERTDATE, CAMP_KIND, SECOND_GID ) ";
                         sSql = sSql + " VALUES ( ?, ?, ?, ?, ?, ?, '0', '0', '1', ?, '0', ?, ? ) ";
-                        sArgs = new object[] { tmpCust.campcd, MOD_Define.gs_GroupLoginCD, tmpCust.custkey, tmpCust.telno, tmpCust.timegap, tmpCust.trycnt, tmpCust.ment, sNewkindcd, MOD_Define.gs_GroupLoginCD2 };
+                        sArgs = new object[] { tmpCust.campcd, MOD_Define.gs_GroupLoginCD, tmpCust.custkey, sTelno, tmpCust.timegap, tmpCust.trycnt, tmpCust.ment, sNewkindcd, MOD_Define.gs_GroupLoginCD2 };
                     }
                     if (Mod_dbmySQL.myRs_Execute(sSql, sArgs) == 1)
                     {

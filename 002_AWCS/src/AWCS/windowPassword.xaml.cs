@@ -148,7 +148,7 @@ namespace AWCS
                     // gs_Pw is not updated here. The new password applies once it is loaded again
                     // at the next login.
                     MessageBox.Show("비밀번호가 변경되었습니다. 다음 로그인부터 적용이 됩니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
-                    this.Close();
+                    this.DialogResult = true;
                 }
                 else
                 {

@@ -310,7 +310,7 @@ namespace AWCS
                 }
 
                 //유형명
-                if(txtDeptNM.Text == "")
+                if(txtDeptNM.Text.Replace("유형명", "") == "")
                 {
                     _failinfo += ",유형명";
                 }

@@ -243,7 +243,7 @@ namespace AWCS
                     MessageBox.Show("최초 로그인이거나 비밀번호 변경 후 " + MOD_Define.gs_NO_PWD_DAY + "일이 지났습니다.\r\n비밀번호를 변경해주세요.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK, MessageBoxImage.Information);
                     windowPassword password = new windowPassword();
                     password.Owner = this;
-                    password.ShowDialog();
+                    if (password.ShowDialog() != true) return;
                 }
 
                 windowMain main = new windowMain();
