@@ -233,10 +233,6 @@ namespace AWCS
 
                 Mod_dbmySQL.myRs_Execute(" UPDATE TB_MANAGER_INFO SET PWD_FAIL_CNT = '0', LOGIN_DATE = ? WHERE MAN_ID = ? ", DateTime.Today.ToString("yyyyMMdd"), sManID);
 
-                // 로그인 기록 ('0' 로그인, '1' 로그아웃 : windowMain)
-                Mod_dbmySQL.myRs_Execute(" INSERT INTO TB_LOGINOUT_LIST VALUES (?, ?, '0', ?, ?, ?) ",
-                    MOD_Define.gs_GroupLoginCD, DateTime.Now.ToString("yyyyMMddHHmmss"), MOD_Define.gs_ID, MOD_Define.gs_Name, MOD_Define.gs_LoginIP);
-
                 // 최초 로그인(비밀번호 초기화 포함) 또는 비밀번호 변경 기간 경과
                 if (sPwdChgDate == "" || IsOver(sPwdChgDate, ToInt(MOD_Define.gs_NO_PWD_DAY, 90)))
                 {
@@ -245,6 +241,10 @@ namespace AWCS
                     password.Owner = this;
                     if (password.ShowDialog() != true) return;
                 }
+
+                // 로그인 기록 ('0' 로그인, '1' 로그아웃 : windowMain)
+                Mod_dbmySQL.myRs_Execute(" INSERT INTO TB_LOGINOUT_LIST VALUES (?, ?, '0', ?, ?, ?) ",
+                    MOD_Define.gs_GroupLoginCD, DateTime.Now.ToString("yyyyMMddHHmmss"), MOD_Define.gs_ID, MOD_Define.gs_Name, MOD_Define.gs_LoginIP);
 
                 windowMain main = new windowMain();
                 main.Show();
