@@ -23,13 +23,13 @@ namespace ADODB
 
         /// <summary>
         /// Runs CommandText, a statement without rows (rows are read through Recordset.Open), with the
-        /// Parameters collection, or with Parameters given here as an array of values: one for each '?', in order.
+        /// Parameters collection: one value for each '?', in order.
         /// </summary>
         public Recordset Execute(out object RecordsAffected, ref object Parameters, int Options = -1)
         {
             if (ActiveConnection == null || ActiveConnection.Conn == null)
                 throw new System.InvalidOperationException(Connection.InvalidText);
-            RecordsAffected = ActiveConnection.Run(CommandText, Parameters as object[] ?? this.Parameters.Values());
+            RecordsAffected = ActiveConnection.Run(CommandText, this.Parameters.Values());
             return null;
         }
     }

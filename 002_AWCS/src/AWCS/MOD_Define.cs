@@ -181,6 +181,14 @@ namespace AWCS
             public string G10038 { get; set; }
             public string G10039 { get; set; }
             public string G10040 { get; set; }
+
+            // 그룹 코드의 G 열에 건수를 더한다 ("N0" 글자). G 열이 없는 코드는 더하지 않는다.
+            public void AddGroupCnt(string secondGid, int cnt)
+            {
+                System.Reflection.PropertyInfo prop = typeof(arrCustMonthGroupInsert).GetProperty("G" + secondGid);
+                if (prop != null)
+                    prop.SetValue(this, (Convert.ToInt32(Convert.ToString(prop.GetValue(this)).Replace(",", "")) + cnt).ToString("N0"));
+            }
         }
 
         public class arrGroupCallstts

@@ -176,11 +176,9 @@ namespace AWCS
                             default:
                                 {
                                     // Groups from 10007 on go into their own G column the same way.
-                                    System.Reflection.PropertyInfo gProp = typeof(MOD_Define.arrCustMonthGroupInsert).GetProperty("G" + sSecondGID);
                                     int iCnt = Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value));
-                                    if (gProp != null)
-                                        foreach (MOD_Define.arrCustMonthGroupInsert row in new[] { _arrCustMonthGroupInsert[0], _arrCustMonthGroupInsert[iIndex] })
-                                            gProp.SetValue(row, (Convert.ToInt32(Convert.ToString(gProp.GetValue(row)).Replace(",", "")) + iCnt).ToString("N0"));
+                                    _arrCustMonthGroupInsert[0].AddGroupCnt(sSecondGID, iCnt);
+                                    _arrCustMonthGroupInsert[iIndex].AddGroupCnt(sSecondGID, iCnt);
                                     break;
                                 }
                         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
-using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -185,14 +184,13 @@ namespace AWCS
                         int iCnt = Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value));
                         // The group's column, as DataGrid3_AutoGeneratingColumn and ExcelExport name
                         // it. A code without a G column counts toward all only.
-                        PropertyInfo prop = typeof(MOD_Define.arrCustMonthGroupInsert).GetProperty("G" + Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["SECOND_GID"].Value));
+                        string sSecondGID = Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["SECOND_GID"].Value);
 
                         // Each count goes into the month row and into the 합계 row.
                         foreach (MOD_Define.arrCustMonthGroupInsert row in new[] { _arrCustMonthGroupInsert[iIndex], _arrCustMonthGroupInsert[0] })
                         {
                             row.all = (Convert.ToInt32(row.all.Replace(",", "")) + iCnt).ToString("N0");
-                            if (prop != null)
-                                prop.SetValue(row, (Convert.ToInt32(Convert.ToString(prop.GetValue(row)).Replace(",", "")) + iCnt).ToString("N0"));
+                            row.AddGroupCnt(sSecondGID, iCnt);
                         }
 
                         Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].MoveNext();
