@@ -10,7 +10,7 @@ CREATE TABLE TB_MANAGER_INFO (
     SECONDGID    VARCHAR(10) NOT NULL DEFAULT '',
     MAN_ID       VARCHAR(20) NOT NULL,
     MAN_NAME     VARCHAR(50) NOT NULL DEFAULT '',
-    MAN_PW       VARCHAR(64) NOT NULL DEFAULT '',        -- SHA-256, lowercase hex
+    MAN_PW       VARCHAR(64) NOT NULL DEFAULT '',        -- Mod_etc.PasswordHash, or an older SHA-256 hex
     PWD_FAIL_CNT INT NOT NULL DEFAULT 0,
     W_AUTH       VARCHAR(1) NOT NULL DEFAULT '3',         -- 2 상위, 3 부서, 5 그룹
     USE_YN       CHAR(1) NOT NULL DEFAULT 'Y',

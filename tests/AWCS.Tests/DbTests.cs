@@ -83,6 +83,28 @@ namespace AWCS.Tests
         }
 
         [Fact]
+        public void Password_Hash_Is_Salted_Fits_MAN_PW_And_Old_Sha256_Still_Checks()
+        {
+            string hash = Mod_etc.PasswordHash("Awcs!2345");
+            Assert.NotEqual(hash, Mod_etc.PasswordHash("Awcs!2345"));
+            Assert.DoesNotContain(Mod_etc.SHA256("Awcs!2345"), hash);
+
+            // windowPassword stores it in MAN_PW; the login reads it back and checks it.
+            Mod_dbmySQL.myRs_Execute("DELETE FROM TB_MANAGER_INFO WHERE MAN_ID = 'dbtest'");
+            Assert.Equal(1, Mod_dbmySQL.myRs_Execute("INSERT INTO TB_MANAGER_INFO (MAN_ID, MAN_NAME, MAN_PW) VALUES ('dbtest', '시험', ?)", hash));
+            Assert.Equal(1, Mod_dbmySQL.myRs_Open(0, "SELECT MAN_PW FROM TB_MANAGER_INFO WHERE MAN_ID = 'dbtest'"));
+            string stored = Field(0, "MAN_PW");
+            Mod_dbmySQL.myRs_Execute("DELETE FROM TB_MANAGER_INFO WHERE MAN_ID = 'dbtest'");
+            Assert.True(Mod_etc.PasswordCheck("Awcs!2345", stored));
+            Assert.False(Mod_etc.PasswordCheck("Awcs!2346", stored));
+
+            // data.sql's admin row holds SHA2('admin', 256).
+            Assert.Equal(1, Mod_dbmySQL.myRs_Open(0, "SELECT MAN_PW FROM TB_MANAGER_INFO WHERE MAN_ID = 'admin'"));
+            Assert.True(Mod_etc.PasswordCheck("admin", Field(0, "MAN_PW")));
+            Assert.False(Mod_etc.PasswordCheck("admin1", Field(0, "MAN_PW")));
+        }
+
+        [Fact]
         public void Given_Sql_With_Euckr_Collate_Runs()
         {
             // ctrlCitizenSttsCalc's form: a literal of the connection's character set compared under euckr_korean_ci.

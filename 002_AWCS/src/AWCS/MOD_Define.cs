@@ -69,11 +69,7 @@ namespace AWCS
         [DllImport("User32.dll", EntryPoint = "SetWindowLong")]
         public static extern int SetWindowLong(IntPtr hWnd, int nIndex, int dwNewLong);
         [DllImport("User32.dll", EntryPoint = "GetWindowLong")]
-        public static extern int GetWindowLong(
-          string lpApplicationName,
-          string lpKeyName,
-          int nDefault,
-          string lpFileName);
+        public static extern int GetWindowLong(IntPtr hWnd, int nIndex);
 
         /// <summary>
         /// ReleaseCapture followed by SendMessage with WM_NCLBUTTONDOWN and HTCAPTION makes Windows

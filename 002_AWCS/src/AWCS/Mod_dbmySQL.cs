@@ -114,13 +114,19 @@ namespace AWCS
 
                         myRs[Index] = null;
                         myRs[Index] = new Recordset();
-                        // An exception from this second attempt is not caught here and reaches the
-                        // caller.
-                        myRs[Index].Open(mySource(str_sql, args), Cur_myConn, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, 1);
-                        Mod_etc.SQL_log("myRs_Open RE : " + str_sql);
+                        // A failed second attempt also returns -99.
+                        try
+                        {
+                            myRs[Index].Open(mySource(str_sql, args), Cur_myConn, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, 1);
+                            Mod_etc.SQL_log("myRs_Open RE : " + str_sql);
 
-                        if (myRs[Index].EOF) return 0;
-                        else return 1;
+                            if (myRs[Index].EOF) return 0;
+                            else return 1;
+                        }
+                        catch (Exception reEx)
+                        {
+                            Mod_etc.SQL_log("myRs_Open RE : " + str_sql + "Exception : " + reEx.Message);
+                        }
                     }
                 }
 
@@ -164,9 +170,16 @@ namespace AWCS
                     myDB_Close();
                     if (myDB_Connect() == true)
                     {
-                        myExecute(str, args);
-                        Mod_etc.SQL_log("myRs_Execute RE : " + str);
-                        return 1;
+                        try
+                        {
+                            myExecute(str, args);
+                            Mod_etc.SQL_log("myRs_Execute RE : " + str);
+                            return 1;
+                        }
+                        catch (Exception reEx)
+                        {
+                            Mod_etc.SQL_log("myRs_Execute RE : " + str + "--" + reEx.Message);
+                        }
                     }
                 }
 

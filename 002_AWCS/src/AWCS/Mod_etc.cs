@@ -7,7 +7,7 @@ using System.Text;
 namespace AWCS
 {
     /// <summary>
-    /// Shared helpers: the log, the ini/DB value encryption, the password hash, and the time and
+    /// Shared helpers: the log, the ini/DB value encryption, the password hashes, and the time and
     /// phone number formats the screens show. The WPF helpers are in Mod_etc.Wpf.cs.
     /// </summary>
     public static partial class Mod_etc
@@ -62,7 +62,7 @@ namespace AWCS
             }
         }
 
-        // 비밀번호 해시 (TB_MANAGER_INFO.MAN_PW, MySQL SHA2(x,256)과 같은 소문자 hex)
+        // SHA-256 소문자 hex (MySQL SHA2(x,256)과 같음, 이전에 저장된 MAN_PW 값)
         public static string SHA256(string text)
         {
             using (var sha = System.Security.Cryptography.SHA256.Create())
@@ -72,6 +72,27 @@ namespace AWCS
                 foreach (byte b in hash) sb.Append(b.ToString("x2"));
                 return sb.ToString();
             }
+        }
+
+        // 비밀번호 저장값 (TB_MANAGER_INFO.MAN_PW) : 임의 salt 의 PBKDF2-SHA256, "salt:hash" (Base64)
+        public static string PasswordHash(string password)
+        {
+            byte[] salt = new byte[12];
+            using (RandomNumberGenerator rng = RandomNumberGenerator.Create()) rng.GetBytes(salt);
+            return Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(Pbkdf2(password, salt));
+        }
+
+        // 저장값과 비밀번호 비교 : PasswordHash 값, 또는 이전에 저장된 SHA256 hex
+        public static bool PasswordCheck(string password, string stored)
+        {
+            string[] parts = (stored ?? "").Split(':');
+            if (parts.Length != 2) return string.Equals(stored, SHA256(password), StringComparison.OrdinalIgnoreCase);
+            return Convert.ToBase64String(Pbkdf2(password, Convert.FromBase64String(parts[0]))) == parts[1];
+        }
+
+        private static byte[] Pbkdf2(string password, byte[] salt)
+        {
+            using (Rfc2898DeriveBytes kdf = new Rfc2898DeriveBytes(password ?? "", salt, 100000, HashAlgorithmName.SHA256)) return kdf.GetBytes(32);
         }
 
         // text 에 chars 중 한 글자라도 있으면 "GOOD"

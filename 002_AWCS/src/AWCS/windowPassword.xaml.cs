@@ -135,9 +135,9 @@ namespace AWCS
                 //DB(원격/내부)에 접근해서 정보 저장 
                 String sManId = (MOD_Define.gs_ID ?? "").Replace("\\", "\\\\").Replace("'", "''");
                 // The id has backslashes and single quotes doubled so it cannot end the quoted SQL
-                // literal early. Only the SHA256 of the new password is stored, and PWD_CHG_DATE
+                // literal early. Only the salted hash of the new password is stored, and PWD_CHG_DATE
                 // gets today's date as yyyyMMdd.
-                String sSql = "  UPDATE TB_MANAGER_INFO SET MAN_PW = '" + Mod_etc.SHA256(txtNewPW1.Password) + "'," +
+                String sSql = "  UPDATE TB_MANAGER_INFO SET MAN_PW = '" + Mod_etc.PasswordHash(txtNewPW1.Password) + "'," +
                               " PWD_CHG_DATE = '" + DateTime.Today.ToString("yyyyMMdd") + "'" +
                               " WHERE MAN_ID = '" + sManId + "' ";
 
@@ -157,7 +157,8 @@ namespace AWCS
             }
             catch (Exception ex)
             {
-                // Exceptions are only logged. The user sees no message and the dialog stays open.
+                // The dialog stays open for another try.
+                MessageBox.Show("비밀번호 변경 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("windowPassword btnUpdate_Click Exception " + ex.Message);
             }
         }

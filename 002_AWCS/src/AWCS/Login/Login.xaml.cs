@@ -204,7 +204,7 @@ namespace AWCS
                 }
 
                 // 비밀번호 오류 : 실패 횟수 증가
-                if (!string.Equals(sManPW, Mod_etc.SHA256(sPW), StringComparison.OrdinalIgnoreCase))
+                if (!Mod_etc.PasswordCheck(sPW, sManPW))
                 {
                     Mod_dbmySQL.myRs_Execute(" UPDATE TB_MANAGER_INFO SET PWD_FAIL_CNT = PWD_FAIL_CNT + 1 WHERE MAN_ID = ? ", sManID);
                     iFailCnt++;
