@@ -129,7 +129,7 @@ namespace AWCS
                             custlevel = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CUST_LEVEL"].Value),
                             trycnt = tr,
                             insertnm = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["INSERTNAME"].Value),
-                            memo = m.Replace("'", "''").Replace("\\", "/"), //"'" -> ''
+                            memo = m,
                             campnm = "all",
                             makecnt = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["MAKE_CNT"].Value),
                             IsSelected = false,

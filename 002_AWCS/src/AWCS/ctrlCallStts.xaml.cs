@@ -14,8 +14,8 @@ namespace AWCS
         {
             try
             {
-                // SelectedDate.Value throws if no date is picked; the outer catch only logs that,
-                // and the user sees no message.
+                // SelectedDate.Value throws if no date is picked; the outer catch shows and logs
+                // that.
                 string startDate = _ctrlStts.dpt1_1.SelectedDate.Value.ToString("yyyy-MM-dd");
                 string endDate = _ctrlStts.dpt1_2.SelectedDate.Value.ToString("yyyy-MM-dd");
 
@@ -152,9 +152,6 @@ namespace AWCS
                     excelApp.Visible = true;
                     MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message);
                     Mod_etc.SQL_log("ucAgentCallList btnExcel_Click 엑셀 데이터 출력 중 오류가 발생했습니다. Exception : " + ex.Message);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
                 }
                 finally
                 {
@@ -166,6 +163,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
+                MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log($"ctrlCallStts ExcelExport Exception :{ex.Message}");
             }
         }

@@ -34,10 +34,10 @@ namespace AWCS
                 if (SID != "'all'")
                 {
                     // Each code has its quotes stripped and is trimmed, then re-quoted: 'A1', 'B2'
-                    // becomes IN ('A1','B2').
+                    // becomes IN ('A1','B2'). arr2SID keeps the same trimmed codes for the rows below.
                     sSql += " AND SECOND_GID IN (" + string.Join(",", SID.Replace("'", "").Split(',').Select(x => "'" + x.Trim().Replace("\\", "\\\\") + "'")) + ")";
 
-                    arr2SID = SID.Replace("'", "").Split(',');
+                    arr2SID = SID.Replace("'", "").Split(',').Select(x => x.Trim()).ToArray();
                 }
                 else
                 {

@@ -169,7 +169,7 @@ namespace AWCS
                 strSQL += " WHERE SUBSTRING(A.INSERTDATE, 1, 8) BETWEEN ? AND ?";
                 if (SID != "'all'")
                 {
-                    string[] arrSID = SID.Replace("'", "").Split(',');
+                    string[] arrSID = SID.Replace("'", "").Split(',').Select(x => x.Trim()).ToArray();
                     strSQL += " AND A.SECOND_GID IN (" + string.Join(",", arrSID.Select(x => "?")) + ")";
                     args.AddRange(arrSID);
                 }

@@ -16,7 +16,7 @@ namespace AWCS
                 columnIndex++;
                 // Selections are quoted and comma separated, so "'A1','B2'" becomes A1 and B2.
                 // sdid and sdNM are paired by position.
-                string[] sdid = (SelectionSid).Replace("'", "").Split(',');
+                string[] sdid = Array.ConvertAll((SelectionSid).Replace("'", "").Split(','), x => x.Trim());
                 string[] sdNM = (SelectionSNM).Replace("'", "").Split(',');
                 if (sdid[0] == "all")
                 {

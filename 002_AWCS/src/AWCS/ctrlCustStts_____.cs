@@ -19,7 +19,7 @@ namespace AWCS
             try
             {
                 // Both date pickers must hold a date. Otherwise Value throws, and the outer
-                // handler only logs the error without a message.
+                // handler shows and logs the error.
                 string start = _ctrlStts.dpt1_1.SelectedDate.Value.ToString("yyyy-MM-dd");
                 string end = _ctrlStts.dpt1_2.SelectedDate.Value.ToString("yyyy-MM-dd");
                 // Rows are read as dynamic, so members such as mon, InsertCnt and kind0 are
@@ -126,7 +126,7 @@ namespace AWCS
 
                     //월별에 따른 st별
                     string[] arraySecond = SelectionSNM.Replace("'", "").Split(',');
-                    string[] arraySecondFore = SelectionSid.Replace("'", "").Split(',');
+                    string[] arraySecondFore = SelectionSid.Replace("'", "").Split(',').Select(x => x.Trim()).ToArray();
 
                     // "all" replaces both lists with copies of the full name and code arrays,
                     // which must have the same length and order.
@@ -188,9 +188,6 @@ namespace AWCS
                     xlApp.Visible = true;
                     System.Windows.MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message);
                     Mod_etc.SQL_log("ucAgentCallList btnExcel_Click 엑셀 데이터 출력 중 오류가 발생했습니다. Exception : " + ex.Message);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(wb);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(xlApp);
                 }
                 finally
                 {
@@ -204,6 +201,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
+                System.Windows.MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, System.Windows.MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCustStts ExcelExport Exception :" + ex.Message);
             }
         }

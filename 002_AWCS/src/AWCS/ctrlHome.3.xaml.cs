@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -18,11 +19,15 @@ namespace AWCS
     /// </summary>
     public partial class ctrlHome : System.Windows.Controls.UserControl
     {
+        // Query1 runs one call at a time: a second call waits here until the first is done, so two
+        // calls never share _arrMonthCallstts or recordset slot 11.
+        private readonly SemaphoreSlim _query1Gate = new SemaphoreSlim(1, 1);
 
         private async Task Query1(string secondgid)
         {
             string rSql;
 
+            await _query1Gate.WaitAsync();
             try
             {
                 string bSql;
@@ -158,6 +163,10 @@ namespace AWCS
             catch (Exception ex)
             {
                 Mod_etc.SQL_log("ctrlHome Query1 Exception :" + ex.Message);
+            }
+            finally
+            {
+                _query1Gate.Release();
             }
         }
     }

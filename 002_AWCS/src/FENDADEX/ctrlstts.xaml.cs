@@ -467,8 +467,7 @@ namespace AWCS
 
         /// <summary>
         /// Shared handler for the twelve month toggles. Checking one clears every other shortcut
-        /// except btnall and sets that month's range. Unchecking clears them all and leaves the
-        /// dates unchanged.
+        /// and sets that month's range. Unchecking clears them all and leaves the dates unchanged.
         /// </summary>
         private void btn_Click(object sender, RoutedEventArgs e)
         {
@@ -480,7 +479,7 @@ namespace AWCS
                 nyear = DateTime.Today.Year.ToString();
                 if (btn.IsChecked == true)
                 {
-                    ToggleButton[] blist = { btn1, btn2, btn3, btn4, btn5, btn6, btn7, btn8, btn9, btn10, btn11, btn12, btnbefore, btnafter, btnquarter1, btnquarter2, btnquarter3, btnquarter4, btntoday };
+                    ToggleButton[] blist = { btn1, btn2, btn3, btn4, btn5, btn6, btn7, btn8, btn9, btn10, btn11, btn12, btnbefore, btnafter, btnall, btnquarter1, btnquarter2, btnquarter3, btnquarter4, btntoday };
                   
                     foreach (ToggleButton ChildBtn1 in blist)
                     {
@@ -514,7 +513,7 @@ namespace AWCS
                 }
                 else
                 {
-                    ToggleButton[] blist1 = { btn1, btn2, btn3, btn4, btn5, btn6, btn7, btn8, btn9, btn10, btn11, btn12, btnbefore, btnafter, btnquarter1, btnquarter2, btnquarter3, btnquarter4 ,btntoday};
+                    ToggleButton[] blist1 = { btn1, btn2, btn3, btn4, btn5, btn6, btn7, btn8, btn9, btn10, btn11, btn12, btnbefore, btnafter, btnall, btnquarter1, btnquarter2, btnquarter3, btnquarter4 ,btntoday};
                     foreach (ToggleButton ChildBtn1 in blist1)
                     {
                         ChildBtn1.IsChecked = false;
