@@ -46,7 +46,7 @@ namespace AWCS
         /// <summary>
         /// This relies on the view for the current tab having been created by
         /// TabMain_SelectionChanged. Any exception, including one thrown by the awaited Query, is
-        /// only written to the SQL log and is not shown to the user.
+        /// shown to the user and written to the SQL log.
         /// </summary>
         private async void btnSearch_Click(object sender, RoutedEventArgs e)
         {
@@ -76,6 +76,7 @@ namespace AWCS
             catch (Exception ex)
             {
 
+                MessageBox.Show("조회 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlStts btnSearch_Click Exception :" + ex.Message);
             }
         }

@@ -26,7 +26,7 @@ namespace AWCS
             try
             {
                 // SelectedDate.Value throws when a picker has no date. That exception reaches the
-                // outer catch, which only logs it, so the user sees no message.
+                // outer catch, which shows and logs it.
                 var date1 = _ctrlCitizenStts.dpt1_1.SelectedDate.Value.ToString("yyyy-MM-dd");
                 var date2 = _ctrlCitizenStts.dpt1_2.SelectedDate.Value.ToString("yyyy-MM-dd");
 
@@ -187,8 +187,9 @@ namespace AWCS
             }
             catch (Exception exception)
             {
-                // Failures before Excel is created, such as an empty date picker, are only logged
-                // here.
+                // Failures before Excel is created, such as an empty date picker, are shown and
+                // logged here.
+                MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + exception.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCallStts ExcelExport Exception :" + exception.Message);
             }
         }

@@ -23,12 +23,12 @@ namespace AWCS
         {
             try
             {
-                // SelectedDate.Value throws when no date is picked, so the outer catch only logs
-                // it and no workbook is created.
+                // SelectedDate.Value throws when no date is picked, so the outer catch reports it
+                // and no workbook is created.
                 System.String sDate1 = _ctrlCitizenStts.dpt1_1.SelectedDate.Value.ToString("yyyy-MM-dd");
                 System.String sDate2 = _ctrlCitizenStts.dpt1_2.SelectedDate.Value.ToString("yyyy-MM-dd");
                 // A null ItemsSource makes Cast throw before Excel is started, and the outer catch
-                // only logs it.
+                // reports it.
                 List<object> dataSource = DataGrid1.ItemsSource.Cast<object>().ToList();
                 List<object> dataSource2 = DataGrid2.ItemsSource.Cast<object>().ToList();
 
@@ -46,8 +46,6 @@ namespace AWCS
                 // workbook.
                 Microsoft.Office.Interop.Excel.Worksheet worksheet = (Microsoft.Office.Interop.Excel.Worksheet)workbook.Worksheets[1];
 
-                // Failures from here on are reported to the user with a message box, while
-                // failures before this point are only logged.
                 try
                 {
                     // Excel 객체를 화면에 보이지 않도록 설정
@@ -177,15 +175,6 @@ namespace AWCS
                     excelApp.Visible = true;
                     MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message);
                     Mod_etc.SQL_log("ucAgentCallList btnExcel_Click 엑셀 데이터 출력 중 오류가 발생했습니다. Exception : " + ex.Message);
-
-                    // 1. 시트 해제
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
-
-                    // 2. 워크북 해제
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
-
-                    // 3. Excel 앱 해제
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
                 }
                 finally
                 {
@@ -201,7 +190,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
-                // Errors here are only logged, with no message to the user.
+                MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCallStts ExcelExport Exception :" + ex.Message);
             }
         }

@@ -190,7 +190,10 @@ namespace AWCS {
 
                     if (await Task.Run(() =>
                     {
-                        if (Mod_dbmySQL.myRs_Open(7, rSql) == 1)
+                        // A negative return is a failed query: the grid is left as it is and the
+                        // user is told below.
+                        int nRs7 = Mod_dbmySQL.myRs_Open(7, rSql);
+                        if (nRs7 == 1)
                         {
                             string searchStr = "";
                             int pos = -1;
@@ -241,7 +244,8 @@ namespace AWCS {
                             }
                         }
 
-                        if (Mod_dbmySQL.myRs_Open(8, rSql1) == 1)
+                        int nRs8 = Mod_dbmySQL.myRs_Open(8, rSql1);
+                        if (nRs8 == 1)
                         {
                             for (int i = 0; i < Mod_dbmySQL.myRs[8].RecordCount; i++)
                             {
@@ -274,7 +278,7 @@ namespace AWCS {
                                 Mod_dbmySQL.myRs[8].MoveNext();
                             }
                         }
-                        return true;
+                        return nRs7 >= 0 && nRs8 >= 0;
                     }))
                     {
                         DataGrid1.ItemsSource = _arrMonthSttsPerf;
@@ -291,6 +295,10 @@ namespace AWCS {
                         DataGrid1.Columns[0].HeaderStyle = (Style)FindResource("CenterAlignedHeaderStyle");
                         DataGrid1.Items.Refresh();
                     }
+                    else
+                    {
+                        MessageBox.Show("조회 중 오류가 발생했습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                    }
 
                    
                     
@@ -300,6 +308,7 @@ namespace AWCS {
             catch (Exception ex)
             {
                 _isQueryRunning = false;
+                MessageBox.Show("조회 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCallStts Query Exception :" + ex.Message);
             }
         }

@@ -108,7 +108,8 @@ namespace AWCS
             catch (Exception ex)
             {
                 // On failure the assignment to ItemsSource is skipped, so the grid keeps whatever
-                // it showed before.
+                // it showed before, and the user is told.
+                MessageBox.Show("조회 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("Query : " + ex.Message);
             }
         }
