@@ -20,7 +20,7 @@ namespace AWCS
             try
             {
                 // SelectedDate.Value throws when no date is picked; that exception reaches the
-                // outer handler, which only logs it and shows the user nothing.
+                // outer handler, which shows and logs it.
                 string _SDT = _ctrlStts.dpt1_1.SelectedDate.Value.ToString("yyyy-MM-dd");
                 string _EDT = _ctrlStts.dpt1_2.SelectedDate.Value.ToString("yyyy-MM-dd");
 
@@ -156,9 +156,6 @@ namespace AWCS
                     excelApp.Visible = true;
                     MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message);
                     Mod_etc.SQL_log("ucAgentCallList btnExcel_Click 엑셀 데이터 출력 중 오류가 발생했습니다. Exception : " + ex.Message);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
                 }
                 finally
                 {
@@ -172,7 +169,8 @@ namespace AWCS
             catch (Exception ex)
             {
                 // Errors before Excel starts, such as a missing date or grid source, end up here
-                // and are logged without a message to the user.
+                // and are shown to the user and logged.
+                MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlAreaStts ExcelExport Exception :" + ex.Message);
             }
         }

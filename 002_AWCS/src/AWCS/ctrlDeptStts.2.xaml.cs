@@ -20,7 +20,7 @@ namespace AWCS
               try
              {
                 // SelectedDate.Value throws if either date picker has no date. That lands in the
-                // outer catch, which only logs and shows the user nothing.
+                // outer catch, which shows and logs it.
                 string StartDt = _ctrlStts.dpt1_1.SelectedDate.Value.ToString("yyyy-MM-dd");
                 string EndDt = _ctrlStts.dpt1_2.SelectedDate.Value.ToString("yyyy-MM-dd");
 
@@ -160,10 +160,6 @@ namespace AWCS
                     excelApp.Visible = true;
                     MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message);
                     Mod_etc.SQL_log("ucAgentCallList btnExcel_Click 엑셀 데이터 출력 중 오류가 발생했습니다. Exception : " + ex.Message);
-
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
                 }
                 finally
                 {
@@ -177,7 +173,8 @@ namespace AWCS
             catch (Exception ex)
             {
                 // Catches failures outside the Excel block, such as a missing date or a null
-                // ItemsSource. These are logged without any message to the user.
+                // ItemsSource. These are shown to the user and logged.
+                MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlDeptStts ExcelExport Exception :" + ex.Message);
             }
         }
