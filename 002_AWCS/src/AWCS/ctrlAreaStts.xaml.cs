@@ -332,6 +332,7 @@ public partial class ctrlAreaStts : System.Windows.Controls.UserControl, System.
         catch ( System.Exception ex ) {
             // Clears the flag so later queries can run. The grids keep their previous contents.
             _isQueryRunning = false;
+            MessageBox.Show("조회 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
             Mod_etc.SQL_log("ctrlAreaStts Query Exception :" + ex.Message);
         };
     }

@@ -604,6 +604,7 @@ namespace AWCS
             {
                 // Clears the flag so that a failed query does not block later ones.
                 _isQueryRunning = false;
+                MessageBox.Show("조회 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCallStts Query Exception :" + ex.Message);
             }
         }

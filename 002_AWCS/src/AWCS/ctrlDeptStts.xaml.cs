@@ -148,6 +148,7 @@ namespace AWCS
             catch (Exception ex)
             {
                 _isQueryRunning = false;
+                MessageBox.Show("조회 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlDeptStts Query Exception :" + ex.Message);
             }
         }
