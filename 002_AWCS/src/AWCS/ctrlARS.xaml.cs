@@ -177,13 +177,21 @@ namespace AWCS
 		/// <summary> StopPlayback </summary>
 		private static void StopPlayback()
 		{
-			// The player and stream are static, so this stops playback started by any instance.
-			// The player is stopped and disposed before the stream it reads from.
+			// The player, reader and stream are static, so this stops playback started by any
+			// instance. The player is stopped and disposed before the reader and the stream it
+			// reads from. A download still pending is dropped by the new sequence number.
+			playSeq++;
 			if (waveOut != null)
 			{
 				waveOut.Stop();
 				waveOut.Dispose();
 				waveOut = null;
+			}
+
+			if (mp3Reader != null)
+			{
+				mp3Reader.Dispose();
+				mp3Reader = null;
 			}
 
 			if (mp3Stream != null)
@@ -198,9 +206,9 @@ namespace AWCS
 		/// <summary> PlayMp3FromMemory </summary>
 		private static void PlayMp3FromMemory(Stream mp3Stream)
 		{
-			// The reader wraps the caller's stream. That stream is kept in the static field so
-			// StopPlayback can release it.
-			var mp3Reader = new Mp3FileReader(mp3Stream);
+			// The reader wraps the caller's stream. Both are kept in static fields so
+			// StopPlayback can release them.
+			mp3Reader = new Mp3FileReader(mp3Stream);
 			waveOut = new WaveOutEvent();
 			waveOut.Init(mp3Reader);
 			waveOut.Play();
@@ -211,6 +219,8 @@ namespace AWCS
 		/// <summary> btnPlay_Click </summary>
 		private static NAudio.Wave.IWavePlayer waveOut;
 		private static MemoryStream mp3Stream;
+		private static Mp3FileReader mp3Reader;
+		private static int playSeq;
 		private async void btnPlay_Click(object sender, RoutedEventArgs e)
 		{
 			try
@@ -232,11 +242,16 @@ namespace AWCS
 
 					// Earlier playback is stopped before the download, so two clips never overlap.
 					// If the download throws, it is logged, nothing plays and the stream stays
-					// null.
+					// null. If another play, a stop or an unload came while it was pending, the
+					// download is dropped.
 					StopPlayback();
+					int nSeq = playSeq;
 					// The server prefix and the file path are joined with no separator, so one of
 					// them must supply the slash.
-					mp3Stream = new MemoryStream(await DownloadMp3Async(gs_STT_SERVER + selectedmodel.sttPath));
+					byte[] mp3Data = await DownloadMp3Async(gs_STT_SERVER + selectedmodel.sttPath);
+					if (nSeq != playSeq)
+						return;
+					mp3Stream = new MemoryStream(mp3Data);
 					PlayMp3FromMemory(mp3Stream);
 				}
 				else

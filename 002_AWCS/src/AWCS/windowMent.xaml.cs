@@ -26,6 +26,7 @@ namespace AWCS
         string TTSid;
         string TTSkey;
         string SelectMentNo = "";
+        string SelectMentGroup = "";
 
         public windowMent(windowMain windowMain1)
         {
@@ -436,7 +437,7 @@ namespace AWCS
                 txtMentTitle.Text =Ment.mentnm;
                 txtMentTitle.Foreground = Brushes.Black;
 
-                // 멘트의 그룹을 그룹 콤보에 표시 (저장시 사용)
+                // 멘트의 그룹을 그룹 콤보에 표시
                 int index = _arrGroupList == null ? -1 : _arrGroupList.FindIndex(item => item.secondgid == Ment.secondCD);
                 if (index >= 0)
                 {
@@ -547,7 +548,8 @@ namespace AWCS
                     Ment.ment =txtMent.Text;
                 }
 
-                // The group code comes from the group combo, the inserting user from the session.
+                // The group code of a new ment comes from the group combo, the inserting user from
+                // the session.
                 Ment.secondCD = cboSecond.SelectedIndex >= 0 ? _arrGroupList[cboSecond.SelectedIndex].secondgid : gs_GroupLoginCD2;
                 Ment.mentinsertID = gs_ID;
                 Ment.mentinsertNm = gs_Name;
@@ -570,7 +572,8 @@ namespace AWCS
                         sSql = " UPDATE TB_MENTLIST SET  ";
                         sSql = sSql + " MENT_COMMENT = '" + SqlText(Ment.mentnm) + "', MENT = '" + SqlText(Ment.ment) + "', ";
                         sSql = sSql + " USE_YN = '" + SqlText(Ment.useyn) + "',GENDER = '" + SqlText(Ment.mentgender) + "', BATCHFLAG = 'N'";
-                        sSql = sSql + " WHERE MENT_NO = '" + SqlText(SelectMentNo) + "' AND SECOND_GID = '" + SqlText(Ment.secondCD) + "'";
+                        // 선택한 행의 멘트번호와 그룹으로 찾는다.
+                        sSql = sSql + " WHERE MENT_NO = '" + SqlText(SelectMentNo) + "' AND SECOND_GID = '" + SqlText(SelectMentGroup) + "'";
                     }
                     
 
@@ -635,9 +638,10 @@ namespace AWCS
 
                 if (TArry != null)
                 {
-                    // Keeps the selected row's number as the key for a later UPDATE and as the
-                    // cancel state.
+                    // Keeps the selected row's number and group as the key for a later UPDATE,
+                    // and the number as the cancel state.
                     SelectMentNo = TArry.mentcd;
+                    SelectMentGroup = TArry.secondCD;
                     MentDetail(TArry);
                 }
             }

@@ -82,6 +82,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
+                MessageBox.Show("설정 저장 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("windowServerSetting btnUpdate_Click Exception :" + ex.Message);
             }
         }

@@ -479,6 +479,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
+                MessageBox.Show("저장 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("windowDeptDetail btnSave_Click Exception :" + ex.Message);
             }
         }

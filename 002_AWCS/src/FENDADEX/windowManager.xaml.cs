@@ -573,6 +573,12 @@ namespace AWCS
                 MessageBoxResult result = MessageBox.Show("해당 사용자의 로그인 실패 횟수를 초기화 하시겠습니까?", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OKCancel);
                 if (result == MessageBoxResult.OK)
                 {
+                    if (SelectManID == "")
+                    {
+                        MessageBox.Show("대상자가 선택되지 않았습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                        return;
+                    }
+
                     // Resets the failure count and stamps LOGIN_DATE with today's date in the
                     // yyyyMMdd form that Query parses. The grid is not reloaded here, so the old
                     // count stays visible until the next search.
