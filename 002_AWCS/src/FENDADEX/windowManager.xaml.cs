@@ -406,7 +406,7 @@ namespace AWCS
                 MOD_Define.arrGroupList g = _arrGroupList[cboSecond.SelectedIndex];
                 sql = " INSERT INTO TB_MANAGER_INFO (PRIMARYGID, SECONDGID, MAN_ID, MAN_NAME, MAN_PW, PWD_FAIL_CNT, W_AUTH, USE_YN, CITIZENGID ) VALUES ( ";
                 sql += " '" + SqlText(g.primarygid) + "', '" + SqlText(g.secondgid) + "', '" + SqlText(m.manid) + "', '" + SqlText(m.mannm) + "', ";
-                sql += " '" + Mod_etc.SHA256(m.mannm) + "', '0', '" + m.searchLevel + "', '" + m.useyn + "', ?) ";
+                sql += " '" + Mod_etc.PasswordHash(m.mannm) + "', '0', '" + m.searchLevel + "', '" + m.useyn + "', ?) ";
 
                 if (Mod_dbmySQL.myRs_Execute(sql, CitizenGid()) == 1)
                 {
@@ -730,7 +730,7 @@ namespace AWCS
                     
                     // Clearing PWD_CHG_DATE makes the password change column show blank.
                     string sql = " UPDATE TB_MANAGER_INFO SET " +
-                                 " MAN_PW = '" + Mod_etc.SHA256(SelectManID) + "', " +
+                                 " MAN_PW = '" + Mod_etc.PasswordHash(SelectManID) + "', " +
                                  " PWD_CHG_DATE ='', " +
                                  " LOGIN_DATE = '" + System.DateTime.Today.ToString("yyyyMMdd") + "'" +
                                  " WHERE  MAN_ID = '" + SqlText(SelectManID) + "'";
