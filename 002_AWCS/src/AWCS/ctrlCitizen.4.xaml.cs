@@ -23,8 +23,8 @@ namespace AWCS
         {
             try
             {
-                // Both date pickers must have a date. Otherwise Value throws and only the outer
-                // catch handles it.
+                // Both date pickers must have a date. Otherwise Value throws and the outer catch
+                // shows the error.
                 string dt1_1Date = dpt1_1.SelectedDate.Value.ToString("yyyy-MM-dd");
                 string dt1_2Date = dpt1_2.SelectedDate.Value.ToString("yyyy-MM-dd");
 
@@ -168,9 +168,6 @@ namespace AWCS
                     excel.Visible = true;
                     MessageBox.Show($"엑셀 데이터 출력 중 오류가 발생했습니다: {ex.Message}");
                     Mod_etc.SQL_log("ucAgentCallList btnExcel_Click 엑셀 데이터 출력 중 오류가 발생했습니다. Exception : " + ex.Message);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(excel);
                 }
                 finally
                 {
@@ -183,7 +180,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
-                // This catch only logs; no message is shown to the user.
+                MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCust ExcelExport Exception :" + ex.Message);
             }
         }

@@ -64,6 +64,7 @@ namespace AWCS
                     _custInfo.custcount = _arrDeptKindList[index].cust_count;
                     _custInfo.ment = _arrDeptKindList[index].ment;
                     _custInfo.deptcd = _arrDeptKindList[index].deptgid;
+                    _custInfo.campkindcd = _arrDeptKindList[index].campkind;
 
                     if (_custInfo.campkindcd == "5")
                     {
@@ -97,8 +98,7 @@ namespace AWCS
                     if (strCustKey == "" || strCustKey == null)
                     {
                         
-                        var randomTmp = new Random();
-                        strCustKey = _date + "_" + MOD_Define.gs_ID + "_" + randomTmp.Next(1, 100).ToString("000");
+                        strCustKey = _date + "_" + MOD_Define.gs_ID + "_" + (citizenListSelected.IndexOf(item) + 1).ToString("000");
 
                         string changeIMG, originIMG, imgPathInsertURL, imgPathInsertURL2;
                         imgPathInsertURL = "";
@@ -255,6 +255,11 @@ namespace AWCS
                             
 
 
+                        }
+                        else
+                        {
+                            MessageBox.Show("등록이 완료 되지 않았습니다. 다시 한번 확인 부탁드립니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                            break;
                         }
                         
                     }
@@ -422,6 +427,7 @@ namespace AWCS
                         else
                         {
                             MessageBox.Show("등록이 완료 되지 않았습니다. 다시 한번 확인 부탁드립니다..", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                            break;
                         }
                     }
 

@@ -142,7 +142,7 @@ namespace AWCS
                 // Backslashes are doubled before quotes so a trailing backslash in the login code
                 // cannot escape the closing quote of the MySQL literal. A null code is
                 // concatenated as an empty string.
-                strSql += " WHERE PRIMARYGID = '" + gs_GroupLoginCD?.Replace("\\", "\\\\").Replace("'", "''") + "' AND SECONDGID ='" + gs_GroupLoginCD2?.Replace("\\", "\\\\").Replace("'", "''") + "' AND CAMPKIND = '1' AND USE_YN = 'Y'";
+                strSql += " WHERE PRIMARYGID = '" + gs_GroupLoginCD?.Replace("\\", "\\\\").Replace("'", "''") + "' AND SECONDGID ='" + gs_GroupLoginCD2?.Replace("\\", "\\\\").Replace("'", "''") + "' AND USE_YN = 'Y'";
                 if (Mod_dbmySQL.myRs_Open(0, strSql) == 1)
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[0].RecordCount; i++)

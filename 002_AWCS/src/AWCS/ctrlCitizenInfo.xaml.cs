@@ -200,11 +200,12 @@ namespace AWCS
                 object selectValue = TargetKind.SelectedItem;
                 string searchStr = "";
                 int indexs = 0;
+                string targetKind = "";
                 if (selectValue != null && idx > 0)
                 {
                     searchStr = selectValue.ToString();
                     indexs = _arrCampKindList.FindIndex(item => item.kind1nm == searchStr);
-                    string targetKind = _arrCampKindList[indexs].kind1cd;
+                    targetKind = _arrCampKindList[indexs].kind1cd;
                 }
 
                 _arrDeptKindList = new List<MOD_Define.arrDeptKindList>();
@@ -212,11 +213,11 @@ namespace AWCS
                 String sqlstring = " SELECT * FROM TB_DEPT_INFO ";
                 sqlstring = sqlstring + " WHERE PRIMARYGID = " + "'" + MOD_Define.gs_GroupLoginCD + "'"
                                       + " AND SECONDGID =" + "'" + MOD_Define.gs_GroupLoginCD2 + "'"
-                                      + " AND CAMPKIND = '1'"
+                                      + " AND (? = '' OR CAMPKIND = ?)" // 선택이면 전체 유형
                                       + " AND USE_YN = 'Y'";
 
 
-                if (Mod_dbmySQL.myRs_Open(0, sqlstring) == 1)
+                if (Mod_dbmySQL.myRs_Open(0, sqlstring, targetKind, targetKind) == 1)
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[0].RecordCount; i++)
                     {
@@ -414,6 +415,7 @@ namespace AWCS
                 imgBeforePic.Source = new BitmapImage(new Uri(newImagePath1, UriKind.RelativeOrAbsolute));
                 imgAfterPic.Source = new BitmapImage(new Uri(newImagePath2, UriKind.RelativeOrAbsolute));
                 DataGrid1.ItemsSource = null;
+                DataGrid2.ItemsSource = null;
 
                 //이미지 비우기
                 if ((_windowImagePopup == null) || !_windowImagePopup.IsVisible)
@@ -533,7 +535,7 @@ namespace AWCS
         {
             try
             {
-                DataGrid1.ItemsSource = null;
+                DataGrid2.ItemsSource = null;
                 String sqlstring = " SELECT * FROM TB_CITIZEN_INFO"
                                  + " WHERE CUST_KEY = '" + SqlEscape(custkey) + "'"
                                  + " AND CITIZEN_KIND != '1' "
@@ -562,8 +564,8 @@ namespace AWCS
                         Mod_dbmySQL.myRs[0].MoveNext();
                     }
 
-                    DataGrid1.ItemsSource = _arrCitizenCheckList;
-                    DataGrid1.Items.Refresh();
+                    DataGrid2.ItemsSource = _arrCitizenCheckList;
+                    DataGrid2.Items.Refresh();
                 }
 
             }
@@ -803,8 +805,9 @@ namespace AWCS
 
                 string sqlstring = "SELECT * FROM TB_CITIZEN_INFO WHERE TELNO = '" + SqlEscape(tempInfo.TELNO.Replace("-", "")) + "'";
                 sqlstring = sqlstring + " AND PRIMARY_GID = " + "'" + MOD_Define.gs_GroupLoginCD + "' "
-                                      + " AND SECOND_GID = " + "'" + MOD_Define.gs_GroupLoginCD2 + "' ";
-                if (Mod_dbmySQL.myRs_Open(0, sqlstring) == 0)
+                                      + " AND SECOND_GID = " + "'" + MOD_Define.gs_GroupLoginCD2 + "' "
+                                      + " AND CUST_KEY = ? ";
+                if (Mod_dbmySQL.myRs_Open(0, sqlstring, tempInfo.CUST_KEY) == 0)
                 {
                     MessageBox.Show("해당 전화번호의 대상자가 존재 하지 않습니다. 다시 한번 확인 부탁드립니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     return;
@@ -822,13 +825,13 @@ namespace AWCS
 
                 tempInfo.CUST_ETC = txtEtc.Text;
 
-                tempInfo.TELNO = txtTelno.Text.Replace("-", "").Replace("\r\n", "");
-                if (tempInfo.TELNO == "")
+                if (txtTelno.Text.Replace("-", "").Replace("\r\n", "") == "")
                 {
                     MessageBox.Show("전화번호를 입력해주세요.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     return;
 
                 }
+                tempInfo.TELNO = txtTelno.Text.Replace("-", "").Replace("\r\n", "");
 
                 if (Convert.ToString(Mod_dbmySQL.myRs[0].Fields["REJECT_COMMENT"].Value) != tempInfo.REJECT_COMMENT)
                 {

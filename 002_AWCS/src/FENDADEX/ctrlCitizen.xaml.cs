@@ -106,9 +106,13 @@ namespace AWCS
                         // another group is never changed.
                         sQuery += " WHERE CUST_KEY = '" + SqlEscape(item.CUST_KEY) + "' AND SECOND_GID = '" + SqlEscape(MOD_Define.gs_GroupLoginCD2) + "'";
 
-                        // Each entry is its own statement. If one throws, the earlier updates
-                        // stay, the rest are skipped, and the error is only logged.
-                        Mod_dbmySQL.myRs_Execute(sQuery);
+                        // Each entry is its own statement. If one fails, the earlier updates
+                        // stay, the rest are skipped, and a message is shown.
+                        if (Mod_dbmySQL.myRs_Execute(sQuery) != 1)
+                        {
+                            MessageBox.Show("승인이 완료 되지 않았습니다. 다시 한번 확인 부탁드립니다..", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                            return;
+                        }
                     }
                     DataGrid1.Items.Refresh();
                     MessageBox.Show("선택대상자를 승인 하였습니다..", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
