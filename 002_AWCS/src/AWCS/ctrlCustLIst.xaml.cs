@@ -352,7 +352,9 @@ namespace AWCS
         private void btnClear_Click(object sender, RoutedEventArgs e)
         {
             DataGrid1.ItemsSource = null;
-            // Clearing also drops the check result, so the next save needs a new check.
+            // Clearing also drops the uploaded list and the check result, so the next save needs
+            // a new upload and check.
+            updateCustData = new List<MOD_Define.CustInfo>();
             excelFolderPath = "";
             checkFlag = false;
 
@@ -378,6 +380,8 @@ namespace AWCS
                 // The folder is kept so image names in the sheet can be found next to it during
                 // the check and save steps.
                 excelFolderPath = System.IO.Path.GetDirectoryName(filePath);
+                // A new file needs a new check before it can be saved.
+                checkFlag = false;
 
                 // 엑셀업로드 함수 호출
                 excelUpload(filePath);
@@ -436,7 +440,7 @@ namespace AWCS
                 {
                     // Scrolling the row into view forces the cells to be built so the presenter
                     // can be found on the second search.
-                    dataGrid.ScrollIntoView(rowContainer, dataGrid.Columns[columnIndex]);
+                    dataGrid.ScrollIntoView(rowContainer.Item, dataGrid.Columns[columnIndex]);
                     presenter = FindVisualChild<DataGridCellsPresenter>(rowContainer);
                 }
                 if (presenter != null)
@@ -483,9 +487,9 @@ namespace AWCS
                     return flag == "IMG";
                 }
 
-                // "연속" and "무제한" pass for every flag before any format test, including the
-                // campaign and department checks.
-                if (sdata == "연속" || sdata == "무제한")
+                // "연속" passes only the interval check and "무제한" only the number checks, which
+                // are the columns whose save step converts these keywords.
+                if ((sdata == "연속" && flag == "HH") || (sdata == "무제한" && flag == "NUMBER"))
                 {
                     return true;
                 }
@@ -675,9 +679,6 @@ namespace AWCS
                     int retval = 0;
                     int retval2 = 0;
 
-                    // 고객키 생성을 위함
-                    Random rnd = new Random();
-
                     for (int i = 0; i < orgCustInfo.Count; i++)
                     {
                         MOD_Define.CustInfo custInfo1 = new MOD_Define.CustInfo();
@@ -770,11 +771,11 @@ namespace AWCS
 
 
 
-                        // The customer key is the current time to the second, the login id and a
-                        // random number from 001 to 099 (Next's upper bound is exclusive). It is
-                        // used only when no customer with this phone number exists in the same
-                        // group.
-                        string sCustKey = DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + MOD_Define.gs_ID + "_" + rnd.Next(1, 100).ToString("000");
+                        // The customer key is the current time to the second, the login id and the
+                        // row number from 001 up, so rows saved in the same second get different
+                        // keys. It is used only when no customer with this phone number exists in
+                        // the same group.
+                        string sCustKey = DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + MOD_Define.gs_ID + "_" + (i + 1).ToString("000");
 
                         // 이미 있는 대상자인지 체크 함 있으면 UPDATE 없으면 INSERT에서 사용하기 위함
                         // $$ 이미 있는 대상자인 경우 이미지 경로를 가지고 있을 수 있음.
@@ -878,7 +879,7 @@ namespace AWCS
                                 sSQL += " INSERTDATE, CAMP_KIND, SECOND_GID ) VALUES (";
                                 sSQL += " 'all', '" + SqlStr(MOD_Define.gs_GroupLoginCD) + "', '" + SqlStr(sCustKey) + "', '" + SqlStr(custInfo1.telno) + "', '" + SqlStr(custInfo1.timegap) + "',";
                                 sSQL += " '" + SqlStr(custInfo1.trycnt) + "', '0', '0', '1', '" + SqlStr(custInfo1.ment) + "',";
-                                sSQL += " '0', '" + campGubun + "', '" + SqlStr(MOD_Define.gs_GroupLoginCD2) + "') ";
+                                sSQL += " '" + sCurrDate1 + "', '" + campGubun + "', '" + SqlStr(MOD_Define.gs_GroupLoginCD2) + "') ";
                             }
 
                             if (Mod_dbmySQL.myRs_Execute(sSQL) == 1)
@@ -914,6 +915,9 @@ namespace AWCS
             }
             catch (Exception ex)
             {
+                // Rows before the failure may already be saved, so saving again needs a new check.
+                this.checkFlag = false;
+                MessageBox.Show("저장 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCustList btnSave_Click Exception :" + ex.Message);
             }
         }
