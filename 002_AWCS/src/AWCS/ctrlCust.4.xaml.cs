@@ -27,7 +27,7 @@ namespace AWCS
 
 
                 // If a date is not selected, Value throws. A null ItemsSource makes Cast throw.
-                // Both reach the outer catch, which only logs and shows no message.
+                // Both reach the outer catch, which shows the error and logs it.
                 string snd_enddt = dpt1_2.SelectedDate.Value.ToString("yyyy-MM-dd");
 
                 var itemlist = DataGrid1.ItemsSource;
@@ -168,10 +168,6 @@ namespace AWCS
                     excelapp.Visible = true;
                     MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message);
                     Mod_etc.SQL_log("ucAgentCallList btnExcel_Click 엑셀 데이터 출력 중 오류가 발생했습니다. Exception : " + ex.Message);
-                    // Release the Excel objects if applicable
-                    Marshal.ReleaseComObject(dwb);
-                    Marshal.ReleaseComObject(wbok);
-                    Marshal.ReleaseComObject(excelapp);
 
                 }
                 finally
@@ -187,6 +183,7 @@ namespace AWCS
 
             catch (Exception ex)
             {
+                MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCust ExcelExport Exception :" + ex.Message);
             }
         }

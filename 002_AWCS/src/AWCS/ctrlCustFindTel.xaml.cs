@@ -106,13 +106,13 @@ namespace AWCS
 
                 for (int i = 0; i < 60; i++)
                 {
-                    if (i <= 24)
+                    if (i < 24)
                     {
                         cboHH1.Items.Add(i.ToString("D2"));
+                        cboHH2.Items.Add(i.ToString("D2"));
+                        cboHH3.Items.Add(i.ToString("D2"));
+                        cboHH4.Items.Add(i.ToString("D2"));
                     }
-                    cboHH2.Items.Add(i.ToString("D2"));
-                    cboHH3.Items.Add(i.ToString("D2"));
-                    cboHH4.Items.Add(i.ToString("D2"));
                     cboMM1.Items.Add(i.ToString("D2"));
                     cboMM2.Items.Add(i.ToString("D2"));
                     cboMM3.Items.Add(i.ToString("D2"));
@@ -182,10 +182,8 @@ namespace AWCS
         #region QUERY
         private async void btnSearch_Click(object sender, RoutedEventArgs e)
         {
-            Application.Current.Dispatcher.Invoke(new Action(() =>
-            {
-                if (txtTel1.Text == "" && txtTel2.Text == "" && txtTel3.Text == "" && txtTel4.Text == "") { return; }
-            }));
+            string defaultText = "전화번호 입력";
+            if (txtTel1.Text.Replace(defaultText, "") == "" && txtTel2.Text.Replace(defaultText, "") == "" && txtTel3.Text.Replace(defaultText, "") == "" && txtTel4.Text.Replace(defaultText, "") == "") { return; }
 
             await Query();
            
@@ -319,6 +317,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
+                MessageBox.Show("조회 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCustFindTel Query Exception :" + ex.Message);
             }
         }
