@@ -879,7 +879,7 @@ namespace AWCS
                                 sSQL += " INSERTDATE, CAMP_KIND, SECOND_GID ) VALUES (";
                                 sSQL += " 'all', '" + SqlStr(MOD_Define.gs_GroupLoginCD) + "', '" + SqlStr(sCustKey) + "', '" + SqlStr(custInfo1.telno) + "', '" + SqlStr(custInfo1.timegap) + "',";
                                 sSQL += " '" + SqlStr(custInfo1.trycnt) + "', '0', '0', '1', '" + SqlStr(custInfo1.ment) + "',";
-                                sSQL += " '" + sCurrDate1 + "', '" + campGubun + "', '" + SqlStr(MOD_Define.gs_GroupLoginCD2) + "') ";
+                                sSQL += " '0', '" + campGubun + "', '" + SqlStr(MOD_Define.gs_GroupLoginCD2) + "') ";
                             }
 
                             if (Mod_dbmySQL.myRs_Execute(sSQL) == 1)
