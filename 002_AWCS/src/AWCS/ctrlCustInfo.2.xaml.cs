@@ -41,6 +41,7 @@ namespace AWCS
                 object cboget = switchdata.SelectedItem;
                 string searchStr = "";
                 int arrIndex = 0;
+                string kind1cd = "";
 
                 //캠페인코드 검색용 문자열에 cboget 전달
                 if (cboget != null && cboindexnum > 0)
@@ -48,7 +49,7 @@ namespace AWCS
                     searchStr = cboget.ToString();
                     //캠페인코드 검색용 문자열이 _arrCampKindList 에 있으면 arrIndex 에 전달
                     arrIndex = _arrCampKindList.FindIndex(item => item.kind1nm == searchStr);
-                    var kind1cd = _arrCampKindList[arrIndex].kind1cd;
+                    kind1cd = _arrCampKindList[arrIndex].kind1cd;
                 }
 
                 // A new list replaces the old one on every reload, so departments never pile up
@@ -62,8 +63,15 @@ namespace AWCS
 
                 string mysqlStr = " SELECT * FROM TB_DEPT_INFO ";
                 mysqlStr += " WHERE PRIMARYGID = '" + primaryGid + "' AND SECONDGID ='" + secondGid + "' AND USE_YN = 'Y'";
+                // 분류를 선택했으면 해당 분류의 유형만 불러온다. "선택"이면 전체 유형.
+                object[] args = new object[0];
+                if (kind1cd != "")
+                {
+                    mysqlStr += " AND CAMPKIND = ?";
+                    args = new object[] { kind1cd };
+                }
 
-                if (Mod_dbmySQL.myRs_Open(0, mysqlStr) == 1)
+                if (Mod_dbmySQL.myRs_Open(0, mysqlStr, args) == 1)
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[0].RecordCount; i++)
                     {

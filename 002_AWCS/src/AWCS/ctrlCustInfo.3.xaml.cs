@@ -330,7 +330,11 @@ namespace AWCS
 
                 if (MessageBox.Show("대상자를 삭제 하시겠습니까?", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
-                    Mod_dbmySQL.myRs_Execute(" INSERT INTO TB_DELETE_CUST SELECT *, '" + DateTime.Now.ToString("yyyyMMddHHmmss") + "','" + MOD_Define.gs_ID + "','" + MOD_Define.gs_Name + "'  FROM TB_CUST_INFO WHERE CUST_KEY = '" + SelectKEY + "'");
+                    if (Mod_dbmySQL.myRs_Execute(" INSERT INTO TB_DELETE_CUST SELECT *, '" + DateTime.Now.ToString("yyyyMMddHHmmss") + "','" + MOD_Define.gs_ID + "','" + MOD_Define.gs_Name + "'  FROM TB_CUST_INFO WHERE CUST_KEY = '" + SelectKEY + "'") != 1)
+                    {
+                        MessageBox.Show("대상자가 삭제 되지 않았습니다. 다시 한번 확인 부탁드립니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                        return;
+                    }
                     if (Mod_dbmySQL.myRs_Execute("DELETE FROM TB_CUST_INFO WHERE CUST_KEY = '" + SelectKEY + "'") == 1)
                     {
                         Mod_dbmySQL.myRs_Execute("DELETE FROM TB_OB_QUEUE " + " WHERE CUST_KEY = '" + SelectKEY + "'");
@@ -388,15 +392,15 @@ namespace AWCS
                     return;
                 }
                 _custinfo.deptcd = _arrDeptKindList[cboDeptKind.SelectedIndex].deptgid;
-                _custinfo.custnm = txtCustNM.Text.Replace("'", "''");
-                _custinfo.etc = txtEtc.Text.Replace("'", "''");
+                _custinfo.custnm = txtCustNM.Text;
+                _custinfo.etc = txtEtc.Text;
                 if (txtTelno.Text == "")
                 {
                     MessageBox.Show("전화번호를 입력해주세요.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     return;
                 }
-                _custinfo.telno = txtTelno.Text.Replace("-", "").Replace("\r\n", "").Replace("'", "''");
-                _custinfo.memo = txtMemo.Text.Replace("'", "''");
+                _custinfo.telno = txtTelno.Text.Replace("-", "").Replace("\r\n", "");
+                _custinfo.memo = txtMemo.Text;
 
                 if (rdoSTime1.IsChecked == true)  // 대상자 시작시간
                 {
@@ -440,7 +444,7 @@ namespace AWCS
                 }
                 else
                 {
-                    _custinfo.obdays = txtOBdays.Text.Replace("'", "''");
+                    _custinfo.obdays = txtOBdays.Text;
                 }
 
                 if (_custinfo.obdays == "0")
@@ -462,7 +466,7 @@ namespace AWCS
                 }
                 else
                 {
-                    _custinfo.trycnt = txtTrycnts.Text.Replace("'", "''");
+                    _custinfo.trycnt = txtTrycnts.Text;
                 }
 
                 if (rdoConcnt1.IsChecked == true)
@@ -471,7 +475,7 @@ namespace AWCS
                 }
                 else
                 {
-                    _custinfo.custcount = txtConcnts.Text.Replace("'", "''");
+                    _custinfo.custcount = txtConcnts.Text;
                 }
 
                 if (rdoMent1.IsChecked == true)
@@ -496,11 +500,11 @@ namespace AWCS
                 }
 
 
-                chkTel = "SELECT * FROM TB_CUST_INFO WHERE TELNO = '" + _custinfo.telno + "'";
-                chkTel += " AND PRIMARY_GID = '" + MOD_Define.gs_GroupLoginCD + "'  AND SECOND_GID = '" + MOD_Define.gs_GroupLoginCD2 + "' ";
+                chkTel = "SELECT * FROM TB_CUST_INFO WHERE TELNO = ?";
+                chkTel += " AND PRIMARY_GID = ?  AND SECOND_GID = ? ";
 
 
-                if (Mod_dbmySQL.myRs_Open(0, chkTel) == 1)
+                if (Mod_dbmySQL.myRs_Open(0, chkTel, _custinfo.telno, MOD_Define.gs_GroupLoginCD, MOD_Define.gs_GroupLoginCD2) == 1)
                 {
                     MessageBoxResult result = MessageBox.Show("해당 전화번호의 대상자가 존재 합니다.\r\n대상자 정보를 업데이트 하시겠습니까?", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OKCancel);
                     if (result == MessageBoxResult.Cancel)
@@ -511,6 +515,11 @@ namespace AWCS
                     {
                         _selectCustKey = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CUST_KEY"].Value);
                     } 
+                }
+                else
+                {
+                    // 같은 전화번호가 없으면 목록에서 선택한 대상자가 아닌 신규로 등록
+                    _selectCustKey = "";
                 }
 
 
@@ -543,12 +552,12 @@ namespace AWCS
                             string serverPut = _selectCustKey + "_" + MOD_Define.gs_GroupLoginCD2 + "_" + fileNames;
                             returnData = Mod_etc.HttpUploadFile(bitmaps, serverPut, paramName, nvc, "", MOD_Define.gs_GroupLoginCD2);
 
-                            returnData = returnData.Replace(@"\", "/").Replace("'", "''");
+                            returnData = returnData.Replace(@"\", "/");
 
                             if (returnData != "")
                             {
                                 string strSQL = "INSERT INTO TB_IMAGE_TABLE(CUST_KEY, IMG_PATH, INSERTDATE, INSERTID, INSERTNM) VALUES (";
-                                strSQL += " '" + _selectCustKey + "', '" + returnData + "', '" + a0 + "' , '" + MOD_Define.gs_ID + "', '" + MOD_Define.gs_Name + "') ";
+                                strSQL += " '" + _selectCustKey + "', '" + returnData.Replace("'", "''") + "', '" + a0 + "' , '" + MOD_Define.gs_ID + "', '" + MOD_Define.gs_Name + "') ";
 
                                 if (Mod_dbmySQL.myRs_Execute(strSQL) == 1)
                                 {
@@ -574,23 +583,29 @@ namespace AWCS
                     SQL += " MENT_NO, SERVER_CODE, CUST_ETC, MEMO, ";
                     SQL += " UPDATEDATE, CUST_COUNT, OBDAYS, CONCNT, ";
                     SQL += " STARTDATE, ENDDATE, STARTTIME, ENDTIME, CUST_LEVEL ) VALUES ( ";
-                    SQL += " '" + _selectCustKey + "', '" + MOD_Define.gs_GroupLoginCD + "', '" + MOD_Define.gs_GroupLoginCD2 + "', '" + _custinfo.deptcd + "', '" + _custinfo.custnm + "',";
-                    SQL += " '" + _custinfo.telno + "', '" + returnData + "', '" + _custinfo.timegap + "', '" + _custinfo.trycnt + "', '" + MOD_Define.gs_ID + "',";
-                    SQL += " '" + MOD_Define.gs_Name + "', '" + a0 + "', '0', '1', ";
-                    SQL += " '" + _custinfo.ment + "', '0', '" + _custinfo.etc + "', '" + _custinfo.memo + "', ";
-                    SQL += " '" + a0 + "', '" + _custinfo.custcount + "', '" + _custinfo.obdays + "', '0',";
-                    SQL += " '" + _custinfo.sdate + "', '" + _custinfo.edate + "', '" + _custinfo.stime + "', '" + _custinfo.etime + "', '1')";
+                    SQL += " ?, ?, ?, ?, ?,";
+                    SQL += " ?, ?, ?, ?, ?,";
+                    SQL += " ?, ?, '0', '1', ";
+                    SQL += " ?, '0', ?, ?, ";
+                    SQL += " ?, ?, ?, '0',";
+                    SQL += " ?, ?, ?, ?, '1')";
 
-                    if (Mod_dbmySQL.myRs_Execute(SQL) == 1)
+                    if (Mod_dbmySQL.myRs_Execute(SQL, _selectCustKey, MOD_Define.gs_GroupLoginCD, MOD_Define.gs_GroupLoginCD2, _custinfo.deptcd, _custinfo.custnm,
+                                                 _custinfo.telno, returnData, _custinfo.timegap, _custinfo.trycnt, MOD_Define.gs_ID,
+                                                 MOD_Define.gs_Name, a0,
+                                                 _custinfo.ment, _custinfo.etc, _custinfo.memo,
+                                                 a0, _custinfo.custcount, _custinfo.obdays,
+                                                 _custinfo.sdate, _custinfo.edate, _custinfo.stime, _custinfo.etime) == 1)
                     {
                         SQL = " INSERT INTO TB_OB_QUEUE (CAMPAIGN_CODE, PRIMARY_GID, CUST_KEY, TELNO, TIME_CNT, ";
                         SQL += " TRY_CNT, MAKE_CNT, QTIME, RESULT, MENT_NO,";
                         SQL += " INSERTDATE, CAMP_KIND, SECOND_GID ) VALUES (";
-                        SQL += " '" + _custinfo.campcd + "', '" + MOD_Define.gs_GroupLoginCD + "', '" + _selectCustKey + "', '" + _custinfo.telno + "', '" + _custinfo.timegap + "',";
-                        SQL += " '" + _custinfo.trycnt + "', '0', '0', '1', '" + _custinfo.ment + "',";
-                        SQL += " '0', '" + fData + "', '" + MOD_Define.gs_GroupLoginCD2 + "') ";
+                        SQL += " ?, ?, ?, ?, ?,";
+                        SQL += " ?, '0', '0', '1', ?,";
+                        SQL += " '0', ?, ?) ";
 
-                        if (Mod_dbmySQL.myRs_Execute(SQL) == 1)
+                        if (Mod_dbmySQL.myRs_Execute(SQL, _custinfo.campcd, MOD_Define.gs_GroupLoginCD, _selectCustKey, _custinfo.telno, _custinfo.timegap,
+                                                     _custinfo.trycnt, _custinfo.ment, fData, MOD_Define.gs_GroupLoginCD2) == 1)
                         {
                             MessageBox.Show("등록이 완료 되었습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
 
@@ -606,45 +621,62 @@ namespace AWCS
 
 
                     }
+                    else
+                    {
+                        MessageBox.Show("등록이 완료 되지 않았습니다. 다시 한번 확인 부탁드립니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                        return;
+                    }
                 }
                 else
                 {
                     SQL = " UPDATE TB_CUST_INFO SET ";
-                    SQL += " UPDATEDATE = '" + a0 + "', DEPT_GID = '" + _custinfo.deptcd + "',  ";
-                    SQL += " CUST_NAME = '" + _custinfo.custnm + "', TIME_CNT = '" + _custinfo.timegap + "',  ";
-                    SQL += " TRY_CNT = '" + _custinfo.trycnt + "', MENT_NO = '" + _custinfo.ment + "',  ";
+                    SQL += " UPDATEDATE = ?, DEPT_GID = ?,  ";
+                    SQL += " CUST_NAME = ?, TIME_CNT = ?,  ";
+                    SQL += " TRY_CNT = ?, MENT_NO = ?,  ";
                     SQL += " MAKE_CNT = '0', RESULT = '1',  ";
-                    SQL += " CUST_ETC = '" + _custinfo.etc + "', MEMO = '" + _custinfo.memo + "',  ";
-                    SQL += " OBDAYS = '" + _custinfo.obdays + "', CONCNT = '0',  ";
-                    SQL += " CUST_COUNT = '" + _custinfo.custcount + "', CUST_LEVEL = IFNULL(CUST_LEVEL,1) + 1, ";
-                    SQL += " STARTDATE = '" + _custinfo.sdate + "', STARTTIME = '" + _custinfo.stime + "',  ";
-                    SQL += " ENDDATE = '" + _custinfo.edate + "', ENDTIME = '" + _custinfo.etime + "',  ";
+                    SQL += " CUST_ETC = ?, MEMO = ?,  ";
+                    SQL += " OBDAYS = ?, CONCNT = '0',  ";
+                    SQL += " CUST_COUNT = ?, CUST_LEVEL = IFNULL(CUST_LEVEL,1) + 1, ";
+                    SQL += " STARTDATE = ?, STARTTIME = ?,  ";
+                    SQL += " ENDDATE = ?, ENDTIME = ?,  ";
                     SQL += " STOPYN = 'N', STOPDATE = ''";
-                    SQL += " WHERE CUST_KEY = '" + _selectCustKey + "'";
+                    SQL += " WHERE CUST_KEY = ?";
 
-                    if (Mod_dbmySQL.myRs_Execute(SQL) == 1)
+                    if (Mod_dbmySQL.myRs_Execute(SQL, a0, _custinfo.deptcd,
+                                                 _custinfo.custnm, _custinfo.timegap,
+                                                 _custinfo.trycnt, _custinfo.ment,
+                                                 _custinfo.etc, _custinfo.memo,
+                                                 _custinfo.obdays,
+                                                 _custinfo.custcount,
+                                                 _custinfo.sdate, _custinfo.stime,
+                                                 _custinfo.edate, _custinfo.etime,
+                                                 _selectCustKey) == 1)
                     {
+                        object[] args;
                         SQL = "SELECT * FROM TB_OB_QUEUE WHERE CUST_KEY = '" + _selectCustKey + "'";
                         if (Mod_dbmySQL.myRs_Open(0, SQL) == 1)
                         {
                             SQL = " UPDATE TB_OB_QUEUE SET ";
-                            SQL += " TIME_CNT = '" + _custinfo.timegap + "', TRY_CNT = '" + _custinfo.trycnt + "', ";
+                            SQL += " TIME_CNT = ?, TRY_CNT = ?, ";
                             SQL += " MAKE_CNT = '0', RESULT = '1', ";
-                            SQL += " QTIME = '0', MENT_NO = '" + _custinfo.ment + "', ";
-                            SQL += " CAMP_KIND = '" + fData + "'";
-                            SQL += " WHERE CUST_KEY = '" + _selectCustKey + "'";
+                            SQL += " QTIME = '0', MENT_NO = ?, ";
+                            SQL += " CAMP_KIND = ?";
+                            SQL += " WHERE CUST_KEY = ?";
+                            args = new object[] { _custinfo.timegap, _custinfo.trycnt, _custinfo.ment, fData, _selectCustKey };
                         }
                         else
                         {
                             SQL = " INSERT INTO TB_OB_QUEUE (CAMPAIGN_CODE, PRIMARY_GID, CUST_KEY, TELNO, TIME_CNT, ";
                             SQL += " TRY_CNT, MAKE_CNT, QTIME, RESULT, MENT_NO,";
                             SQL += " INSERTDATE, CAMP_KIND, SECOND_GID ) VALUES (";
-                            SQL += " '" + _custinfo.campcd + "', '" + MOD_Define.gs_GroupLoginCD + "', '" + _selectCustKey + "', '" + _custinfo.telno + "', '" + _custinfo.timegap + "',";
-                            SQL += " '" + _custinfo.trycnt + "', '0', '0', '1', '" + _custinfo.ment + "',";
-                            SQL += " '0', '" + fData + "', '" + MOD_Define.gs_GroupLoginCD2 + "') ";
+                            SQL += " ?, ?, ?, ?, ?,";
+                            SQL += " ?, '0', '0', '1', ?,";
+                            SQL += " '0', ?, ?) ";
+                            args = new object[] { _custinfo.campcd, MOD_Define.gs_GroupLoginCD, _selectCustKey, _custinfo.telno, _custinfo.timegap,
+                                                  _custinfo.trycnt, _custinfo.ment, fData, MOD_Define.gs_GroupLoginCD2 };
                         }
 
-                        if (Mod_dbmySQL.myRs_Execute(SQL) == 1)
+                        if (Mod_dbmySQL.myRs_Execute(SQL, args) == 1)
                         {
                             MessageBox.Show("등록이 완료 되었습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
 
@@ -663,6 +695,7 @@ namespace AWCS
                     else
                     {
                         MessageBox.Show("등록이 완료 되지 않았습니다. 다시 한번 확인 부탁드립니다..", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                        return;
                     }
                 }
 
@@ -676,6 +709,7 @@ namespace AWCS
             }
             catch (Exception r)
             {
+                MessageBox.Show("저장 중 오류가 발생했습니다: " + r.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCustInfo btnSave_Click Exception :" + r.Message);
             }
         }

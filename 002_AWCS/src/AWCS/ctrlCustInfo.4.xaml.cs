@@ -7,7 +7,8 @@ namespace AWCS {
     public partial class ctrlCustInfo : UserControl {
         /// <summary>
         /// Checks whether the typed number is already a call target in the login group.
-        /// flagoverlapping stays true unless the user cancels loading an existing record.
+        /// flagoverlapping stays true unless the user cancels loading an existing record or the
+        /// check fails.
         /// </summary>
         private void btnOverlapping_Click(object sender, RoutedEventArgs e) {
             try {
@@ -22,15 +23,15 @@ namespace AWCS {
                 strSql = " SELECT A.*, B.SECOND_NAME, C.DEPTNAME, C.CAMPKIND, D.NAME AS CAMPNM ";
                 strSql += " FROM TB_CUST_INFO A LEFT JOIN TB_CUST_GROUP B ON (A.PRIMARY_GID = B.PRIMARY_GID AND A.SECOND_GID = B.SECOND_GID) ";
                 strSql += " LEFT JOIN TB_DEPT_INFO C ON (A.DEPT_GID = C.DEPTGID AND A.PRIMARY_GID = C.PRIMARYGID AND A.SECOND_GID = C.SECONDGID)  ";
-                // This join is inner, so a customer whose department has no matching CAMPKIND code
-                // returns no row and is reported as free to save.
-                strSql += " JOIN TB_CODEMAST D ON (C.CAMPKIND = D.CODE AND GUBUN = 'CAMPKIND') ";
+                // This join is outer too, so a customer whose department or CAMPKIND code is missing
+                // is still found.
+                strSql += " LEFT JOIN TB_CODEMAST D ON (C.CAMPKIND = D.CODE AND GUBUN = 'CAMPKIND') ";
                 // Backslashes and quotes are escaped in both literals, and the search is limited
                 // to the current login group.
                 strSql = strSql + " WHERE A.TELNO = '" + vtelno.Replace("\\", "\\\\").Replace("'", "''") + "' AND A.SECOND_GID = '" + Convert.ToString(MOD_Define.gs_GroupLoginCD2).Replace("\\", "\\\\").Replace("'", "''") + "'";
-                // Only a return of 1 is treated as a match. Any other value falls through to the
-                // "free to save" message.
-                if(Mod_dbmySQL.myRs_Open(0, strSql) == 1) {
+                // 1 is a match and 0 is free to save. A negative value is a failed query.
+                int iRet = Mod_dbmySQL.myRs_Open(0, strSql);
+                if(iRet == 1) {
                     MOD_Define.CustInfo ci = new MOD_Define.CustInfo();
                     string stime = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["STARTTIME"].Value).ToString();
                     string etime = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["ENDTIME"].Value).ToString();
@@ -42,8 +43,8 @@ namespace AWCS {
                     string memo1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["MEMO"].Value).ToString();
                     string tryCnt1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TRY_CNT"].Value).ToString();
                     string stopDate1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["STOPDATE"].Value).ToString();
-                    // int.Parse throws on an empty or non-numeric TIME_CNT. The catch below only
-                    // logs it, so the user sees no message.
+                    // int.Parse throws on an empty or non-numeric TIME_CNT. The catch below tells
+                    // the user and clears the flag.
                     if(int.Parse(timeCnt1) <= 1) {
                         timeCnt1 = "연속";
                     } else {
@@ -113,13 +114,17 @@ namespace AWCS {
                         flagoverlapping = false;
                         return;
                     }                    
-                } else {
+                } else if(iRet == 0) {
                     flagoverlapping = true;
                     MessageBox.Show("해당 전화번호는 저장이 가능한 전화번호입니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                } else {
+                    flagoverlapping = false;
+                    MessageBox.Show("중복 확인이 되지 않았습니다. 다시 한번 확인 부탁드립니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 }
             } catch(Exception ex) {
-                // Errors are only logged. flagoverlapping keeps the true value set before the
-                // query.
+                // The check did not finish, so it does not count as passed.
+                flagoverlapping = false;
+                MessageBox.Show("조회 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCustInfo btnOverlapping_Click Exception :" + ex.Message);
                 return;
             }

@@ -38,6 +38,11 @@ namespace AWCS
 
                     int index = _arrCampKindList.FindIndex(item => item.kind1cd == searchStr);      // 찾으면 인덱스번호, 못 찾으면 -1 반환
 
+                    if (index > 0)
+                    {
+                        this.cboCampKind.SelectedIndex = index;     // 분류 (해당 분류의 유형 목록을 다시 불러옴)
+                    }
+
                     // 담당부서별 코드
                     searchStr = cInfo.deptcd;                                                       // 찾을 문자열
 
@@ -191,8 +196,9 @@ namespace AWCS
             }
             catch (Exception e)
             {
-                // Any exception is only logged. Controls filled before the failure keep their new
-                // values, and later ones keep their old values.
+                // Controls filled before the failure keep their new values and later ones keep
+                // their old values, so the user is told the form is incomplete.
+                MessageBox.Show("조회 중 오류가 발생했습니다: " + e.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCustInfo selectCustInfo Exception :" + e.Message);
 
             }           

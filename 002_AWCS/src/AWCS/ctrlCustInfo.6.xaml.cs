@@ -341,7 +341,7 @@ namespace AWCS
             }
             catch (Exception err)
             {
-                // Exceptions are only logged, and the user sees no message.
+                MessageBox.Show("수정 중 오류가 발생했습니다: " + err.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 Mod_etc.SQL_log("ctrlCustInfo btnUP_Click Exception :" + err.Message);
             }
         }

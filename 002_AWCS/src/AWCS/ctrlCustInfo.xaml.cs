@@ -228,10 +228,14 @@ namespace AWCS
                 // the campaign text stays unchanged.
                 int i = int.Parse(_arrDeptKindList[index].campkind);
                 // This is set before cboCampKind.Text changes, so it is already true while that
-                // change is processed.
-                cbocampflag = true;
+                // change is processed. It is set only when the campaign actually changes, since
+                // otherwise no selection change comes to reset it and the next reload is skipped.
+                if (cboCampKind.SelectedIndex != i)
+                {
+                    cbocampflag = true;
 
-                cboCampKind.Text = cboCampKind.Items[i] as string;
+                    cboCampKind.Text = cboCampKind.Items[i] as string;
+                }
 
 
                 // Choosing a department puts every setting back on its first radio option.
