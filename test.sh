@@ -47,10 +47,10 @@ GRANT ALL PRIVILEGES ON awcs.* TO 'awcs'@'127.0.0.1';
 GRANT ALL PRIVILEGES ON awcs.* TO 'awcs'@'localhost';
 FLUSH PRIVILEGES;
 SQL
-mariadb -uroot --default-character-set=utf8mb4 awcs < 002_AWCS/db/schema.sql
-mariadb -uroot --default-character-set=utf8mb4 awcs < 002_AWCS/db/data.sql
+mariadb -uroot --default-character-set=utf8mb4 awcs < db/schema.sql
+mariadb -uroot --default-character-set=utf8mb4 awcs < db/data.sql
 
-# 4. The stand-in server, serving a fresh copy of 002_AWCS/files
+# 4. The stand-in server, serving a fresh copy of files/
 SERVER_PID=
 cleanup() {
     if [ -n "$SERVER_PID" ]; then kill -- "-$SERVER_PID" 2>/dev/null || kill "$SERVER_PID" 2>/dev/null || true; fi
@@ -61,7 +61,7 @@ trap cleanup EXIT
 if [ -f stubs/Server/Server.csproj ]; then
     dotnet build stubs/Server/Server.csproj -nologo -v q
     FILES_DIR=$(mktemp -d)
-    cp -r 002_AWCS/files/. "$FILES_DIR/"
+    cp -r files/. "$FILES_DIR/"
     setsid dotnet run --no-build --project stubs/Server -- --url http://127.0.0.1:18080/ --files "$FILES_DIR" \
         --db "Server=127.0.0.1;Port=3306;Database=awcs;Uid=awcs;Pwd=awcs1234" </dev/null >/tmp/awcs-server.log 2>&1 &
     SERVER_PID=$!
