@@ -30,7 +30,7 @@ namespace AutoPath
         private static void OnDisableInsertKeyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // Targets that are not a RichTextBox are ignored.
-            if (d is RichTextBox textBox)
+            if (d is RichTextBox richTextBox)
             {
                 if ((bool)e.NewValue)
                 {
@@ -39,21 +39,21 @@ namespace AutoPath
                                                     new KeyGesture(Key.Insert));
                     // NotACommand takes over the Insert gesture so that overwrite mode cannot be
                     // toggled.
-                    textBox.InputBindings.Add(keyBinding);
+                    richTextBox.InputBindings.Add(keyBinding);
 
-                    Mod_etc.SQL_log("Insert key disabled  on " + textBox.Name);
+                    Mod_etc.SQL_log("Insert key disabled  on " + richTextBox.Name);
                 }
                 else
                 {
                     // Insert 키에 대한 입력 바인딩 제거
-                    var keyBinding = textBox.InputBindings
+                    var keyBinding = richTextBox.InputBindings
                                             .OfType<KeyBinding>()
                                             .FirstOrDefault(kb => kb.Key == Key.Insert);
                     // Removes at most one Insert binding and logs only when a removal happened.
                     if (keyBinding != null)
                     {
-                        textBox.InputBindings.Remove(keyBinding);
-                        Mod_etc.SQL_log("Insert key enabled  on " + textBox.Name);
+                        richTextBox.InputBindings.Remove(keyBinding);
+                        Mod_etc.SQL_log("Insert key enabled  on " + richTextBox.Name);
                     }
                 }
 
