@@ -3,7 +3,7 @@ using System.Windows;
 namespace AWCS
 {
     /// <summary>
-    /// It declares no members, so all behaviour comes from the Application base class.
+    /// The application class of App.xaml; its constructor is in App.xaml.cs.
     /// </summary>
     public partial class App : Application
     {

@@ -18,7 +18,7 @@ namespace AWCS
         public static String LeftB(String stTarget, int iByteSize)
         {
             // Byte positions are 1-based, so start 1 takes the leftmost iByteSize bytes.
-            return CSStrings.MidB(stTarget, (int)1, iByteSize);
+            return CSStrings.MidB(stTarget, 1, iByteSize);
         }
 
 
@@ -52,8 +52,8 @@ namespace AWCS
         public static String RightB(String stTarget, int iByteSize)
         {
             Encoding enc = Encoding.GetEncoding(949);
-            byte[] encComment = enc.GetBytes(stTarget);
-            return enc.GetString(encComment, (int)encComment.Length - iByteSize, iByteSize);
+            byte[] bt = enc.GetBytes(stTarget);
+            return enc.GetString(bt, bt.Length - iByteSize, iByteSize);
         }
 
         /// <summary>

@@ -84,7 +84,6 @@ namespace AWCS
         {
             try
             {
-                myRs[Index] = null;
                 myRs[Index] = new Recordset();
 
                 myRs[Index].Open(mySource(str_sql, args), Cur_myConn, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, 1);
@@ -112,7 +111,6 @@ namespace AWCS
                     {
                         Mod_etc.SQL_log("재접속 성공");
 
-                        myRs[Index] = null;
                         myRs[Index] = new Recordset();
                         // A failed second attempt also returns -99.
                         try

@@ -29,26 +29,26 @@ namespace AWCS
         /// </summary>
         private static void OnDisableInsertKeyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is RichTextBox textBox)
+            if (d is RichTextBox richTextBox)
             {
                 if ((bool)e.NewValue)
                 {
                     // Binding Insert to a do-nothing command keeps the editor from acting on that
                     // key.
                     var binding = new KeyBinding(ApplicationCommands.NotACommand, new KeyGesture(Key.Insert));
-                    textBox.InputBindings.Add(binding);
-                    Mod_etc.SQL_log($"Insert key disabled  on {textBox.Name}");
+                    richTextBox.InputBindings.Add(binding);
+                    Mod_etc.SQL_log($"Insert key disabled  on {richTextBox.Name}");
                 }
                 else
                 {
                     // Takes the first Insert KeyBinding present, even one from elsewhere; with
                     // none, nothing is logged.
-                    var binding = textBox.InputBindings.OfType<KeyBinding>()
+                    var binding = richTextBox.InputBindings.OfType<KeyBinding>()
                         .FirstOrDefault(kb => kb.Key == Key.Insert);
                     if (binding != null)
                     {
-                        textBox.InputBindings.Remove(binding);
-                        Mod_etc.SQL_log($"Insert key enabled  on {textBox.Name}");
+                        richTextBox.InputBindings.Remove(binding);
+                        Mod_etc.SQL_log($"Insert key enabled  on {richTextBox.Name}");
                     }
                 }
             }
