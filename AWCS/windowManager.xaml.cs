@@ -19,11 +19,11 @@ namespace AWCS
         /// </summary>
         private string SelectManID = "";
 
-        public windowManager(windowMain windowMain1)
+        public windowManager(windowMain mainWindow)
         {
             InitializeComponent();
 
-            _windowMain = windowMain1;
+            _windowMain = mainWindow;
         }
 
         /// <summary>
@@ -68,7 +68,6 @@ namespace AWCS
                 sql += "ORDER BY SECOND_GID ";
 
 
-                _arrGroupList.Clear();
                 int index = 0;
                 if (Mod_dbmySQL.myRs_Open(6, sql) == 1)
                 {
@@ -140,7 +139,6 @@ namespace AWCS
                     string sql = " SELECT A.*, B.CITIZEN_NAME AS PARENT_NAME FROM TB_CITIZEN_GROUP A LEFT JOIN TB_CITIZEN_GROUP B ON (A.PARENT_GID = B.CITIZEN_GID)";
                     sql += " WHERE A.USE_YN = 'Y' AND B.CITIZEN_NAME = '"+ SqlText(cboSecond.SelectedItem.ToString()) +"' ";
                     sql += " ORDER BY CITIZEN_GID";
-                    _arrCitizenGroupList.Clear();
                     if (Mod_dbmySQL.myRs_Open(6, sql) == 1)
                     {
                         for (int i = 0; i < Mod_dbmySQL.myRs[6].RecordCount; i++)
@@ -271,28 +269,27 @@ namespace AWCS
                 DataGrid1.ItemsSource = null;
 
                 _arrManagerList = new List<MOD_Define.arrManagerList>();
-                _arrManagerList.Clear();
 
                 if (Mod_dbmySQL.myRs_Open(6, sql) == 1)
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[6].RecordCount; i++)
                     {
-                        string strD = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["LOGIN_DATE"].Value);
-                        if (strD != "")
+                        string loginDate = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["LOGIN_DATE"].Value);
+                        if (loginDate != "")
                         {
                             // Expects a yyyyMMdd text. The first two digits are dropped, then "/"
                             // goes in at 4 before 2, so the first insert does not shift the
                             // second. For example, "12345678" becomes "345678", then "3456/78",
                             // then "34/56/78". A value under six characters throws, which ends the
                             // whole load. An empty value, including a NULL column, stays empty.
-                            strD = strD.Substring(2).Insert(4, "/").Insert(2, "/");
+                            loginDate = loginDate.Substring(2).Insert(4, "/").Insert(2, "/");
                         }
 
-                        string strD2 = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["PWD_CHG_DATE"].Value);
+                        string pwdChgDate = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["PWD_CHG_DATE"].Value);
 
-                        if (strD2 != "")
+                        if (pwdChgDate != "")
                         {
-                            strD2 = strD2.Substring(2).Insert(4, "/").Insert(2, "/");
+                            pwdChgDate = pwdChgDate.Substring(2).Insert(4, "/").Insert(2, "/");
                         }
 
                         MOD_Define.arrManagerList m = new MOD_Define.arrManagerList
@@ -300,9 +297,9 @@ namespace AWCS
                             idx = i+1,
                             manid = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["MAN_ID"].Value),
                             mannm = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["MAN_NAME"].Value),
-                            lastlogin = strD,
+                            lastlogin = loginDate,
                             loginfail = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["PWD_FAIL_CNT"].Value),
-                            pwch = strD2,
+                            pwch = pwdChgDate,
                             useyn = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["YN"].Value),
                             searchLevel = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["W_AUTH"].Value),
                             citizengid = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["CITIZENGID"].Value),
