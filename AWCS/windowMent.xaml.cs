@@ -28,10 +28,10 @@ namespace AWCS
         string SelectMentNo = "";
         string SelectMentGroup = "";
 
-        public windowMent(windowMain windowMain1)
+        public windowMent(windowMain mainWindow)
         {
             InitializeComponent();
-            _windowMain = windowMain1;
+            _windowMain = mainWindow;
         }
 
         /// <summary>
@@ -97,13 +97,11 @@ namespace AWCS
                 }
                 sSql = sSql + "ORDER BY SECOND_GID";
 
-                _arrGroupList = new List<arrGroupList>();
-
                 if (Mod_dbmySQL.myRs_Open(6, sSql) == 1)
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[6].RecordCount; i++)
                     {
-                        arrGroupList TArry = new ()
+                        arrGroupList group = new ()
                         {
                            primarygid = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["PRIMARY_GID"].Value),
                            primarynm = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["PRIMARY_NAME"].Value),
@@ -111,10 +109,10 @@ namespace AWCS
                            secondnm = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["SECOND_NAME"].Value),
                         };
 
-                        _arrGroupList.Add(TArry);
-                        cboSecond.Items.Add(TArry.secondnm);
+                        _arrGroupList.Add(group);
+                        cboSecond.Items.Add(group.secondnm);
 
-                        if(TArry.secondgid == gs_GroupLoginCD2)
+                        if(group.secondgid == gs_GroupLoginCD2)
                         {
                             // The index matches because exactly one item is added per row, in row
                             // order.
@@ -206,7 +204,7 @@ namespace AWCS
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[6].RecordCount; i++)
                     {
-                        arrMentList TArry = new ()
+                        arrMentList row = new ()
                         {
                             idx = i + 1,
                             mentcd = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["MENT_NO"].Value),
@@ -219,7 +217,7 @@ namespace AWCS
                             useyn = Convert.ToString(Mod_dbmySQL.myRs[6].Fields["USE_YN"].Value),
                         };
 
-                        _arrMentList.Add(TArry);
+                        _arrMentList.Add(row);
 
                         Mod_dbmySQL.myRs[6].MoveNext();
                     }
@@ -295,21 +293,16 @@ namespace AWCS
 
         private void ConvertTextToSpeech(string txt, string gender)
         {
-            string txtconvert = txt;
             // Rewrites symbols into words or spaces before sending, e.g. "50%" -> "50퍼센트".
-            txtconvert = txtconvert.Replace("%","퍼센트").Replace("-", " ").Replace("*","별");
-
-            string gender1 = gender;
-
-            string apiURL = TTSurl;
+            string txtconvert = txt.Replace("%","퍼센트").Replace("-", " ").Replace("*","별");
 
             try
             {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(apiURL);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(TTSurl);
 
                 string speaker = "dara";
                 // "남자" selects the male voice. Anything else selects the female voice.
-                if(gender1 == "남자")
+                if(gender == "남자")
                 {
                     speaker = "nseonghoon";
                 }
@@ -335,8 +328,6 @@ namespace AWCS
 
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
-                    string status = response.StatusCode.ToString();
-
                     using (Stream stream = response.GetResponseStream())
                     {
                         // Each preview replaces the player field, so Stop only reaches the most
@@ -405,11 +396,11 @@ namespace AWCS
             //초기 상태
             if (SelectMentNo != "")
             {
-                arrMentList TArry = DataGrid1.SelectedItem as arrMentList;
+                arrMentList selected = DataGrid1.SelectedItem as arrMentList;
 
-                if (TArry != null)
+                if (selected != null)
                 {
-                    MentDetail(TArry);
+                    MentDetail(selected);
                 } 
             }
             else
@@ -605,13 +596,13 @@ namespace AWCS
                 if (MessageBox.Show("해당 멘트를 정말로 삭제 하시겠습니까? \r\n운영에 문제가 생길수도 있습니다. 확인 후 선택 해주세요.", gs_PROGRAM_LOG, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
 
-                    arrMentList TArry = DataGrid1.SelectedItem as arrMentList;
+                    arrMentList selected = DataGrid1.SelectedItem as arrMentList;
 
-                    if (TArry != null)
+                    if (selected != null)
                     {            
                         // Uses the selected row's own SECOND_GID and MENT_NO, not the login group.
                         // Nothing is deleted when no row is selected, even after confirming.
-                        if(Mod_dbmySQL.myRs_Execute(" DELETE FROM TB_MENTLIST WHERE SECOND_GID = '" + SqlText(TArry.secondCD) + "' AND MENT_NO = '" + SqlText(TArry.mentcd) + "'") == 1) 
+                        if(Mod_dbmySQL.myRs_Execute(" DELETE FROM TB_MENTLIST WHERE SECOND_GID = '" + SqlText(selected.secondCD) + "' AND MENT_NO = '" + SqlText(selected.mentcd) + "'") == 1) 
                         {
                             Query();
                             DataClear();
@@ -634,15 +625,15 @@ namespace AWCS
             try
             {
                 //Datagrid 선택 이벤트
-                arrMentList TArry = DataGrid1.SelectedItem as arrMentList;
+                arrMentList selected = DataGrid1.SelectedItem as arrMentList;
 
-                if (TArry != null)
+                if (selected != null)
                 {
                     // Keeps the selected row's number and group as the key for a later UPDATE,
                     // and the number as the cancel state.
-                    SelectMentNo = TArry.mentcd;
-                    SelectMentGroup = TArry.secondCD;
-                    MentDetail(TArry);
+                    SelectMentNo = selected.mentcd;
+                    SelectMentGroup = selected.secondCD;
+                    MentDetail(selected);
                 }
             }
             catch (Exception ex)
