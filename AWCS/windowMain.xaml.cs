@@ -500,15 +500,15 @@ namespace AWCS
         {
             try
             {
-                System.Windows.Controls.PrintDialog pt = new System.Windows.Controls.PrintDialog();
+                System.Windows.Controls.PrintDialog printDialog = new System.Windows.Controls.PrintDialog();
                 // ShowDialog returns a nullable bool. Only an explicit true prints, so Cancel and
                 // closing the dialog both do nothing.
-                bool? result = pt.ShowDialog();
+                bool? result = printDialog.ShowDialog();
                 if (result == true)
                 {
                     // Prints the whole window as it is drawn, including the title and menu bars,
                     // at its on-screen size with no scaling.
-                    pt.PrintVisual(this, "AWCS");
+                    printDialog.PrintVisual(this, "AWCS");
                 }
             }
             catch (Exception ex)
