@@ -43,10 +43,10 @@ namespace AWCS
                 // Both files resolve against the current working directory, which may differ from
                 // the executable's folder.
                 String sPath = Path.Combine(Environment.CurrentDirectory, "config.ini");
-                String sPath2 = Path.Combine(Environment.CurrentDirectory, "Update_Config.ini");
+                String sUpdatePath = Path.Combine(Environment.CurrentDirectory, "Update_Config.ini");
 
                 IniReader ini = new IniReader(sPath);
-                IniReader ini2 = new IniReader(sPath2);
+                IniReader iniUpdate = new IniReader(sUpdatePath);
 
                 MOD_Define.gs_myDBID = Mod_etc.AES256_De(ini.ReadString("MYSQLDB", "DBID", ""));
                 MOD_Define.gs_myDBPW = Mod_etc.AES256_De(ini.ReadString("MYSQLDB", "DBPW", ""));
@@ -63,9 +63,9 @@ namespace AWCS
                 ini.Write("MYSQLDB", "DBPORT", Mod_etc.AES256_En(txtDBPort.Text));
 
                 // SET_AP and SET_NM are always written with fixed values, whatever the user typed.
-                ini2.Write("SERVER", "SET_IP", Mod_etc.AES256_En(txturl.Text));
-                ini2.Write("SERVER", "SET_AP", Mod_etc.AES256_En("AWCS.exe"));
-                ini2.Write("SERVER", "SET_NM", Mod_etc.AES256_En("AWCS"));
+                iniUpdate.Write("SERVER", "SET_IP", Mod_etc.AES256_En(txturl.Text));
+                iniUpdate.Write("SERVER", "SET_AP", Mod_etc.AES256_En("AWCS.exe"));
+                iniUpdate.Write("SERVER", "SET_NM", Mod_etc.AES256_En("AWCS"));
 
                 MessageBox.Show("저장이 완료 되었습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                 // The globals are set only after every write succeeded. If a write throws, the

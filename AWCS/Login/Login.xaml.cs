@@ -57,10 +57,10 @@ namespace AWCS
             try
             {
                 String sPath = Path.Combine(Environment.CurrentDirectory, "config.ini");
-                String sPath2 = Path.Combine(Environment.CurrentDirectory, "Update_Config.ini");
+                String sUpdatePath = Path.Combine(Environment.CurrentDirectory, "Update_Config.ini");
 
                 IniReader ini = new IniReader(sPath);
-                IniReader ini2 = new IniReader(sPath2);
+                IniReader iniUpdate = new IniReader(sUpdatePath);
 
                 // 정책 값과 서버 주소는 평문
                 MOD_Define.gs_UploadURL = ini.ReadString("URL", "UPLOAD_URL", "");
@@ -78,7 +78,7 @@ namespace AWCS
                 MOD_Define.gs_myDBName = Mod_etc.AES256_De(ini.ReadString("MYSQLDB", "DBNM", ""));
                 MOD_Define.gs_myDBPort = Mod_etc.AES256_De(ini.ReadString("MYSQLDB", "DBPORT", Mod_etc.AES256_En("56033")));
 
-                MOD_Define.gs_UpdateIP = Mod_etc.AES256_De(ini2.ReadString("SERVER", "SET_IP", ""));
+                MOD_Define.gs_UpdateIP = Mod_etc.AES256_De(iniUpdate.ReadString("SERVER", "SET_IP", ""));
             }
             catch (Exception ex)
             {
