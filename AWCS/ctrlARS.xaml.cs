@@ -95,14 +95,14 @@ namespace AWCS
 					// row each pass.
 					for (int i = 0; i < Mod_dbmySQL.myRs[10].RecordCount; i++)
 					{
-						string InDt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["INDT"].Value).ToString();
+						string InDt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["INDT"].Value);
 						// This needs at least 8 characters in yyyyMMdd form. Characters 3 to 8
 						// give yyMMdd, and inserting at 4 before 2 keeps index 2 valid, so the
 						// result is yy/MM/dd. A shorter value throws, the catch below ends the
 						// load, and the grid stays empty.
 						InDt = InDt.Substring(2, 6).Insert(4, "/").Insert(2, "/");
 
-						string Dt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["STOPDATE"].Value).ToString();
+						string Dt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["STOPDATE"].Value);
 						// An empty stop date is left empty, because Substring would throw on it. A
 						// 14-character yyyyMMddHHmmss stamp also reduces to yy/MM/dd.
 						if (!string.IsNullOrEmpty(Dt))
@@ -113,29 +113,29 @@ namespace AWCS
 						{
 							orderby = (i + 1),
 							IsSelected = false,
-                            custkey = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_KEY"].Value).ToString(),
-                            result = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["RESULT"].Value).ToString(),
-                            resultnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["RESULTNM"].Value).ToString(),
-                            secondnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["SECOND_NAME"].Value).ToString(),
-							campkindnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKINDNM"].Value).ToString(),
-                            campkindcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKIND"].Value).ToString(),
-							custnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_NAME"].Value).ToString(),
-                            deptnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["DEPTNAME"].Value).ToString(),
-                            deptcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["DEPTGID"].Value).ToString(),
-                            etc = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_ETC"].Value).ToString(),
-							telno = Mod_etc.TelNo_Ins(Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TELNO"].Value).ToString()),
-							makecnt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["MAKE_CNT"].Value).ToString(),
-							custcount = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_COUNT"].Value).ToString(),
-							custlevel = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_LEVEL"].Value).ToString(),
+                            custkey = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_KEY"].Value),
+                            result = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["RESULT"].Value),
+                            resultnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["RESULTNM"].Value),
+                            secondnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["SECOND_NAME"].Value),
+							campkindnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKINDNM"].Value),
+                            campkindcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKIND"].Value),
+							custnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_NAME"].Value),
+                            deptnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["DEPTNAME"].Value),
+                            deptcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["DEPTGID"].Value),
+                            etc = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_ETC"].Value),
+							telno = Mod_etc.TelNo_Ins(Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TELNO"].Value)),
+							makecnt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["MAKE_CNT"].Value),
+							custcount = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_COUNT"].Value),
+							custlevel = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_LEVEL"].Value),
 							insertdt = InDt,
 							stopdate = Dt,
-							stt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["stt_context"].Value).ToString(),
-							sttPath = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["STT_FILEPATH"].Value).ToString(),
-							trycnt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TRY_CNT"].Value).ToString(),
-							primarycd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["PRIMARY_GID"].Value).ToString(),
-							secondcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["SECOND_GID"].Value).ToString(),
-							ment = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["MENT_NO"].Value).ToString(),
-							timegap = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TIME_CNT"].Value).ToString(),
+							stt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["stt_context"].Value),
+							sttPath = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["STT_FILEPATH"].Value),
+							trycnt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TRY_CNT"].Value),
+							primarycd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["PRIMARY_GID"].Value),
+							secondcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["SECOND_GID"].Value),
+							ment = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["MENT_NO"].Value),
+							timegap = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TIME_CNT"].Value),
 						};
 
 						_arrCustList.Add(data);

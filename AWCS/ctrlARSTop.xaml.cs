@@ -91,14 +91,14 @@ namespace AWCS
                     for (int i = 0; i < Mod_dbmySQL.myRs[10].RecordCount; i++)
                     {
 
-                        string insertdt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["INSERTDATE"].Value).ToString();
+                        string insertdt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["INSERTDATE"].Value);
                         // INSERTDATE is expected as yyyyMMddHHmmss. Characters 2 to 7 give yyMMdd,
                         // and the slashes make it yy/MM/dd. A value shorter than 8 characters
                         // throws here, the catch below ends the whole load, and the grid stays
                         // empty.
                         insertdt = insertdt.Substring(2, 6).Insert(4, "/").Insert(2, "/");
 
-                        string a1 = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["STOPDATE"].Value).ToString();
+                        string a1 = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["STOPDATE"].Value);
                         string a2 = a1;
 
                         // An empty STOPDATE leaves both the short and the long forms empty. The
@@ -117,32 +117,32 @@ namespace AWCS
                         {
                             orderby = i + 1,
                             IsSelected = false,
-                            custkey = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_KEY"].Value).ToString(),
-                            result = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["RESULT"].Value).ToString(),
-                            resultnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["RESULTNM"].Value).ToString(),
-                            secondnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["SECOND_NAME"].Value).ToString(),
-                            secondcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["SECOND_GID"].Value).ToString(),
+                            custkey = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_KEY"].Value),
+                            result = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["RESULT"].Value),
+                            resultnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["RESULTNM"].Value),
+                            secondnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["SECOND_NAME"].Value),
+                            secondcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["SECOND_GID"].Value),
 
-                            campkindnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKIND"].Value).ToString(),
-                            campkindcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKINDCD"].Value).ToString(),
-                            primarycd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["PRIMARY_GID"].Value).ToString(),
-                            timegap = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TIME_CNT"].Value).ToString(),
-                            ment = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["MENT_NO"].Value).ToString(),
-                            custnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_NAME"].Value).ToString(),
-                            deptnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["DEPTNAME"].Value).ToString(),
-                            deptcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["DEPT_GID"].Value).ToString(),
-                            etc = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_ETC"].Value).ToString(),
+                            campkindnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKIND"].Value),
+                            campkindcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CAMPKINDCD"].Value),
+                            primarycd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["PRIMARY_GID"].Value),
+                            timegap = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TIME_CNT"].Value),
+                            ment = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["MENT_NO"].Value),
+                            custnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_NAME"].Value),
+                            deptnm = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["DEPTNAME"].Value),
+                            deptcd = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["DEPT_GID"].Value),
+                            etc = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_ETC"].Value),
                             telno = Mod_etc.TelNo_Ins(Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TELNO"].Value)),
 
-                            makecnt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["MAKE_CNT"].Value).ToString(),
-                            custcount = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_COUNT"].Value).ToString(),
-                            custlevel = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_LEVEL"].Value).ToString(),
+                            makecnt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["MAKE_CNT"].Value),
+                            custcount = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_COUNT"].Value),
+                            custlevel = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_LEVEL"].Value),
 
                             insertdt = insertdt,
-                            insertdtfull = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["INSERTDATE"].Value).ToString(),
+                            insertdtfull = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["INSERTDATE"].Value),
                             stopdate = a1,  
                             stopdatefull = a2,  
-                            trycnt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TRY_CNT"].Value).ToString()
+                            trycnt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TRY_CNT"].Value)
 
                         };
 
