@@ -102,11 +102,11 @@ namespace AWCS
 						// load, and the grid stays empty.
 						InDt = InDt.Substring(2, 6).Insert(4, "/").Insert(2, "/");
 
-						string Dt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["STOPDATE"].Value);
+						string StopDt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["STOPDATE"].Value);
 						// An empty stop date is left empty, because Substring would throw on it. A
 						// 14-character yyyyMMddHHmmss stamp also reduces to yy/MM/dd.
-						if (!string.IsNullOrEmpty(Dt))
-							Dt = Dt.Substring(2, 6).Insert(4, "/").Insert(2, "/");
+						if (!string.IsNullOrEmpty(StopDt))
+							StopDt = StopDt.Substring(2, 6).Insert(4, "/").Insert(2, "/");
 
 						// orderby is a 1-based row number in query order, not a database key.
 						CustInfo data = new CustInfo()
@@ -128,7 +128,7 @@ namespace AWCS
 							custcount = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_COUNT"].Value),
 							custlevel = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["CUST_LEVEL"].Value),
 							insertdt = InDt,
-							stopdate = Dt,
+							stopdate = StopDt,
 							stt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["stt_context"].Value),
 							sttPath = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["STT_FILEPATH"].Value),
 							trycnt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TRY_CNT"].Value),
@@ -301,12 +301,10 @@ namespace AWCS
 		{
 			try
 			{
-				string td = DateTime.Now.ToString("yyyyMMddHHmmss");
-
 				// Rows come from the header and cell checkboxes (IsSelected), not from the grid's
 				// highlighted row.
 				List<MOD_Define.CustInfo> items = _arrCustList?.Where(item => item.IsSelected).ToList();
-				string listnm = "";
+				string telnoList = "";
 
 				if (items != null && items.Any())
 				{
@@ -315,10 +313,9 @@ namespace AWCS
 
 					foreach (var item in items)
 					{
-						int idx = item.orderby;
 						if (item.result == "15") // 결번인 경우 발신 하지 않는다.
 						{
-							listnm += item.telno + "\r\n";
+							telnoList += item.telno + "\r\n";
 						}
 						else
 						{
@@ -376,8 +373,8 @@ namespace AWCS
 					DataGrid1.Items.Refresh();
 					MessageBox.Show("선택된 대상자의 발신상태를 대기로 변경 하였습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
 
-					if (!string.IsNullOrEmpty(listnm))
-						MessageBox.Show("아래의 대상자는 결번으로 판단이 되어서 다시 발신이 되지 않습니다.\r\n" + "전화번호리스트:\r\n" + listnm, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+					if (!string.IsNullOrEmpty(telnoList))
+						MessageBox.Show("아래의 대상자는 결번으로 판단이 되어서 다시 발신이 되지 않습니다.\r\n" + "전화번호리스트:\r\n" + telnoList, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
 
 					// The reload clears all checkmarks and the header checkbox.
 					Query();
@@ -408,16 +405,15 @@ namespace AWCS
 				string td = DateTime.Now.ToString("yyyyMMddHHmmss");
 
 				List<MOD_Define.CustInfo> items = _arrCustList?.Where(item => item.IsSelected).ToList();
-				string listnm = "";
+				string telnoList = "";
 
 				if (items != null && items.Any())
 				{
 					foreach (var item in items)
 					{
-						int idx = item.orderby;
 						if (item.result == "15") // 결번인 경우 발신 하지 않는다.
 						{
-							listnm += item.telno + "\r\n";
+							telnoList += item.telno + "\r\n";
 						}
 						else
 						{
@@ -449,8 +445,8 @@ namespace AWCS
 					DataGrid1.Items.Refresh();
 					MessageBox.Show("선택된 대상자의 발신상태를 중지로 변경 하였습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
 
-					if (!string.IsNullOrEmpty(listnm))
-						MessageBox.Show("아래의 대상자는 결번으로 판단이 되어서 다시 발신이 되지 않습니다.\r\n" + "전화번호리스트:\r\n" + listnm, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+					if (!string.IsNullOrEmpty(telnoList))
+						MessageBox.Show("아래의 대상자는 결번으로 판단이 되어서 다시 발신이 되지 않습니다.\r\n" + "전화번호리스트:\r\n" + telnoList, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
 
 					Query();
 				}
