@@ -98,19 +98,19 @@ namespace AWCS
                         // empty.
                         insertdt = insertdt.Substring(2, 6).Insert(4, "/").Insert(2, "/");
 
-                        string a1 = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["STOPDATE"].Value);
-                        string a2 = a1;
+                        string stopdt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["STOPDATE"].Value);
+                        string stopdtfull = stopdt;
 
                         // An empty STOPDATE leaves both the short and the long forms empty. The
                         // selection handler uses the empty long form to pick the "not stopped"
                         // message.
-                        if (!string.IsNullOrEmpty(a1))
+                        if (!string.IsNullOrEmpty(stopdt))
                         {
-                            a1 = a1.Substring(2, 6).Insert(4, "/").Insert(2, "/");
+                            stopdt = stopdt.Substring(2, 6).Insert(4, "/").Insert(2, "/");
                             // The inserts run from the highest index down, so each index still
                             // points into the original 14-digit string. The result reads as "yyyy년
                             // MM월 dd일 HH:mm:ss".
-                            a2 = a2.Insert(12, ":").Insert(10, ":").Insert(8, "일 ").Insert(6, "월 ").Insert(4, "년 ");
+                            stopdtfull = stopdtfull.Insert(12, ":").Insert(10, ":").Insert(8, "일 ").Insert(6, "월 ").Insert(4, "년 ");
                         }
 
                         MOD_Define.CustInfo ci = new MOD_Define.CustInfo()
@@ -140,8 +140,8 @@ namespace AWCS
 
                             insertdt = insertdt,
                             insertdtfull = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["INSERTDATE"].Value),
-                            stopdate = a1,  
-                            stopdatefull = a2,  
+                            stopdate = stopdt,  
+                            stopdatefull = stopdtfull,  
                             trycnt = Convert.ToString(Mod_dbmySQL.myRs[10].Fields["TRY_CNT"].Value)
 
                         };
@@ -249,7 +249,7 @@ namespace AWCS
             }
         }
 
-        private async Task ShowTypingEffect(TextBox objtext, string text, int delay)
+        private async Task ShowTypingEffect(TextBox textBox, string text, int delay)
         {
             // Cancels any typing animation still running, so that fast row changes don't
             // interleave two messages in the box. Only the newest selection's text is typed out.
@@ -259,14 +259,14 @@ namespace AWCS
 
             // The box is cleared synchronously, before the older loop resumes. That loop then
             // throws at its cancelled delay and adds no further character.
-            objtext.Text = ""; 
+            textBox.Text = ""; 
 
             try
             {
                 foreach (char c in text)
                 {
 
-                    objtext.Text += c;
+                    textBox.Text += c;
                     // Each character costs one delay, so at 50 ms a 100-character message takes
                     // about 5 seconds. A cancelled delay throws TaskCanceledException, which is
                     // swallowed below as a normal stop.
@@ -283,7 +283,7 @@ namespace AWCS
             {
                 List<MOD_Define.CustInfo> selectedItems = _arrCustList?.Where(item => item.IsSelected).ToList();
 
-                string _TelNo = "";
+                string telnoList = "";
 
                 if (selectedItems != null && selectedItems.Any())
                 {
@@ -296,7 +296,7 @@ namespace AWCS
                     {
                         if(ci.result == "15")
                         {
-                            _TelNo = _TelNo + ci.telno + "\r\n";
+                            telnoList = telnoList + ci.telno + "\r\n";
                             continue;
                         }
 
@@ -310,15 +310,15 @@ namespace AWCS
 
                         if (Mod_dbmySQL.myRs_Open(0, strQuery) != 1 )
                         {
-                            string insertedCustComplex;
+                            string campkind;
                             string trycnt;
                             if (ci.campkindcd == "5")
                             {
-                                insertedCustComplex = "2";
+                                campkind = "2";
                             }
                             else
                             {
-                                insertedCustComplex = "0";
+                                campkind = "0";
                             }
                             if (ci.trycnt == "무제한")
                             {
@@ -336,7 +336,7 @@ namespace AWCS
                             strQuery = strQuery + "'all', '" + SqlText(ci.primarycd) + "','" + SqlText(ci.secondcd) + "', ";
                             strQuery = strQuery + "'" + SqlText(ci.custkey) + "', '" + SqlText(ci.telno.Replace("-", "")) + "', '" + SqlText(ci.timegap) + "',";
                             strQuery = strQuery + "'" + SqlText(trycnt) + "', '0', '0', ";
-                            strQuery = strQuery + "'1', '" + SqlText(ci.ment) + "', '" + insertedCustComplex + "', '0') ";
+                            strQuery = strQuery + "'1', '" + SqlText(ci.ment) + "', '" + campkind + "', '0') ";
                         }
                         else
                         {
@@ -350,9 +350,9 @@ namespace AWCS
                     DataGrid1.Items.Refresh();
                     MessageBox.Show("선택된 대상자의 발신상태를 대기로 변경 하였습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
 
-                    if(!string.IsNullOrEmpty(_TelNo))
+                    if(!string.IsNullOrEmpty(telnoList))
                     {
-                        MessageBox.Show("아래의 대상자는 결번으로 판단이 되어서 다시 발신이 되지 않습니다.\r\n전화번호리스트:\r\n" +_TelNo, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                        MessageBox.Show("아래의 대상자는 결번으로 판단이 되어서 다시 발신이 되지 않습니다.\r\n전화번호리스트:\r\n" +telnoList, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     }
 
                     Query();
@@ -389,7 +389,7 @@ namespace AWCS
                 // does not.
                 List<MOD_Define.CustInfo> selectedItems = _arrCustList?.Where(item => item.IsSelected).ToList();
 
-                string _TelNo = "";
+                string telnoList = "";
 
                 if (selectedItems != null && selectedItems.Any())
                 {
@@ -399,7 +399,7 @@ namespace AWCS
                         // for the user instead of being stopped.
                         if (ci.result == "15")
                         {
-                            _TelNo = _TelNo + ci.telno + "\r\n";
+                            telnoList = telnoList + ci.telno + "\r\n";
                             continue;
                         }
 
@@ -428,9 +428,9 @@ namespace AWCS
                     // and the header checkbox.
                     DataGrid1.Items.Refresh();
                     MessageBox.Show("선택된 대상자의 발신상태를 중지로 변경 하였습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
-                    if (!string.IsNullOrEmpty(_TelNo))
+                    if (!string.IsNullOrEmpty(telnoList))
                     {
-                        MessageBox.Show("아래의 대상자는 결번으로 판단이 되어서 다시 발신이 되지 않습니다.\r\n전화번호리스트:\r\n" + _TelNo, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                        MessageBox.Show("아래의 대상자는 결번으로 판단이 되어서 다시 발신이 되지 않습니다.\r\n전화번호리스트:\r\n" + telnoList, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     }
                     Query();
                 }
