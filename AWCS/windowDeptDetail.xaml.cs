@@ -42,36 +42,33 @@ namespace AWCS
                 // rebuilding them also clears items left over from an earlier call.
                 initSetting();
 
-                arrDeptKindList _deptinfo = new arrDeptKindList();
-                _deptinfo = deptinfo;
-
-                if(_deptinfo == null)
+                if(deptinfo == null)
                 {
                     return;
                 }
 
                 // Stored times are six digits such as "090000", so the first two characters are
                 // the hour and also the item index, since item i of cboSTime is hour i.
-                int stime = int.Parse(_deptinfo.stime.Substring(0,2));
-                int etime = int.Parse(_deptinfo.etime.Substring(0,2));
+                int stime = int.Parse(deptinfo.stime.Substring(0,2));
+                int etime = int.Parse(deptinfo.etime.Substring(0,2));
 
-                SelectdeptID = _deptinfo.deptgid;
+                SelectdeptID = deptinfo.deptgid;
                 // The stored category code is used directly as the item index, where item 0 is the
                 // "선택" entry.
-                cboCampKind.Text = (string)cboCampKind.Items[int.Parse(_deptinfo.campkind)];
-                txtDeptNM.Text = _deptinfo.deptgnm;
+                cboCampKind.Text = (string)cboCampKind.Items[int.Parse(deptinfo.campkind)];
+                txtDeptNM.Text = deptinfo.deptgnm;
                 cboSTime.Text = (string)cboSTime.Items[stime];
                 cboETime.Text = (string)cboETime.Items[etime];
 
                 // The record holds display forms such as "연속", "무제한" and "5일" rather than the
                 // values saved by btnSave_Click ("1", "0").
-                if(_deptinfo.timegap == "연속")
+                if(deptinfo.timegap == "연속")
                 {
                     rdoGapTime1.IsChecked = true;
                 }
                 else
                 {
-                    string[] _timeval = _deptinfo.timegap.Split(':');
+                    string[] _timeval = deptinfo.timegap.Split(':');
                     // Checking this radio runs rdoGapTime2_Checked, which resets all three combos
                     // to "00", so the split values must be applied after it. For example,
                     // "00:01:30" selects items 0, 1 and 30.
@@ -81,7 +78,7 @@ namespace AWCS
                     cboGapTimeS.Text = (string)cboGapTimeS.Items[int.Parse(_timeval[2])];
                 }
 
-                if (_deptinfo.days == "무제한")
+                if (deptinfo.days == "무제한")
                 {
                     rdoOBDays1.IsChecked = true;
                 }
@@ -90,10 +87,10 @@ namespace AWCS
                     // rdoOBDays2_Checked clears txtOBdays, so the text is set only after the radio
                     // is checked. For example, "5일" becomes "5".
                     rdoOBDays2.IsChecked = true;
-                    txtOBdays.Text = _deptinfo.days.Replace("일","");
+                    txtOBdays.Text = deptinfo.days.Replace("일","");
                 }
 
-                if(_deptinfo.trycnt == "무제한")
+                if(deptinfo.trycnt == "무제한")
                 {
                     rdoTrycnt1.IsChecked = true;
                 }
@@ -101,22 +98,22 @@ namespace AWCS
                 {
                     // Same ordering as the days field: the Checked handler empties the box first.
                     rdoTrycnt2.IsChecked = true;
-                    txtTrycnts.Text = _deptinfo.trycnt.Replace("회", "");
+                    txtTrycnts.Text = deptinfo.trycnt.Replace("회", "");
                 }
 
-                if (_deptinfo.cust_count == "무제한")
+                if (deptinfo.cust_count == "무제한")
                 {
                     rdoConcnt1.IsChecked = true;
                 }
                 else
                 {
                     rdoConcnt2.IsChecked = true;
-                    txtConcnts.Text = _deptinfo.cust_count.Replace("회", "");
+                    txtConcnts.Text = deptinfo.cust_count.Replace("회", "");
                 }
 
                 // cboMent has the "선택" entry at index 0, so the list position is shifted by one.
                 // If the code is not found, FindIndex gives -1, which selects the placeholder.
-                var indexInfo = _arrMentList.FindIndex(item => item.mentcd == _deptinfo.ment);
+                var indexInfo = _arrMentList.FindIndex(item => item.mentcd == deptinfo.ment);
                 cboMent.Text = (string)cboMent.Items[indexInfo + 1];
 
             }
