@@ -36,63 +36,63 @@ namespace AWCS
 			string rSql = "";
 			try
 			{
-				string uwQuery2;
-				string uwQuery1;
-				string r1;
+				string trafTable;
+				string unionSql;
+				string showSql;
 				string iSdate = dpt1_1.SelectedDate.Value.ToString("yyyyMMdd");
 				string iEdate = dpt1_2.SelectedDate.Value.ToString("yyyyMMdd");
-				DateTime dt1 = (DateTime)dpt1_2.SelectedDate;
-				DateTime dt2 = (DateTime)dpt1_1.SelectedDate;
+				DateTime endDt = (DateTime)dpt1_2.SelectedDate;
+				DateTime startDt = (DateTime)dpt1_1.SelectedDate;
 				_arrGroupCallstts = new List<MOD_Define.arrGroupCallstts>();
 				// Whole calendar months between start and end. A start in November and an end in
 				// January of the next year gives 12 + (1 - 11) = 2, so the inclusive loop checks
 				// three monthly tables.
-				int month = ((Int32)dt1.Year - (Int32)dt2.Year) * 12 + ((Int32)dt1.Month - (Int32)dt2.Month);
+				int monthDiff = (endDt.Year - startDt.Year) * 12 + (endDt.Month - startDt.Month);
 				string[] sgidArray = new string[1];
-				uwQuery1 = "";
+				unionSql = "";
 				rSql = " SELECT SECOND_NAME, SUM(CNT10) AS CNT10, SUM(CNT11) AS CNT11, SUM(CNT12) AS CNT12, SUM(CNT13) AS CNT13, SUM(CNT14) AS CNT14, SUM(CNT15) AS CNT15 FROM ( ";
 
-				for (int cnt = 0; cnt <= month; cnt++)
+				for (int cnt = 0; cnt <= monthDiff; cnt++)
 				{
-					uwQuery2 = "TB_CALL_TRAF_HR_" + dt2.AddMonths(cnt).ToString("yyyyMM");
+					trafTable = "TB_CALL_TRAF_HR_" + startDt.AddMonths(cnt).ToString("yyyyMM");
 					// Months with no traffic table are left out of the UNION instead of making the
 					// whole query fail.
-					r1 = "show tables where tables_in_" + MOD_Define.gs_myDBName + "= '" + uwQuery2 + "'";
-					if (Mod_dbmySQL.myRs_Open(1, r1) == 1)
+					showSql = "show tables where tables_in_" + MOD_Define.gs_myDBName + "= '" + trafTable + "'";
+					if (Mod_dbmySQL.myRs_Open(1, showSql) == 1)
 					{
-						if (uwQuery1 != "")
+						if (unionSql != "")
 						{
-							uwQuery1 += " UNION ALL ";
+							unionSql += " UNION ALL ";
 						}
-						uwQuery1 += " SELECT  SECOND_NAME, ";
-						uwQuery1 += " SUM(CASE WHEN SRESULT = '10' THEN IMAKECNT ELSE 0 END) AS CNT10, ";
-						uwQuery1 += " SUM(CASE WHEN SRESULT = '11' THEN IMAKECNT ELSE 0 END) AS CNT11, ";
-						uwQuery1 += " SUM(CASE WHEN SRESULT = '12' THEN IMAKECNT ELSE 0 END) AS CNT12, ";
-						uwQuery1 += " SUM(CASE WHEN SRESULT = '13' THEN IMAKECNT ELSE 0 END) AS CNT13, ";
-						uwQuery1 += " SUM(CASE WHEN SRESULT = '14' THEN IMAKECNT ELSE 0 END) AS CNT14, ";
-						uwQuery1 += " SUM(CASE WHEN SRESULT = '15' THEN IMAKECNT ELSE 0 END) AS CNT15  ";
-						uwQuery1 += " FROM " + uwQuery2 + " A JOIN TB_CUST_GROUP B ON (A.SSECOND_GID = B.SECOND_GID) ";
+						unionSql += " SELECT  SECOND_NAME, ";
+						unionSql += " SUM(CASE WHEN SRESULT = '10' THEN IMAKECNT ELSE 0 END) AS CNT10, ";
+						unionSql += " SUM(CASE WHEN SRESULT = '11' THEN IMAKECNT ELSE 0 END) AS CNT11, ";
+						unionSql += " SUM(CASE WHEN SRESULT = '12' THEN IMAKECNT ELSE 0 END) AS CNT12, ";
+						unionSql += " SUM(CASE WHEN SRESULT = '13' THEN IMAKECNT ELSE 0 END) AS CNT13, ";
+						unionSql += " SUM(CASE WHEN SRESULT = '14' THEN IMAKECNT ELSE 0 END) AS CNT14, ";
+						unionSql += " SUM(CASE WHEN SRESULT = '15' THEN IMAKECNT ELSE 0 END) AS CNT15  ";
+						unionSql += " FROM " + trafTable + " A JOIN TB_CUST_GROUP B ON (A.SSECOND_GID = B.SECOND_GID) ";
 						// yyyyMMdd strings sort in date order, so BETWEEN selects the range with
 						// both ends included.
-						uwQuery1 += " WHERE SCALLDATE BETWEEN '" + iSdate + "' AND '" + iEdate + "'";
+						unionSql += " WHERE SCALLDATE BETWEEN '" + iSdate + "' AND '" + iEdate + "'";
 
 						if (secondgid != "'all'")
 						{
 							// Quotes are stripped first so that QuoteSqlLiteral can quote each
 							// code exactly once.
 							sgidArray = secondgid.Replace("'", "").Split(',');
-							uwQuery1 += " AND SSECOND_GID IN (" + string.Join(",", Array.ConvertAll(sgidArray, QuoteSqlLiteral)) + ")";
+							unionSql += " AND SSECOND_GID IN (" + string.Join(",", Array.ConvertAll(sgidArray, QuoteSqlLiteral)) + ")";
 						}
 						else
                         {
 							sgidArray = new string[1];
 							sgidArray[0] = "all";
 						}
-						uwQuery1 += " AND SRESULT <> '0'";
-						uwQuery1 += " GROUP BY SECOND_NAME ";
+						unionSql += " AND SRESULT <> '0'";
+						unionSql += " GROUP BY SECOND_NAME ";
 					}
 				}
-				rSql += uwQuery1;
+				rSql += unionSql;
 				rSql += " ) TT";
 				// Each monthly subquery already groups by SECOND_NAME, so this outer GROUP BY adds
 				// up the same group across months.
@@ -107,7 +107,7 @@ namespace AWCS
 						{
 							if (arraySecondCD[i] == sgidArray[j])
 							{
-                                MOD_Define.arrGroupCallstts aa = new MOD_Define.arrGroupCallstts
+                                MOD_Define.arrGroupCallstts row = new MOD_Define.arrGroupCallstts
                                 {
                                     mon = arraySecondNM[i],
                                     monID = arraySecondCD[i],
@@ -121,7 +121,7 @@ namespace AWCS
                                     per1 = "0",
                                     per2 = "0"
                                 };
-                                _arrGroupCallstts.Add(aa);
+                                _arrGroupCallstts.Add(row);
                                 // The break stops a code listed twice in the selection from adding
                                 // a second row.
                                 break;
@@ -130,7 +130,7 @@ namespace AWCS
 					}
 					else
 					{
-                        MOD_Define.arrGroupCallstts aa = new MOD_Define.arrGroupCallstts
+                        MOD_Define.arrGroupCallstts row = new MOD_Define.arrGroupCallstts
                         {
                             mon = arraySecondNM[i],
                             monID = arraySecondCD[i],
@@ -144,11 +144,11 @@ namespace AWCS
                             per1 = "0",
                             per2 = "0"
                         };
-                        _arrGroupCallstts.Add(aa);
+                        _arrGroupCallstts.Add(row);
 					}
                 }
 
-                MOD_Define.arrGroupCallstts bb = new MOD_Define.arrGroupCallstts
+                MOD_Define.arrGroupCallstts totalRow = new MOD_Define.arrGroupCallstts
                 {
                     mon = "합계",
                     monID = "all",
@@ -163,7 +163,7 @@ namespace AWCS
                     per2 = "0"
                 };
                 // The total row must sit at index 0. The idx > 0 check below depends on this.
-                _arrGroupCallstts.Insert(0, bb);
+                _arrGroupCallstts.Insert(0, totalRow);
 
                 // The lambda always returns true, so the grid is updated whenever no exception
                 // occurs. The await resumes on the UI thread before DataGrid4 is touched.

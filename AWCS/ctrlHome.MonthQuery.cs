@@ -30,9 +30,9 @@ namespace AWCS
             await _query1Gate.WaitAsync();
             try
             {
-                string bSql;
-                string s1;
-                string sMonth;
+                string unionSql;
+                string showSql;
+                string trafTable;
 
                 string chkdt1, chkdt2;
                 DateTime dt2, dt1;
@@ -46,43 +46,43 @@ namespace AWCS
                 dt1 = dpt1_1.SelectedDate.Value;
                 int iCntMonth = ((dt2.Year - dt1.Year) * 12) + dt2.Month - dt1.Month;
 
-                bSql = "";
+                unionSql = "";
                 rSql = " SELECT DT, SUM(CNT10) AS CNT10, SUM(CNT11) AS CNT11, SUM(CNT12) AS CNT12, SUM(CNT13) AS CNT13, SUM(CNT14) AS CNT14, SUM(CNT15) AS CNT15 FROM ( ";
                 for (int i = 0; i <= iCntMonth; i++)
                 {
-                    sMonth = "TB_CALL_TRAF_HR_" + dt1.AddMonths(i).ToString("yyyyMM") ;
+                    trafTable = "TB_CALL_TRAF_HR_" + dt1.AddMonths(i).ToString("yyyyMM") ;
 
-                    s1 = "show tables where tables_in_" + MOD_Define.gs_myDBName + "= '" + sMonth + "'";
-                    if (Mod_dbmySQL.myRs_Open(19, s1) == 1)
+                    showSql = "show tables where tables_in_" + MOD_Define.gs_myDBName + "= '" + trafTable + "'";
+                    if (Mod_dbmySQL.myRs_Open(19, showSql) == 1)
                     {
-                        if (bSql != "")
+                        if (unionSql != "")
                         {
-                            bSql = bSql + " UNION ALL ";
+                            unionSql = unionSql + " UNION ALL ";
                         }
 
-                        bSql = bSql + " SELECT  SUBSTRING(SCALLDATE, 5,2) AS DT, ";
-                        bSql = bSql + " SUM(CASE WHEN SRESULT = '10' THEN IMAKECNT ELSE 0 END) AS CNT10, ";
-                        bSql = bSql + " SUM(CASE WHEN SRESULT = '11' THEN IMAKECNT ELSE 0 END) AS CNT11, ";
-                        bSql = bSql + " SUM(CASE WHEN SRESULT = '12' THEN IMAKECNT ELSE 0 END) AS CNT12, ";
-                        bSql = bSql + " SUM(CASE WHEN SRESULT = '13' THEN IMAKECNT ELSE 0 END) AS CNT13, ";
-                        bSql = bSql + " SUM(CASE WHEN SRESULT = '14' THEN IMAKECNT ELSE 0 END) AS CNT14, ";
-                        bSql = bSql + " SUM(CASE WHEN SRESULT = '15' THEN IMAKECNT ELSE 0 END) AS CNT15  ";
-                        bSql = bSql + " FROM " + sMonth + " A JOIN TB_CUST_GROUP B ON (A.SSECOND_GID = B.SECOND_GID) ";
-                        bSql = bSql + " WHERE SCALLDATE BETWEEN '" + chkdt1 + "' AND '" + chkdt2 + "'";
+                        unionSql = unionSql + " SELECT  SUBSTRING(SCALLDATE, 5,2) AS DT, ";
+                        unionSql = unionSql + " SUM(CASE WHEN SRESULT = '10' THEN IMAKECNT ELSE 0 END) AS CNT10, ";
+                        unionSql = unionSql + " SUM(CASE WHEN SRESULT = '11' THEN IMAKECNT ELSE 0 END) AS CNT11, ";
+                        unionSql = unionSql + " SUM(CASE WHEN SRESULT = '12' THEN IMAKECNT ELSE 0 END) AS CNT12, ";
+                        unionSql = unionSql + " SUM(CASE WHEN SRESULT = '13' THEN IMAKECNT ELSE 0 END) AS CNT13, ";
+                        unionSql = unionSql + " SUM(CASE WHEN SRESULT = '14' THEN IMAKECNT ELSE 0 END) AS CNT14, ";
+                        unionSql = unionSql + " SUM(CASE WHEN SRESULT = '15' THEN IMAKECNT ELSE 0 END) AS CNT15  ";
+                        unionSql = unionSql + " FROM " + trafTable + " A JOIN TB_CUST_GROUP B ON (A.SSECOND_GID = B.SECOND_GID) ";
+                        unionSql = unionSql + " WHERE SCALLDATE BETWEEN '" + chkdt1 + "' AND '" + chkdt2 + "'";
 
                         if (secondgid != "'all'")
                         {
-                            bSql = bSql + " AND A.SSECOND_GID IN (" + secondgid + ")";
+                            unionSql = unionSql + " AND A.SSECOND_GID IN (" + secondgid + ")";
                         }
 
-                        bSql = bSql + " AND SRESULT <> '0'";
+                        unionSql = unionSql + " AND SRESULT <> '0'";
                         
-                        bSql = bSql + " GROUP BY SUBSTRING(SCALLDATE, 5,2) ";
+                        unionSql = unionSql + " GROUP BY SUBSTRING(SCALLDATE, 5,2) ";
                     }
 
                 }
 
-                rSql = rSql + bSql;
+                rSql = rSql + unionSql;
                 rSql = rSql + " ) TT" ;
                 rSql = rSql + " GROUP BY DT";
                 rSql = rSql + " ORDER BY DT";
@@ -91,19 +91,19 @@ namespace AWCS
 
                 for (int i = 0; i <= 12; i++)
                 {
-                    string s2;
+                    string strMonth;
                     if (i == 0)
                     {
-                        s2 = "합계";
+                        strMonth = "합계";
                     }
                     else
                     {
-                        s2 = i.ToString("D2") + "월";
+                        strMonth = i.ToString("D2") + "월";
                     }
 
-                    MOD_Define.arrMonthCallstts f_Data = new MOD_Define.arrMonthCallstts()
+                    MOD_Define.arrMonthCallstts row = new MOD_Define.arrMonthCallstts()
                     {
-                        mon = s2,
+                        mon = strMonth,
                         all = "0",
                         cnt10 = "0",
                         cnt11 = "0",
@@ -112,7 +112,7 @@ namespace AWCS
                         cnt14 = "0",
                         cnt15 = "0"
                     };
-                    _arrMonthCallstts.Add(f_Data);
+                    _arrMonthCallstts.Add(row);
 
                 }
 
@@ -132,8 +132,8 @@ namespace AWCS
                             _arrMonthCallstts[0].cnt14 = (int.Parse(_arrMonthCallstts[0].cnt14.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[11].Fields["CNT14"].Value))).ToString("N0");
                             _arrMonthCallstts[0].cnt15 = (int.Parse(_arrMonthCallstts[0].cnt15.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[11].Fields["CNT15"].Value))).ToString("N0");
 
-                            int tb = (int.Parse(_arrMonthCallstts[0].cnt10.Replace(",", "")) + int.Parse(_arrMonthCallstts[0].cnt11.Replace(",", "")) + int.Parse(_arrMonthCallstts[0].cnt12.Replace(",", "")) + int.Parse(_arrMonthCallstts[0].cnt13.Replace(",", "")) + int.Parse(_arrMonthCallstts[0].cnt14.Replace(",", "")) + int.Parse(_arrMonthCallstts[0].cnt15.Replace(",", "")));
-                            _arrMonthCallstts[0].all = tb.ToString("N0");
+                            int sum = (int.Parse(_arrMonthCallstts[0].cnt10.Replace(",", "")) + int.Parse(_arrMonthCallstts[0].cnt11.Replace(",", "")) + int.Parse(_arrMonthCallstts[0].cnt12.Replace(",", "")) + int.Parse(_arrMonthCallstts[0].cnt13.Replace(",", "")) + int.Parse(_arrMonthCallstts[0].cnt14.Replace(",", "")) + int.Parse(_arrMonthCallstts[0].cnt15.Replace(",", "")));
+                            _arrMonthCallstts[0].all = sum.ToString("N0");
 
                             if (iidx > 0)
                             {
@@ -144,8 +144,8 @@ namespace AWCS
                                 _arrMonthCallstts[iidx].cnt14 = (int.Parse(_arrMonthCallstts[iidx].cnt14.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[11].Fields["CNT14"].Value))).ToString("N0");
                                 _arrMonthCallstts[iidx].cnt15 = (int.Parse(_arrMonthCallstts[iidx].cnt15.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[11].Fields["CNT15"].Value))).ToString("N0");
 
-                                int add = (int.Parse(_arrMonthCallstts[iidx].cnt10.Replace(",", "")) + int.Parse(_arrMonthCallstts[iidx].cnt11.Replace(",", "")) + int.Parse(_arrMonthCallstts[iidx].cnt12.Replace(",", "")) + int.Parse(_arrMonthCallstts[iidx].cnt13.Replace(",", "")) + int.Parse(_arrMonthCallstts[iidx].cnt14.Replace(",", "")) + int.Parse(_arrMonthCallstts[iidx].cnt15.Replace(",", "")));
-                                _arrMonthCallstts[iidx].all = add.ToString("N0");
+                                int sum2 = (int.Parse(_arrMonthCallstts[iidx].cnt10.Replace(",", "")) + int.Parse(_arrMonthCallstts[iidx].cnt11.Replace(",", "")) + int.Parse(_arrMonthCallstts[iidx].cnt12.Replace(",", "")) + int.Parse(_arrMonthCallstts[iidx].cnt13.Replace(",", "")) + int.Parse(_arrMonthCallstts[iidx].cnt14.Replace(",", "")) + int.Parse(_arrMonthCallstts[iidx].cnt15.Replace(",", "")));
+                                _arrMonthCallstts[iidx].all = sum2.ToString("N0");
                             }
                             
                             Mod_dbmySQL.myRs[11].MoveNext();
