@@ -16,8 +16,6 @@ namespace AWCS
         {
             if (sender is ToggleButton clickedButton)
             {
-                string Cname = clickedButton.Name;
-                bool? isChecked = clickedButton.IsChecked;
                 // Tag holds the buttonIndex given at creation, so the button made with index 0
                 // acts as the "all" choice. The unboxing cast throws unless Tag is a boxed int.
                 if ((int)clickedButton.Tag == 0)
@@ -63,7 +61,7 @@ namespace AWCS
                 btnContent.Orientation = Orientation.Horizontal;
                 btnContent.HorizontalAlignment = HorizontalAlignment.Center;
                 btnContent.VerticalAlignment = VerticalAlignment.Center;
-                TextBlock txtbox = new TextBlock
+                TextBlock textBlock = new TextBlock
                 {
                     Name = "txt_" + buttonIndex,
                     Text = txt,
@@ -72,7 +70,7 @@ namespace AWCS
                     FontSize = 14,
                     Margin = new Thickness(7, 0, 0, 0),
                 };
-                btnContent.Children.Add(txtbox);
+                btnContent.Children.Add(textBlock);
                 dynamicToggleButton.Content = btnContent;
                 grpGroup.Children.Add(dynamicToggleButton);
             }
@@ -184,9 +182,9 @@ namespace AWCS
         {
             try
             {
-                if (DataGrid4.SelectedItem is MOD_Define.arrGroupCallstts selectedItem2)
+                if (DataGrid4.SelectedItem is MOD_Define.arrGroupCallstts selectedGroup)
                 {
-                    string Monid = selectedItem2.monID;
+                    string Monid = selectedGroup.monID;
                     // The month id is wrapped in single quotes, the same quoted form the selection
                     // lists use.
                     Monid = "'" + Monid + "'";
@@ -297,22 +295,22 @@ namespace AWCS
             {
                 string frDate = dpt1_1.SelectedDate.Value.ToString("yyyyMMdd");
                 string toDate = dpt1_2.SelectedDate.Value.ToString("yyyyMMdd");
-                string[] arr2SID = SID.Replace("'", "").Split(',');
+                string[] arrSID = SID.Replace("'", "").Split(',');
                 List<object> args = new List<object> { frDate, toDate };
 
                 string strSQL = " SELECT IFNULL(COUNT(*),0) AS CNT, SECOND_GID FROM TB_CUST_INSERT ";
                 strSQL += " WHERE SUBSTRING(INSERTDATE,1,8) BETWEEN ? AND ? ";
                 if (SID != "'all'")
                 {
-                    strSQL += " AND SECOND_GID IN (" + string.Join(",", arr2SID.Select(x => "?")) + ")";
-                    args.AddRange(arr2SID);
+                    strSQL += " AND SECOND_GID IN (" + string.Join(",", arrSID.Select(x => "?")) + ")";
+                    args.AddRange(arrSID);
                 }
                 strSQL += " GROUP BY SECOND_GID ";
 
                 _arrCustinsert = new List<MOD_Define.arrCustInsert>();
                 for (int i = 0; i < arraySecondCD.Length; i++)
                 {
-                    if (SID == "'all'" || arr2SID.Contains(arraySecondCD[i]))
+                    if (SID == "'all'" || arrSID.Contains(arraySecondCD[i]))
                     {
                         _arrCustinsert.Add(new MOD_Define.arrCustInsert { secondCD = arraySecondCD[i], mon = arraySecondNM[i], InsertCnt = 0 });
                     }
