@@ -39,24 +39,24 @@ namespace AWCS
                 columnIndex = 0;
                 for (int i = 0; i <= 12; i++)
                 {
-                    string tmpMonth;
+                    string strMonth;
 
                     // The total row must stay at index 0, because the loop below adds into
                     // _arrCustMonthGroupInsert[0].
                     if (i == 0) {
-                        tmpMonth = "합계";
+                        strMonth = "합계";
                     } else {
                         // D2 pads the month to two digits ("03월"), matching
                         // SUBSTRING(INSERTDATE,5,2) + "월" below. Positions 5–6 of a yyyyMMdd value
                         // are the month.
-                        tmpMonth = i.ToString("D2") + "월";
+                        strMonth = i.ToString("D2") + "월";
                     }
 
                     // Every count starts as the text "0", since accumulation parses the current
                     // string value.
-                    var tmpItem = new MOD_Define.arrCustMonthGroupInsert
+                    var row = new MOD_Define.arrCustMonthGroupInsert
                     {
-                        mon = tmpMonth, all = "0",
+                        mon = strMonth, all = "0",
                         G10000 = "0", G10001 = "0", G10002 = "0", G10003 = "0", G10004 = "0", G10005 = "0", G10006 = "0", G10007 = "0", G10008 = "0", G10009 = "0",
                         G10010 = "0", G10011 = "0", G10012 = "0", G10013 = "0", G10014 = "0", G10015 = "0", G10016 = "0", G10017 = "0", G10018 = "0", G10019 = "0",
                         G10020 = "0", G10021 = "0", G10022 = "0", G10023 = "0", G10024 = "0", G10025 = "0", G10026 = "0", G10027 = "0", G10028 = "0", G10029 = "0",
@@ -64,7 +64,7 @@ namespace AWCS
                         G10040 = "0"
                     };
 
-                    _arrCustMonthGroupInsert.Add(tmpItem);
+                    _arrCustMonthGroupInsert.Add(row);
                 }
 
                 //전체
@@ -110,67 +110,67 @@ namespace AWCS
                         {
                             case "10000":
                                 {
-                                    MOD_Define.arrCustMonthGroupInsert monthItem1 = _arrCustMonthGroupInsert[0];
+                                    MOD_Define.arrCustMonthGroupInsert totalItem = _arrCustMonthGroupInsert[0];
                                     // Each group count goes into both the total row and the
                                     // matching month row.
-                                    monthItem1.G10000 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10000.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    totalItem.G10000 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10000.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
 
-                                    MOD_Define.arrCustMonthGroupInsert monthItem2 = _arrCustMonthGroupInsert[iIndex];
-                                    monthItem2.G10000 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10000.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert monthRow = _arrCustMonthGroupInsert[iIndex];
+                                    monthRow.G10000 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10000.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
                                     break;
                                 }
                             case "10001":
                                 {
-                                    MOD_Define.arrCustMonthGroupInsert monthItem1 = _arrCustMonthGroupInsert[0];
-                                    monthItem1.G10001 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10001.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert totalItem = _arrCustMonthGroupInsert[0];
+                                    totalItem.G10001 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10001.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
 
-                                    MOD_Define.arrCustMonthGroupInsert monthItem2 = _arrCustMonthGroupInsert[iIndex];
-                                    monthItem2.G10001 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10001.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert monthRow = _arrCustMonthGroupInsert[iIndex];
+                                    monthRow.G10001 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10001.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
                                     break;
                                 }
                             case "10002":
                                 {
-                                    MOD_Define.arrCustMonthGroupInsert monthItem1 = _arrCustMonthGroupInsert[0];
-                                    monthItem1.G10002 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10002.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert totalItem = _arrCustMonthGroupInsert[0];
+                                    totalItem.G10002 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10002.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
 
-                                    MOD_Define.arrCustMonthGroupInsert monthItem2 = _arrCustMonthGroupInsert[iIndex];
-                                    monthItem2.G10002 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10002.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert monthRow = _arrCustMonthGroupInsert[iIndex];
+                                    monthRow.G10002 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10002.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
                                     break;
                                 }
                             case "10003":
                                 {
-                                    MOD_Define.arrCustMonthGroupInsert monthItem1 = _arrCustMonthGroupInsert[0];
-                                    monthItem1.G10003 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10003.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert totalItem = _arrCustMonthGroupInsert[0];
+                                    totalItem.G10003 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10003.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
 
-                                    MOD_Define.arrCustMonthGroupInsert monthItem2 = _arrCustMonthGroupInsert[iIndex];
-                                    monthItem2.G10003 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10003.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert monthRow = _arrCustMonthGroupInsert[iIndex];
+                                    monthRow.G10003 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10003.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
                                     break;
                                 }
                             case "10004":
                                 {
-                                    MOD_Define.arrCustMonthGroupInsert monthItem1 = _arrCustMonthGroupInsert[0];
-                                    monthItem1.G10004 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10004.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert totalItem = _arrCustMonthGroupInsert[0];
+                                    totalItem.G10004 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10004.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
 
-                                    MOD_Define.arrCustMonthGroupInsert monthItem2 = _arrCustMonthGroupInsert[iIndex];
-                                    monthItem2.G10004 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10004.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert monthRow = _arrCustMonthGroupInsert[iIndex];
+                                    monthRow.G10004 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10004.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
                                     break;
                                 }
                             case "10005":
                                 {
-                                    MOD_Define.arrCustMonthGroupInsert monthItem1 = _arrCustMonthGroupInsert[0];
-                                    monthItem1.G10005 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10005.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert totalItem = _arrCustMonthGroupInsert[0];
+                                    totalItem.G10005 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10005.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
 
-                                    MOD_Define.arrCustMonthGroupInsert monthItem2 = _arrCustMonthGroupInsert[iIndex];
-                                    monthItem2.G10005 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10005.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert monthRow = _arrCustMonthGroupInsert[iIndex];
+                                    monthRow.G10005 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10005.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
                                     break;
                                 }
                             case "10006":
                                 {
-                                    MOD_Define.arrCustMonthGroupInsert monthItem1 = _arrCustMonthGroupInsert[0];
-                                    monthItem1.G10006 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10006.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert totalItem = _arrCustMonthGroupInsert[0];
+                                    totalItem.G10006 = (Convert.ToInt32(_arrCustMonthGroupInsert[0].G10006.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
 
-                                    MOD_Define.arrCustMonthGroupInsert monthItem2 = _arrCustMonthGroupInsert[iIndex];
-                                    monthItem2.G10006 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10006.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
+                                    MOD_Define.arrCustMonthGroupInsert monthRow = _arrCustMonthGroupInsert[iIndex];
+                                    monthRow.G10006 = (Convert.ToInt32(_arrCustMonthGroupInsert[iIndex].G10006.Replace(",", "")) + Convert.ToInt32(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs13].Fields["CNT"].Value))).ToString("N0");
                                     break;
                                 }
                             default:
