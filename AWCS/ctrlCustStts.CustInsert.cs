@@ -24,7 +24,7 @@ namespace AWCS
                 string sStts_d = _ctrlStts.dpt1_1.SelectedDate.Value.ToString("yyyyMMdd");
                 string eStts_d = _ctrlStts.dpt1_2.SelectedDate.Value.ToString("yyyyMMdd");
 
-                string[] arr2SID = new string[] { };
+                string[] arrSID = new string[] { };
 
                 sSql = " SELECT IFNULL(COUNT(*),0) AS CNT, SECOND_GID FROM TB_CUST_INSERT ";
                 sSql += " WHERE SUBSTRING(INSERTDATE,1,8) BETWEEN '" + sStts_d + "' AND '" + eStts_d + "'";
@@ -34,14 +34,14 @@ namespace AWCS
                 if (SID != "'all'")
                 {
                     // Each code has its quotes stripped and is trimmed, then re-quoted: 'A1', 'B2'
-                    // becomes IN ('A1','B2'). arr2SID keeps the same trimmed codes for the rows below.
+                    // becomes IN ('A1','B2'). arrSID keeps the same trimmed codes for the rows below.
                     sSql += " AND SECOND_GID IN (" + string.Join(",", SID.Replace("'", "").Split(',').Select(x => "'" + x.Trim().Replace("\\", "\\\\") + "'")) + ")";
 
-                    arr2SID = SID.Replace("'", "").Split(',').Select(x => x.Trim()).ToArray();
+                    arrSID = SID.Replace("'", "").Split(',').Select(x => x.Trim()).ToArray();
                 }
                 else
                 {
-                    arr2SID = new string[] { "all" };
+                    arrSID = new string[] { "all" };
                 }
 
                 sSql += " GROUP BY SECOND_GID ";
@@ -52,9 +52,9 @@ namespace AWCS
                 {
                     if (SID != "'all'")
                     {
-                        for (int j = 0; j < arr2SID.Length; j++)
+                        for (int j = 0; j < arrSID.Length; j++)
                         {
-                            if (arraySecondCD[i] == arr2SID[j])
+                            if (arraySecondCD[i] == arrSID[j])
                             {
                                 //Row추가
                                 arrCustInsert _arrRow = new arrCustInsert()

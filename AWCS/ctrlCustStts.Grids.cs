@@ -63,7 +63,7 @@ namespace AWCS
                     }
                     else
                     {
-                        Boolean bb = false;
+                        Boolean found = false;
                         for (int i = 0; i < sdid.Length; i++)
                         {
                             // Gindex is kept across calls and goes up once per named column, so no
@@ -72,11 +72,11 @@ namespace AWCS
                             {
                                 e.Column.Header = sdNM[i];
                                 Gindex++;
-                                bb = true; break;
+                                found = true; break;
                             }
                         }
                         // Columns whose code was not chosen are hidden.
-                        if (bb == false)
+                        if (found == false)
                         {
                             e.Cancel = true;
                         }

@@ -25,11 +25,10 @@ namespace AWCS
             try
             {
                 //그룹 첫번째
-                string sql = "";
-                sql = " SELECT * FROM TB_CUST_GROUP WHERE USE_YN = 'Y'";
+                string sql = " SELECT * FROM TB_CUST_GROUP WHERE USE_YN = 'Y'";
 
                 // Buttons are built only when the open returns 1. Otherwise no all button exists
-                // and firstTB below is null.
+                // and btnall below is null.
                 if (Mod_dbmySQL.myRs_Open(1, sql) == 1)
                 {
                     arraySecondCD = new string[Mod_dbmySQL.myRs[1].RecordCount];
@@ -54,14 +53,14 @@ namespace AWCS
                     
                 }
 
-                var firstTB = grpGroup.Children.OfType<ToggleButton>()
+                var btnall = grpGroup.Children.OfType<ToggleButton>()
                            .FirstOrDefault(tb => tb.Name == "btn_all");
 
-                if (firstTB != null)
+                if (btnall != null)
                 {
                     // Setting IsChecked in code does not raise Click, so btnGoup_Click does not
                     // run for this default selection.
-                    firstTB.IsChecked = true;
+                    btnall.IsChecked = true;
                 }               
             }
             catch (Exception ex)
@@ -159,13 +158,13 @@ namespace AWCS
                 else // All외 선택
                 {
                     // WrapPanel 내 전체 버튼 찾기
-                    var firstTB = grpGroup.Children.OfType<ToggleButton>()
+                    var btnall = grpGroup.Children.OfType<ToggleButton>()
                                                .FirstOrDefault(tb => tb.Name == "btn_all");
 
                     // 전체 버튼이 존재하면 체크 상태를 해제
-                    if (firstTB != null)
+                    if (btnall != null)
                     {
-                        firstTB.IsChecked = false; // 선택 해제
+                        btnall.IsChecked = false; // 선택 해제
                     }
                 }
             }
@@ -206,7 +205,6 @@ namespace AWCS
                 SelectionSNM = "";
                 // 작업 시작: 실행 중 상태 플래그 설정
                 _isQueryRunning = true;
-                selectGroup = "";
 
 
                 // WrapPanel의 모든 하위 요소(VisualTree)에서 ToggleButton 검색
