@@ -34,7 +34,7 @@ namespace AWCS
                     if (j == 0) strMonth = "합계";
                     else strMonth = j.ToString("D2") + "월";
 
-                    MOD_Define.arrCustMonthInsert temp = new MOD_Define.arrCustMonthInsert
+                    MOD_Define.arrCustMonthInsert row = new MOD_Define.arrCustMonthInsert
                     {
                         mon = strMonth,
                         kind0 = "0",
@@ -45,7 +45,7 @@ namespace AWCS
                         kind5 = "0",
                         kind6 = "0"
                     };
-                    _arrCustMonthinsert.Add(temp);
+                    _arrCustMonthinsert.Add(row);
                 }
 
                 strStat = " SELECT SUBSTRING(INSERTDATE,5,2) AS DT, IFNULL(COUNT(*),0) AS CNT, C.`NAME` AS NM, C.`CODE` AS CD ";
@@ -62,52 +62,52 @@ namespace AWCS
                 strStat += " GROUP BY SUBSTRING(INSERTDATE,5,2), C.`NAME`, C.`CODE`";
 
 
-                if (Mod_dbmySQL.myRs_Open(1, strStat) == 1)
+                if (Mod_dbmySQL.myRs_Open((int)Mod_dbmySQL.eRs.eRs1, strStat) == 1)
                 {
-                    for (int i = 0; i < Mod_dbmySQL.myRs[1].RecordCount; i++)
+                    for (int i = 0; i < Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].RecordCount; i++)
                     {
-                        string searchStr = Convert.ToString(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["DT"].Value) + "월");
+                        string searchStr = Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["DT"].Value) + "월";
                         int index = _arrCustMonthinsert.FindIndex(item => item.mon == searchStr);
                         if (index >= 0)
                         {
-                            _arrCustMonthinsert[index].kind0 = (int.Parse(_arrCustMonthinsert[index].kind0.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
-                            _arrCustMonthinsert[0].kind0 = (int.Parse(_arrCustMonthinsert[0].kind0.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
+                            _arrCustMonthinsert[index].kind0 = (int.Parse(_arrCustMonthinsert[index].kind0.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
+                            _arrCustMonthinsert[0].kind0 = (int.Parse(_arrCustMonthinsert[0].kind0.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
 
-                            switch (Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CD"].Value))
+                            switch (Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CD"].Value))
                             {
                                 case "1":
 
-                                    _arrCustMonthinsert[0].kind1 = (int.Parse(_arrCustMonthinsert[0].kind1.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
-                                    _arrCustMonthinsert[index].kind1 = (int.Parse(_arrCustMonthinsert[index].kind1.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
+                                    _arrCustMonthinsert[0].kind1 = (int.Parse(_arrCustMonthinsert[0].kind1.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
+                                    _arrCustMonthinsert[index].kind1 = (int.Parse(_arrCustMonthinsert[index].kind1.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
 
                                     break;
                                 case "2":
 
-                                    _arrCustMonthinsert[0].kind2 = (int.Parse(_arrCustMonthinsert[0].kind2.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
-                                    _arrCustMonthinsert[index].kind2 = (int.Parse(_arrCustMonthinsert[index].kind2.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
+                                    _arrCustMonthinsert[0].kind2 = (int.Parse(_arrCustMonthinsert[0].kind2.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
+                                    _arrCustMonthinsert[index].kind2 = (int.Parse(_arrCustMonthinsert[index].kind2.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
 
                                     break;
 
                                 case "3":
-                                    _arrCustMonthinsert[0].kind3 = (int.Parse(_arrCustMonthinsert[0].kind3.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
-                                    _arrCustMonthinsert[index].kind3 = (int.Parse(_arrCustMonthinsert[index].kind3.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
+                                    _arrCustMonthinsert[0].kind3 = (int.Parse(_arrCustMonthinsert[0].kind3.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
+                                    _arrCustMonthinsert[index].kind3 = (int.Parse(_arrCustMonthinsert[index].kind3.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
 
                                     break;
 
                                 case "4":
-                                    _arrCustMonthinsert[0].kind4 = (int.Parse(_arrCustMonthinsert[0].kind4.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
-                                    _arrCustMonthinsert[index].kind4 = (int.Parse(_arrCustMonthinsert[index].kind4.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
+                                    _arrCustMonthinsert[0].kind4 = (int.Parse(_arrCustMonthinsert[0].kind4.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
+                                    _arrCustMonthinsert[index].kind4 = (int.Parse(_arrCustMonthinsert[index].kind4.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
 
                                     break;
 
                                 case "5":
-                                    _arrCustMonthinsert[0].kind5 = (int.Parse(_arrCustMonthinsert[0].kind5.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
-                                    _arrCustMonthinsert[index].kind5 = (int.Parse(_arrCustMonthinsert[index].kind5.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
+                                    _arrCustMonthinsert[0].kind5 = (int.Parse(_arrCustMonthinsert[0].kind5.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
+                                    _arrCustMonthinsert[index].kind5 = (int.Parse(_arrCustMonthinsert[index].kind5.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
 
                                     break;
                                 case "6":
-                                    _arrCustMonthinsert[0].kind6 = (int.Parse(_arrCustMonthinsert[0].kind6.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
-                                    _arrCustMonthinsert[index].kind6 = (int.Parse(_arrCustMonthinsert[index].kind6.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["CNT"].Value))).ToString("N0");
+                                    _arrCustMonthinsert[0].kind6 = (int.Parse(_arrCustMonthinsert[0].kind6.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
+                                    _arrCustMonthinsert[index].kind6 = (int.Parse(_arrCustMonthinsert[index].kind6.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].Fields["CNT"].Value))).ToString("N0");
 
                                     break;
                             }
@@ -115,7 +115,7 @@ namespace AWCS
 
                         }
 
-                        Mod_dbmySQL.myRs[1].MoveNext();
+                        Mod_dbmySQL.myRs[(int)Mod_dbmySQL.eRs.eRs1].MoveNext();
                     }
                 }
 
@@ -152,7 +152,7 @@ namespace AWCS
                 columnIndex = 0;
                 for (int i = 0; i <= 12; i++)
                 {
-                    var tmpItem = new MOD_Define.arrCustMonthGroupInsert
+                    var row = new MOD_Define.arrCustMonthGroupInsert
                     {
                         mon = (i == 0) ? "합계" : i.ToString("D2") + "월", all = "0",
                         G10000 = "0", G10001 = "0", G10002 = "0", G10003 = "0", G10004 = "0", G10005 = "0", G10006 = "0", G10007 = "0", G10008 = "0", G10009 = "0",
@@ -161,7 +161,7 @@ namespace AWCS
                         G10030 = "0", G10031 = "0", G10032 = "0", G10033 = "0", G10034 = "0", G10035 = "0", G10036 = "0", G10037 = "0", G10038 = "0", G10039 = "0",
                         G10040 = "0"
                     };
-                    _arrCustMonthGroupInsert.Add(tmpItem);
+                    _arrCustMonthGroupInsert.Add(row);
                 }
 
                 strSQL = " SELECT SUBSTRING(A.INSERTDATE,5,2) AS DT, IFNULL(COUNT(*),0) AS CNT, A.SECOND_GID, B.SECOND_NAME ";
