@@ -24,12 +24,12 @@ namespace AWCS
                 string end = _ctrlStts.dpt1_2.SelectedDate.Value.ToString("yyyy-MM-dd");
                 // Rows are read as dynamic, so members such as mon, InsertCnt and kind0 are
                 // resolved at runtime against the bound item type.
-                var listKind = DataGrid1.ItemsSource.Cast<dynamic>().ToList();
-                var listInsert = DataGrid2.ItemsSource.Cast<dynamic>().ToList();
-                var listByStoreOffice = DataGrid3.ItemsSource.Cast<dynamic>().ToList();
+                var listArea = DataGrid1.ItemsSource.Cast<dynamic>().ToList();
+                var listKind = DataGrid2.ItemsSource.Cast<dynamic>().ToList();
+                var listMonthArea = DataGrid3.ItemsSource.Cast<dynamic>().ToList();
 
                 // Only the region table decides whether anything is exported.
-                if (listKind == null || !listKind.Any())
+                if (listArea == null || !listArea.Any())
                 {
                     System.Windows.MessageBox.Show("데이터가 없습니다.");
                     return;
@@ -55,32 +55,32 @@ namespace AWCS
                     ws.Cells[5, 2] = "대상자 등록수";
                     // Columns 3 and 12 stay empty to separate the three tables.
                     ws.Cells[5, 3] = "";
-                    Excel.Range cs = ws.Range[ws.Cells[5, 1], ws.Cells[5, 2]];
-                    cs.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(242, 242, 242));
-                    cs.Font.Bold = true;
-                    cs.Font.Size = 9;
-                    cs.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
+                    Excel.Range areaHead = ws.Range[ws.Cells[5, 1], ws.Cells[5, 2]];
+                    areaHead.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(242, 242, 242));
+                    areaHead.Font.Bold = true;
+                    areaHead.Font.Size = 9;
+                    areaHead.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
 
-                    Excel.Range drs = ws.Range[ws.Cells[5, 1], ws.Cells[5, 2]];
-                    drs.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
-                    drs.Borders.Weight = Excel.XlBorderWeight.xlThin;
+                    Excel.Range areaHeadBorder = ws.Range[ws.Cells[5, 1], ws.Cells[5, 2]];
+                    areaHeadBorder.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
+                    areaHeadBorder.Borders.Weight = Excel.XlBorderWeight.xlThin;
 
 
                     // Data rows start under the header on row 5, so n rows end at row n + 5. For
                     // example, 4 rows fill rows 6 to 9.
-                    int st = 6;
-                    foreach (var kind in listKind)
+                    int row = 6;
+                    foreach (var area in listArea)
                     {
-                        ws.Cells[st, 1] = kind.mon;
-                        ws.Cells[st, 2] = kind.InsertCnt;
-                        st = st + 1;
+                        ws.Cells[row, 1] = area.mon;
+                        ws.Cells[row, 2] = area.InsertCnt;
+                        row = row + 1;
                     }
-                    Excel.Range ds = ws.Range[ws.Cells[6, 1], ws.Cells[listKind.Count + 5, 2]];
-                    ds.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
-                    ds.Borders.Weight = Excel.XlBorderWeight.xlThin;
-                    ds.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
-                    ds.VerticalAlignment = Excel.XlVAlign.xlVAlignCenter;
-                    ds.Font.Size = 9;
+                    Excel.Range areaBody = ws.Range[ws.Cells[6, 1], ws.Cells[listArea.Count + 5, 2]];
+                    areaBody.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
+                    areaBody.Borders.Weight = Excel.XlBorderWeight.xlThin;
+                    areaBody.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
+                    areaBody.VerticalAlignment = Excel.XlVAlign.xlVAlignCenter;
+                    areaBody.Font.Size = 9;
 
                     ws.Cells[5, 4] = "구분";
                     ws.Cells[5, 5] = "전체";
@@ -91,95 +91,95 @@ namespace AWCS
                     ws.Cells[5, 10] = "선정성";
                     ws.Cells[5, 11] = "에어라이트";
 
-                    Excel.Range sws = ws.Range[ws.Cells[5, 4], ws.Cells[5, 11]];
-                    sws.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(242, 242, 242));
-                    sws.Font.Bold = true;
-                    sws.Font.Size = 9;
-                    sws.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
+                    Excel.Range kindHead = ws.Range[ws.Cells[5, 4], ws.Cells[5, 11]];
+                    kindHead.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.FromArgb(242, 242, 242));
+                    kindHead.Font.Bold = true;
+                    kindHead.Font.Size = 9;
+                    kindHead.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
 
-                    Excel.Range wds = ws.Range[ws.Cells[5, 4], ws.Cells[5, 11]];
-                    wds.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
-                    wds.Borders.Weight = Excel.XlBorderWeight.xlThin;
+                    Excel.Range kindHeadBorder = ws.Range[ws.Cells[5, 4], ws.Cells[5, 11]];
+                    kindHeadBorder.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
+                    kindHeadBorder.Borders.Weight = Excel.XlBorderWeight.xlThin;
 
 
-                    st = 6;
-                    foreach (var col in listInsert)
+                    row = 6;
+                    foreach (var kind in listKind)
                     {
-                        ws.Cells[st, 4] = col.mon;
+                        ws.Cells[row, 4] = kind.mon;
                         // kind0 is the total, and kind1 to kind6 follow the six type headers in
                         // order.
-                        ws.Cells[st, 5] = col.kind0;
-                        ws.Cells[st, 6] = col.kind1;
-                        ws.Cells[st, 7] = col.kind2;
-                        ws.Cells[st, 8] = col.kind3;
-                        ws.Cells[st, 9] = col.kind4;
-                        ws.Cells[st, 10] = col.kind5;
-                        ws.Cells[st, 11] = col.kind6;
-                        st = st + 1;
+                        ws.Cells[row, 5] = kind.kind0;
+                        ws.Cells[row, 6] = kind.kind1;
+                        ws.Cells[row, 7] = kind.kind2;
+                        ws.Cells[row, 8] = kind.kind3;
+                        ws.Cells[row, 9] = kind.kind4;
+                        ws.Cells[row, 10] = kind.kind5;
+                        ws.Cells[row, 11] = kind.kind6;
+                        row = row + 1;
                     }
-                    Excel.Range wrds = ws.Range[ws.Cells[6, 4], ws.Cells[listInsert.Count + 5, 11]];
-                    wrds.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
-                    wrds.Borders.Weight = Excel.XlBorderWeight.xlThin;
-                    wrds.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
-                    wrds.VerticalAlignment = Excel.XlVAlign.xlVAlignCenter;
-                    wrds.Font.Size = 9;
+                    Excel.Range kindBody = ws.Range[ws.Cells[6, 4], ws.Cells[listKind.Count + 5, 11]];
+                    kindBody.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
+                    kindBody.Borders.Weight = Excel.XlBorderWeight.xlThin;
+                    kindBody.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
+                    kindBody.VerticalAlignment = Excel.XlVAlign.xlVAlignCenter;
+                    kindBody.Font.Size = 9;
 
                     //월별에 따른 st별
-                    string[] arraySecond = SelectionSNM.Replace("'", "").Split(',');
-                    string[] arraySecondFore = SelectionSid.Replace("'", "").Split(',').Select(x => x.Trim()).ToArray();
+                    string[] arraySelNM = SelectionSNM.Replace("'", "").Split(',');
+                    string[] arraySelCD = SelectionSid.Replace("'", "").Split(',').Select(x => x.Trim()).ToArray();
 
                     // "all" replaces both lists with copies of the full name and code arrays,
                     // which must have the same length and order.
                     if (SelectionSid.Replace("'", "") == "all") {
-                        arraySecond = new string[arraySecondNM.Length];
-                        Array.Copy(arraySecondNM, arraySecond, arraySecondNM.Length);
-                        arraySecondFore = new string[arraySecondCD.Length];
-                        Array.Copy(arraySecondCD, arraySecondFore, arraySecondCD.Length);
+                        arraySelNM = new string[arraySecondNM.Length];
+                        Array.Copy(arraySecondNM, arraySelNM, arraySecondNM.Length);
+                        arraySelCD = new string[arraySecondCD.Length];
+                        Array.Copy(arraySecondCD, arraySelCD, arraySecondCD.Length);
                     }
 
-                    int addFind = 0;
+                    int groupCols = 0;
                     ws.Cells[5, 13] = "구분";
                     ws.Cells[5, 14] = "전체";
                     // Site columns start at column 15, after the label and total columns. With
-                    // three sites, addFind is 3 and the header spans columns 13 to 17.
-                    for (int i = 0; i < arraySecond.Length; i++)
+                    // three sites, groupCols is 3 and the header spans columns 13 to 17.
+                    for (int i = 0; i < arraySelNM.Length; i++)
                     {
-                        ws.Cells[5, 15 + i] = arraySecond[i];
-                        addFind = addFind + 1;
+                        ws.Cells[5, 15 + i] = arraySelNM[i];
+                        groupCols = groupCols + 1;
                     }
-                    Excel.Range sts = ws.Range[ws.Cells[5, 13], ws.Cells[5, 14 + addFind]];
-                    sts.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.LightBlue);
-                    sts.Font.Bold = true;
-                    sts.Font.Size = 9;
-                    sts.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
+                    Excel.Range monthHead = ws.Range[ws.Cells[5, 13], ws.Cells[5, 14 + groupCols]];
+                    monthHead.Interior.Color = System.Drawing.ColorTranslator.ToOle(System.Drawing.Color.LightBlue);
+                    monthHead.Font.Bold = true;
+                    monthHead.Font.Size = 9;
+                    monthHead.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
 
-                    Excel.Range rrs = ws.Range[ws.Cells[5, 13], ws.Cells[5, 14 + addFind]];
-                    rrs.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
-                    rrs.Borders.Weight = Excel.XlBorderWeight.xlThin;
+                    Excel.Range monthHeadBorder = ws.Range[ws.Cells[5, 13], ws.Cells[5, 14 + groupCols]];
+                    monthHeadBorder.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
+                    monthHeadBorder.Borders.Weight = Excel.XlBorderWeight.xlThin;
 
-                    st = 6;
-                    foreach (var etc in listByStoreOffice)
+                    row = 6;
+                    foreach (var month in listMonthArea)
                     {
-                        ws.Cells[st, 13] = etc.mon;
-                        ws.Cells[st, 14] = etc.all;
-                        for (int i = 0; i < arraySecond.Length; i++)
+                        ws.Cells[row, 13] = month.mon;
+                        ws.Cells[row, 14] = month.all;
+                        for (int i = 0; i < arraySelNM.Length; i++)
                         {
                             // Each row must expose a property named "G" plus the site code, for
                             // example code 12 is read from G12. A null value writes an empty cell.
-                            string searchName = "G" + arraySecondFore[i];
-                            PropertyInfo prop = etc.GetType().GetProperty((string)searchName);
-                            var value = prop.GetValue(etc);
-                            ws.Cells[st, 15 + i] = value?.ToString();
+                            string searchName = "G" + arraySelCD[i];
+                            PropertyInfo prop = month.GetType().GetProperty(searchName);
+                            var value = prop.GetValue(month);
+                            ws.Cells[row, 15 + i] = value?.ToString();
                         }
-                        st = st + 1;
+                        row = row + 1;
                     }
 
-                    Excel.Range rs = ws.Range[ws.Cells[6, 13], ws.Cells[listByStoreOffice.Count + 5, 14 + addFind]];
-                    rs.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
-                    rs.Borders.Weight = Excel.XlBorderWeight.xlThin;
-                    rs.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
-                    rs.VerticalAlignment = Excel.XlVAlign.xlVAlignCenter;
-                    rs.Font.Size = 9;
+                    Excel.Range monthBody = ws.Range[ws.Cells[6, 13], ws.Cells[listMonthArea.Count + 5, 14 + groupCols]];
+                    monthBody.Borders.LineStyle = Excel.XlLineStyle.xlContinuous;
+                    monthBody.Borders.Weight = Excel.XlBorderWeight.xlThin;
+                    monthBody.HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
+                    monthBody.VerticalAlignment = Excel.XlVAlign.xlVAlignCenter;
+                    monthBody.Font.Size = 9;
 
                     xlApp.Visible = true;
                 }
