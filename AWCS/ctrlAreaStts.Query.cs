@@ -17,11 +17,10 @@ public partial class ctrlAreaStts : System.Windows.Controls.UserControl, System.
     /// </summary>
     public async System.Threading.Tasks.Task Query()
     {
-        string rSql;
+        string timeQuery;
         string selectGroup;
-        string rSql1;
+        string groupQuery;
         try {
-            selectGroup = "";
             selectGroup = "";
             // Collects the Tags of checked toggles named "btn..." as a quoted list with a trailing
             // comma. For example, tags A and B give "'A','B',".
@@ -74,8 +73,7 @@ public partial class ctrlAreaStts : System.Windows.Controls.UserControl, System.
                 timeSelect = " SUBSTRING(SCALLDATE, 5, 2) AS DT,";
                 timeGroupBy = " SUBSTRING(SCALLDATE, 5, 2)";
                 for ( var month = 1 ; month <= 12 ; month++ ) {
-                    var monthLabel = month.ToString("D2") + "월";
-                    _arrMonthCallstts.Add(new MOD_Define.arrMonthCallstts{mon = monthLabel, all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0"});
+                    _arrMonthCallstts.Add(new MOD_Define.arrMonthCallstts{mon = month.ToString("D2") + "월", all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0"});
                 };
                 // The total row is inserted at index 0 after the labels. The accumulation below
                 // depends on index 0 being the total.
@@ -93,8 +91,7 @@ public partial class ctrlAreaStts : System.Windows.Controls.UserControl, System.
                     timeGroupBy = " SUBSTRING(SCALLDATE, 3, 6)";
                     if ( rdoETime2.IsChecked == true ) {
                         for ( var day = 0 ; day <= dayCount ; day++ ) {
-                            var dayLabel = startDate.AddDays((double)day).ToString("yy-MM-dd");
-                            _arrMonthCallstts.Add(new MOD_Define.arrMonthCallstts{mon = dayLabel, all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0"});
+                            _arrMonthCallstts.Add(new MOD_Define.arrMonthCallstts{mon = startDate.AddDays(day).ToString("yy-MM-dd"), all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0"});
                         };
                         _arrMonthCallstts.Insert(0, new MOD_Define.arrMonthCallstts{mon = "합계", all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0"});
                     }
@@ -121,8 +118,7 @@ public partial class ctrlAreaStts : System.Windows.Controls.UserControl, System.
                         // The labels run from "00시" to "23시". A row matches only when SCALLTIME is
                         // exactly the same two-digit text.
                         for ( var hour = 0 ; hour <= 23 ; hour++ ) {
-                            var hourLabel = hour.ToString("D2") + "시";
-                            _arrMonthCallstts.Add(new MOD_Define.arrMonthCallstts{mon = hourLabel, all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0"});
+                            _arrMonthCallstts.Add(new MOD_Define.arrMonthCallstts{mon = hour.ToString("D2") + "시", all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0"});
                         };
                         _arrMonthCallstts.Insert(0, new MOD_Define.arrMonthCallstts{mon = "합계", all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0"});
                     }
@@ -134,8 +130,8 @@ public partial class ctrlAreaStts : System.Windows.Controls.UserControl, System.
             };
             var timeSql = "";
             var groupSql = "";
-            rSql = " SELECT DT, SUM(CNT10) AS CNT10, SUM(CNT11) AS CNT11, SUM(CNT12) AS CNT12, SUM(CNT13) AS CNT13, SUM(CNT14) AS CNT14, SUM(CNT15) AS CNT15 FROM ( ";
-            rSql1 = " SELECT DT, SUM(CNT10) AS CNT10, SUM(CNT11) AS CNT11, SUM(CNT12) AS CNT12, SUM(CNT13) AS CNT13, SUM(CNT14) AS CNT14, SUM(CNT15) AS CNT15 FROM ( ";
+            timeQuery = " SELECT DT, SUM(CNT10) AS CNT10, SUM(CNT11) AS CNT11, SUM(CNT12) AS CNT12, SUM(CNT13) AS CNT13, SUM(CNT14) AS CNT14, SUM(CNT15) AS CNT15 FROM ( ";
+            groupQuery = " SELECT DT, SUM(CNT10) AS CNT10, SUM(CNT11) AS CNT11, SUM(CNT12) AS CNT12, SUM(CNT13) AS CNT13, SUM(CNT14) AS CNT14, SUM(CNT15) AS CNT15 FROM ( ";
             for ( var i = 0 ; i <= monthCount ; i++ ) {
                 var tableName = "TB_CALL_TRAF_HR_" + startDate.AddMonths(i).ToString("yyyyMM");
                 var checkSql = "show tables where tables_in_" + MOD_Define.gs_myDBName + "= '" + tableName + "'";
@@ -184,18 +180,18 @@ public partial class ctrlAreaStts : System.Windows.Controls.UserControl, System.
                     groupSql = groupSql + " GROUP BY " + groupBy;
                 };
             };
-            rSql = rSql + timeSql;
-            rSql = rSql + " ) TT";
-            rSql = rSql + " GROUP BY DT";
-            rSql = rSql + " ORDER BY DT";
-            rSql1 = rSql1 + groupSql;
-            rSql1 = rSql1 + " ) TT";
-            rSql1 = rSql1 + " GROUP BY DT";
-            rSql1 = rSql1 + " ORDER BY DT";
+            timeQuery = timeQuery + timeSql;
+            timeQuery = timeQuery + " ) TT";
+            timeQuery = timeQuery + " GROUP BY DT";
+            timeQuery = timeQuery + " ORDER BY DT";
+            groupQuery = groupQuery + groupSql;
+            groupQuery = groupQuery + " ) TT";
+            groupQuery = groupQuery + " GROUP BY DT";
+            groupQuery = groupQuery + " ORDER BY DT";
             // Database reads and accumulation run off the UI thread. The radio buttons are read
             // through Dispatcher.Invoke because they belong to the UI thread.
             if ( await System.Threading.Tasks.Task.Run( () =>  {
-                if ( Mod_dbmySQL.myRs_Open(7, rSql) == 1 ) {
+                if ( Mod_dbmySQL.myRs_Open(7, timeQuery) == 1 ) {
                     string searchStr = "";
                     var rowIndex = -1;
                     for ( var row = 0 ; row <= (Mod_dbmySQL.myRs[7].RecordCount - 1) ; row++ ) {
@@ -271,23 +267,19 @@ public partial class ctrlAreaStts : System.Windows.Controls.UserControl, System.
                         var groups = selectGroup.Replace("'", "").Split(',');
                         for ( var j = 0 ; j < groups.Length ; j++ ) {
                             if ( arraySecondCD[g] == groups[j] ) {
-                                var groupName = arraySecondNM[g];
-                                var groupCode = arraySecondCD[g];
-                                _arrMonthCallstts1.Add(new MOD_Define.arrMonthCallstts{mon = groupName, all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0", key = groupCode});
+                                _arrMonthCallstts1.Add(new MOD_Define.arrMonthCallstts{mon = arraySecondNM[g], all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0", key = arraySecondCD[g]});
                                 break;
                             };
                         };
                     }
                     else {
-                        var groupName = arraySecondNM[g];
-                        var groupCode = arraySecondCD[g];
-                        _arrMonthCallstts1.Add(new MOD_Define.arrMonthCallstts{mon = groupName, all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0", key = groupCode});
+                        _arrMonthCallstts1.Add(new MOD_Define.arrMonthCallstts{mon = arraySecondNM[g], all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0", key = arraySecondCD[g]});
                     };
                 };
                 // The total row is keyed "합계" at index 0. Rows are matched by key, the group code,
                 // not by the displayed name.
                 _arrMonthCallstts1.Insert(0, new MOD_Define.arrMonthCallstts{mon = "합계", all = "0", cnt10 = "0", cnt11 = "0", cnt12 = "0", cnt13 = "0", cnt14 = "0", cnt15 = "0", key = "합계"});
-                if ( Mod_dbmySQL.myRs_Open(8, rSql1) == 1 ) {
+                if ( Mod_dbmySQL.myRs_Open(8, groupQuery) == 1 ) {
                     Mod_dbmySQL.myRs[8].MoveFirst();
                     for ( var row = 0 ; row <= (Mod_dbmySQL.myRs[8].RecordCount - 1) ; row++ ) {
                         string searchStr = System.Convert.ToString(Mod_dbmySQL.myRs[8].Fields["DT"].Value);
