@@ -156,9 +156,6 @@ namespace AWCS
             var clickedButton = sender as ToggleButton;
             if (clickedButton != null)
             {
-                var name = clickedButton.Name;
-                var isChecked = clickedButton.IsChecked;
-
                 // Unboxing needs Tag to be an int, which holds for every button made by
                 // CreateDynamicToggleButton.
                 int buttonIndex = (int)clickedButton.Tag;

@@ -17,16 +17,16 @@ namespace AWCS
 		// 3.그룹 데이터 가져오기
 		private void SelectGroup()
 		{
-			string sString;
+			string query;
 
 			try
 			{
 				// Clearing first lets repeated calls rebuild the buttons without duplicating them.
 				grpGroup.Children.Clear();
 
-				sString = " SELECT * FROM TB_CUST_GROUP WHERE USE_YN = 'Y'";
+				query = " SELECT * FROM TB_CUST_GROUP WHERE USE_YN = 'Y'";
 
-                if (Mod_dbmySQL.myRs_Open(1, sString) == 1)
+                if (Mod_dbmySQL.myRs_Open(1, query) == 1)
 				{
 					arraySecondCD = new string[Mod_dbmySQL.myRs[1].RecordCount];
 					arraySecondNM = new string[Mod_dbmySQL.myRs[1].RecordCount];

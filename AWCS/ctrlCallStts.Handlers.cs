@@ -28,9 +28,6 @@ namespace AWCS
             // ToggleButton 체크
             if (sender is ToggleButton tBtn)
             {
-                string btnName = tBtn.Name;
-                bool? isChecked = tBtn.IsChecked;
-
                 // Tag must hold a boxed int, or the cast throws. A Tag of 0 marks the "all"
                 // button.
                 if((int)tBtn.Tag == 0)       // 전체를 선택하는 경우 => 나머지 다 해제
@@ -125,10 +122,10 @@ namespace AWCS
                 }
 
             }
-            catch (Exception o)
+            catch (Exception ex)
             {
                 // Errors are only logged, and the selection still stands.
-                Mod_etc.SQL_log("ctrlCallStts DataGrid2_SelectedCellsChanged Exception :" + o.Message);
+                Mod_etc.SQL_log("ctrlCallStts DataGrid2_SelectedCellsChanged Exception :" + ex.Message);
             }
         }
     }
