@@ -23,20 +23,19 @@ namespace AWCS
         {
             try
             {
-                String buf = "";
-                buf = "";
+                String selectGroup = "";
 
-                foreach (var item1 in GetVisualChildren(grpGroup))
+                foreach (var child in GetVisualChildren(grpGroup))
                 {
-                    if ((item1 as ToggleButton) != null)
+                    if ((child as ToggleButton) != null)
                     {
-                        if (((ToggleButton)item1).Name.StartsWith("btn"))
+                        if (((ToggleButton)child).Name.StartsWith("btn"))
                         {
-                            if (((ToggleButton)item1).IsChecked == true)
+                            if (((ToggleButton)child).IsChecked == true)
                             {
                                 // Each tag is quoted and followed by a comma, so tags 3 and 5 give
                                 // "'3','5',". The last comma is removed below.
-                                buf += "'" + ((ToggleButton)item1).Tag.ToString() + "',";
+                                selectGroup += "'" + ((ToggleButton)child).Tag.ToString() + "',";
                             }
                         }
                     }
@@ -54,32 +53,31 @@ namespace AWCS
 
                 // No checked button, or only the button tagged 0, means no group filter. 'all' is
                 // the marker tested when the SQL is built.
-                if (buf == "'0'," || buf == "")
+                if (selectGroup == "'0'," || selectGroup == "")
                 {
-                    buf = "'all',";
+                    selectGroup = "'all',";
                 }
 
-                if (buf != "")
+                if (selectGroup != "")
                 {
-                    buf = buf.Substring(0, buf.Length - 1);
+                    selectGroup = selectGroup.Substring(0, selectGroup.Length - 1);
                 }
 
                 string fromDate = _ctrlStts.dpt1_1.SelectedDate.Value.ToString("yyyyMMdd");
                 string toDate = _ctrlStts.dpt1_2.SelectedDate.Value.ToString("yyyyMMdd");
 
-                // sDate holds the end of the range (dpt1_2) and fDate holds the start.
                 // SelectedDate.Value throws when a picker has no date, which ends in the catch
                 // below.
-                DateTime sDate = _ctrlStts.dpt1_2.SelectedDate.Value;
-                DateTime fDate = _ctrlStts.dpt1_1.SelectedDate.Value;
+                DateTime endDate = _ctrlStts.dpt1_2.SelectedDate.Value;
+                DateTime startDate = _ctrlStts.dpt1_1.SelectedDate.Value;
 
                 _arrMonthCallstts = new List<MOD_Define.arrMonthCallstts>();
                 _arrMonthCallstts1 = new List<MOD_Define.arrMonthCallstts>();
 
                 // Number of months after the start month. A range from November to February of the
                 // next year gives 12 + (2 - 11) = 3, so the loop below visits four monthly tables.
-                int iMonthDiff = (sDate.Year - fDate.Year) * 12 + (sDate.Month - fDate.Month);
-                var rSql2 = "";
+                int iMonthDiff = (endDate.Year - startDate.Year) * 12 + (endDate.Month - startDate.Month);
+                var checkSql = "";
 
                 string rs_Col_Dt = "";
                 string rs_Col_Grp = "";
@@ -125,7 +123,7 @@ namespace AWCS
                 }
                 else if (rdoETime2.IsChecked == true || rdoETime4.IsChecked == true)
                 {
-                    TimeSpan dt = sDate - fDate;
+                    TimeSpan dt = endDate - startDate;
                     int duration = dt.Days;
                  
                     // Positions 3-8 of yyyyMMdd give yyMMdd, which both the day and weekday modes
@@ -142,7 +140,7 @@ namespace AWCS
                         {
                             _arrMonthCallstts.Add(new MOD_Define.arrMonthCallstts
                             {
-                                mon = fDate.AddDays(i).ToString("yy-MM-dd"),
+                                mon = startDate.AddDays(i).ToString("yy-MM-dd"),
                                 all = "0",
                                 cnt10 = "0",
                                 cnt11 = "0",
@@ -308,80 +306,80 @@ namespace AWCS
                     rs_Col_Grp = "";
                 }
 
-                string rows = "";
-                string rows1 = "";
+                string timeSql = "";
+                string numberSql = "";
 
-                string rSql = " SELECT DT, SUM(CNT10) AS CNT10, SUM(CNT11) AS CNT11, SUM(CNT12) AS CNT12, SUM(CNT13) AS CNT13, SUM(CNT14) AS CNT14, SUM(CNT15) AS CNT15 FROM ( ";
-                string rSql1 = " SELECT DT, SCUST_KEY, SUM(CNT10) AS CNT10, SUM(CNT11) AS CNT11, SUM(CNT12) AS CNT12, SUM(CNT13) AS CNT13, SUM(CNT14) AS CNT14, SUM(CNT15) AS CNT15 FROM ( ";
+                string timeQuery = " SELECT DT, SUM(CNT10) AS CNT10, SUM(CNT11) AS CNT11, SUM(CNT12) AS CNT12, SUM(CNT13) AS CNT13, SUM(CNT14) AS CNT14, SUM(CNT15) AS CNT15 FROM ( ";
+                string numberQuery = " SELECT DT, SCUST_KEY, SUM(CNT10) AS CNT10, SUM(CNT11) AS CNT11, SUM(CNT12) AS CNT12, SUM(CNT13) AS CNT13, SUM(CNT14) AS CNT14, SUM(CNT15) AS CNT15 FROM ( ";
 
                 // There is one TB_CALL_TRAF_HR_yyyyMM table per month in the range. A month whose
                 // existence check does not return 1 is left out of the UNION ALL and adds nothing.
                 for (int i = 0; i <= iMonthDiff; i++)
                 {
-                    string tableName = "TB_CALL_TRAF_HR_" + fDate.AddMonths(i).ToString("yyyyMM"); // 월별 테이블 이름 생성
-                    rSql2 = "show tables where tables_in_" + MOD_Define.gs_myDBName + "= '" + tableName + "'"; //테이블 체크
+                    string tableName = "TB_CALL_TRAF_HR_" + startDate.AddMonths(i).ToString("yyyyMM"); // 월별 테이블 이름 생성
+                    checkSql = "show tables where tables_in_" + MOD_Define.gs_myDBName + "= '" + tableName + "'"; //테이블 체크
 
                     // Recordset slot 7 serves both the table checks and the main query. The
                     // per-number query uses slot 8.
-                    if (Mod_dbmySQL.myRs_Open(7, rSql2) == 1)
+                    if (Mod_dbmySQL.myRs_Open(7, checkSql) == 1)
                     {
-                        if (rows != "")
-                            rows += " UNION ALL ";
+                        if (timeSql != "")
+                            timeSql += " UNION ALL ";
 
-                        if (rows1 != "")
-                            rows1 += " UNION ALL ";
+                        if (numberSql != "")
+                            numberSql += " UNION ALL ";
 
                         // rs_Col_Dt ends with a comma, so the CASE columns follow it directly.
-                        rows += " SELECT  " + rs_Col_Dt;
-                        rows += " SUM(CASE WHEN SRESULT = '10' THEN IMAKECNT ELSE 0 END) AS CNT10, ";
-                        rows += " SUM(CASE WHEN SRESULT = '11' THEN IMAKECNT ELSE 0 END) AS CNT11, ";
-                        rows += " SUM(CASE WHEN SRESULT = '12' THEN IMAKECNT ELSE 0 END) AS CNT12, ";
-                        rows += " SUM(CASE WHEN SRESULT = '13' THEN IMAKECNT ELSE 0 END) AS CNT13, ";
-                        rows += " SUM(CASE WHEN SRESULT = '14' THEN IMAKECNT ELSE 0 END) AS CNT14, ";
-                        rows += " SUM(CASE WHEN SRESULT = '15' THEN IMAKECNT ELSE 0 END) AS CNT15  ";
-                        rows += " FROM " + tableName + " A JOIN TB_CUST_GROUP B ON (A.SSECOND_GID = B.SECOND_GID) ";
+                        timeSql += " SELECT  " + rs_Col_Dt;
+                        timeSql += " SUM(CASE WHEN SRESULT = '10' THEN IMAKECNT ELSE 0 END) AS CNT10, ";
+                        timeSql += " SUM(CASE WHEN SRESULT = '11' THEN IMAKECNT ELSE 0 END) AS CNT11, ";
+                        timeSql += " SUM(CASE WHEN SRESULT = '12' THEN IMAKECNT ELSE 0 END) AS CNT12, ";
+                        timeSql += " SUM(CASE WHEN SRESULT = '13' THEN IMAKECNT ELSE 0 END) AS CNT13, ";
+                        timeSql += " SUM(CASE WHEN SRESULT = '14' THEN IMAKECNT ELSE 0 END) AS CNT14, ";
+                        timeSql += " SUM(CASE WHEN SRESULT = '15' THEN IMAKECNT ELSE 0 END) AS CNT15  ";
+                        timeSql += " FROM " + tableName + " A JOIN TB_CUST_GROUP B ON (A.SSECOND_GID = B.SECOND_GID) ";
                         // SCALLDATE is compared as yyyyMMdd text, which sorts in the same order as
                         // the dates. BETWEEN includes both ends.
-                        rows += " WHERE SCALLDATE BETWEEN '" + fromDate + "' AND '" + toDate + "'";
+                        timeSql += " WHERE SCALLDATE BETWEEN '" + fromDate + "' AND '" + toDate + "'";
 
-                        rows1 += " SELECT  " + rs_Col_Dt1;
-                        rows1 += " SUM(CASE WHEN SRESULT = '10' THEN IMAKECNT ELSE 0 END) AS CNT10, ";
-                        rows1 += " SUM(CASE WHEN SRESULT = '11' THEN IMAKECNT ELSE 0 END) AS CNT11, ";
-                        rows1 += " SUM(CASE WHEN SRESULT = '12' THEN IMAKECNT ELSE 0 END) AS CNT12, ";
-                        rows1 += " SUM(CASE WHEN SRESULT = '13' THEN IMAKECNT ELSE 0 END) AS CNT13, ";
-                        rows1 += " SUM(CASE WHEN SRESULT = '14' THEN IMAKECNT ELSE 0 END) AS CNT14, ";
-                        rows1 += " SUM(CASE WHEN SRESULT = '15' THEN IMAKECNT ELSE 0 END) AS CNT15  ";
-                        rows1 += " FROM " + tableName + " A JOIN TB_CUST_GROUP B ON (A.SSECOND_GID = B.SECOND_GID) ";
-                        rows1 += " WHERE SCALLDATE BETWEEN '" + fromDate + "' AND '" + toDate + "'";
+                        numberSql += " SELECT  " + rs_Col_Dt1;
+                        numberSql += " SUM(CASE WHEN SRESULT = '10' THEN IMAKECNT ELSE 0 END) AS CNT10, ";
+                        numberSql += " SUM(CASE WHEN SRESULT = '11' THEN IMAKECNT ELSE 0 END) AS CNT11, ";
+                        numberSql += " SUM(CASE WHEN SRESULT = '12' THEN IMAKECNT ELSE 0 END) AS CNT12, ";
+                        numberSql += " SUM(CASE WHEN SRESULT = '13' THEN IMAKECNT ELSE 0 END) AS CNT13, ";
+                        numberSql += " SUM(CASE WHEN SRESULT = '14' THEN IMAKECNT ELSE 0 END) AS CNT14, ";
+                        numberSql += " SUM(CASE WHEN SRESULT = '15' THEN IMAKECNT ELSE 0 END) AS CNT15  ";
+                        numberSql += " FROM " + tableName + " A JOIN TB_CUST_GROUP B ON (A.SSECOND_GID = B.SECOND_GID) ";
+                        numberSql += " WHERE SCALLDATE BETWEEN '" + fromDate + "' AND '" + toDate + "'";
 
-                        if (buf != "'all'")
+                        if (selectGroup != "'all'")
                         {
-                            rows += " AND A.SSECOND_GID IN (" + buf + ")";
-                            rows1 += " AND A.SSECOND_GID IN (" + buf + ")";
+                            timeSql += " AND A.SSECOND_GID IN (" + selectGroup + ")";
+                            numberSql += " AND A.SSECOND_GID IN (" + selectGroup + ")";
                         }
 
                         // Only result codes 10 to 15 reach a CNT column. Any other nonzero result
                         // adds zero to every column.
-                        rows += " AND SRESULT <> '0'";
-                        rows += " GROUP BY " + rs_Col_Grp;
+                        timeSql += " AND SRESULT <> '0'";
+                        timeSql += " GROUP BY " + rs_Col_Grp;
 
-                        rows1 += " AND SRESULT <> '0'";
-                        rows1 += " GROUP BY " + rs_Col_Grp1;
+                        numberSql += " AND SRESULT <> '0'";
+                        numberSql += " GROUP BY " + rs_Col_Grp1;
                     }
                 }
 
-                rSql += rows;
-                rSql += " ) TT";
+                timeQuery += timeSql;
+                timeQuery += " ) TT";
                 // Each monthly subquery is already grouped, but the same DT can come from several
                 // tables, so the outer query sums again per DT. Month mode puts every year's month
                 // into one MM.
-                rSql += " GROUP BY DT";
-                rSql += " ORDER BY DT";
+                timeQuery += " GROUP BY DT";
+                timeQuery += " ORDER BY DT";
 
-                rSql1 += rows1;
-                rSql1 += " ) TT";
-                rSql1 += " GROUP BY DT";
-                rSql1 += " ORDER BY DT";
+                numberQuery += numberSql;
+                numberQuery += " ) TT";
+                numberQuery += " GROUP BY DT";
+                numberQuery += " ORDER BY DT";
 
                 // Reset here, because the count below is set only when the per-number query
                 // returns rows.
@@ -390,10 +388,10 @@ namespace AWCS
                 //Task가 반환하는 작업을 완료 할 때까지 실행을 비동기 적으로 일시 중지합니다.
                 if (await Task.Run(() =>
                 {
-                    if (Mod_dbmySQL.myRs_Open(7, rSql) == 1)
+                    if (Mod_dbmySQL.myRs_Open(7, timeQuery) == 1)
                     {
                         var searchStr = "";
-                        var i = -1;
+                        var rowIndex = -1;
 
                         for (int pos = 0; pos < Mod_dbmySQL.myRs[7].RecordCount; pos++)
                         {
@@ -408,13 +406,13 @@ namespace AWCS
                                 }
                                 else if (rdoETime2.IsChecked == true)
                                 {
-                                    string strtmp = Convert.ToString(Mod_dbmySQL.myRs[7].Fields["DT"].Value);
+                                    string yymmdd = Convert.ToString(Mod_dbmySQL.myRs[7].Fields["DT"].Value);
 
                                     // DT arrives as yyMMdd. Inserting at 4 before inserting at 2
                                     // keeps the first index valid, so "123456" becomes "1234-56"
                                     // and then "12-34-56", the same shape as the yy-MM-dd row
                                     // labels.
-                                    searchStr = strtmp.Insert(4, "-").Insert(2, "-");
+                                    searchStr = yymmdd.Insert(4, "-").Insert(2, "-");
                                 }
                                 else if (rdoETime3.IsChecked == true)
                                 {
@@ -435,7 +433,7 @@ namespace AWCS
                                 }
                             });
 
-                            i = _arrMonthCallstts.FindIndex(item => item.mon == searchStr);
+                            rowIndex = _arrMonthCallstts.FindIndex(item => item.mon == searchStr);
 
                             // Counts are kept as "N0" text, so each step strips commas, adds the
                             // record's value and formats again. For example, "1,234" plus 10
@@ -449,35 +447,35 @@ namespace AWCS
                             _arrMonthCallstts[0].cnt14 = (int.Parse(_arrMonthCallstts[0].cnt14.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT14"].Value))).ToString("N0");
                             _arrMonthCallstts[0].cnt15 = (int.Parse(_arrMonthCallstts[0].cnt15.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT15"].Value))).ToString("N0");
 
-                            int cnt00 = int.Parse(_arrMonthCallstts[0].cnt10.Replace(",", "")) +
+                            int total = int.Parse(_arrMonthCallstts[0].cnt10.Replace(",", "")) +
                                       int.Parse(_arrMonthCallstts[0].cnt11.Replace(",", "")) +
                                       int.Parse(_arrMonthCallstts[0].cnt12.Replace(",", "")) +
                                       int.Parse(_arrMonthCallstts[0].cnt13.Replace(",", "")) +
                                       int.Parse(_arrMonthCallstts[0].cnt14.Replace(",", "")) +
                                       int.Parse(_arrMonthCallstts[0].cnt15.Replace(",", ""));
 
-                            _arrMonthCallstts[0].all = cnt00.ToString("N0");
+                            _arrMonthCallstts[0].all = total.ToString("N0");
 
                             // FindIndex gives -1 for a label that has no prebuilt row, and index 0
                             // is always the 합계 row, so only matched data rows are added to here.
                             // Unmatched records still count toward the total above.
-                            if (i > 0)
+                            if (rowIndex > 0)
                             {
-                                _arrMonthCallstts[i].cnt10 = (int.Parse(_arrMonthCallstts[i].cnt10.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT10"].Value))).ToString("N0");
-                                _arrMonthCallstts[i].cnt11 = (int.Parse(_arrMonthCallstts[i].cnt11.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT11"].Value))).ToString("N0");
-                                _arrMonthCallstts[i].cnt12 = (int.Parse(_arrMonthCallstts[i].cnt12.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT12"].Value))).ToString("N0");
-                                _arrMonthCallstts[i].cnt13 = (int.Parse(_arrMonthCallstts[i].cnt13.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT13"].Value))).ToString("N0");
-                                _arrMonthCallstts[i].cnt14 = (int.Parse(_arrMonthCallstts[i].cnt14.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT14"].Value))).ToString("N0");
-                                _arrMonthCallstts[i].cnt15 = (int.Parse(_arrMonthCallstts[i].cnt15.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT15"].Value))).ToString("N0");
+                                _arrMonthCallstts[rowIndex].cnt10 = (int.Parse(_arrMonthCallstts[rowIndex].cnt10.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT10"].Value))).ToString("N0");
+                                _arrMonthCallstts[rowIndex].cnt11 = (int.Parse(_arrMonthCallstts[rowIndex].cnt11.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT11"].Value))).ToString("N0");
+                                _arrMonthCallstts[rowIndex].cnt12 = (int.Parse(_arrMonthCallstts[rowIndex].cnt12.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT12"].Value))).ToString("N0");
+                                _arrMonthCallstts[rowIndex].cnt13 = (int.Parse(_arrMonthCallstts[rowIndex].cnt13.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT13"].Value))).ToString("N0");
+                                _arrMonthCallstts[rowIndex].cnt14 = (int.Parse(_arrMonthCallstts[rowIndex].cnt14.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT14"].Value))).ToString("N0");
+                                _arrMonthCallstts[rowIndex].cnt15 = (int.Parse(_arrMonthCallstts[rowIndex].cnt15.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[7].Fields["CNT15"].Value))).ToString("N0");
 
-                                int cnt0 = int.Parse(_arrMonthCallstts[i].cnt10.Replace(",", "")) +
-                                          int.Parse(_arrMonthCallstts[i].cnt11.Replace(",", "")) +
-                                          int.Parse(_arrMonthCallstts[i].cnt12.Replace(",", "")) +
-                                          int.Parse(_arrMonthCallstts[i].cnt13.Replace(",", "")) +
-                                          int.Parse(_arrMonthCallstts[i].cnt14.Replace(",", "")) +
-                                          int.Parse(_arrMonthCallstts[i].cnt15.Replace(",", ""));
+                                int rowTotal = int.Parse(_arrMonthCallstts[rowIndex].cnt10.Replace(",", "")) +
+                                          int.Parse(_arrMonthCallstts[rowIndex].cnt11.Replace(",", "")) +
+                                          int.Parse(_arrMonthCallstts[rowIndex].cnt12.Replace(",", "")) +
+                                          int.Parse(_arrMonthCallstts[rowIndex].cnt13.Replace(",", "")) +
+                                          int.Parse(_arrMonthCallstts[rowIndex].cnt14.Replace(",", "")) +
+                                          int.Parse(_arrMonthCallstts[rowIndex].cnt15.Replace(",", ""));
 
-                                _arrMonthCallstts[i].all = cnt0.ToString("N0");
+                                _arrMonthCallstts[rowIndex].all = rowTotal.ToString("N0");
                             }
 
                             Mod_dbmySQL.myRs[7].MoveNext();
@@ -485,10 +483,10 @@ namespace AWCS
                     }
 
                     //상담사별
-                    if (Mod_dbmySQL.myRs_Open(8, rSql1) == 1)
+                    if (Mod_dbmySQL.myRs_Open(8, numberQuery) == 1)
                     {
                         var searchStr = "";
-                        var i = -1;
+                        var rowIndex = -1;
 
                         // lbcnt is a UI element, so it is set through Invoke. The count is the
                         // number of records, without the 합계 row.
@@ -540,7 +538,7 @@ namespace AWCS
                         for (int pos = 0; pos < Mod_dbmySQL.myRs[8].RecordCount; pos++)
                         {
                             searchStr = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["DT"].Value);
-                            i = _arrMonthCallstts1.FindIndex(item => item.mon == searchStr);
+                            rowIndex = _arrMonthCallstts1.FindIndex(item => item.mon == searchStr);
 
                             //소계
                             _arrMonthCallstts1[0].cnt10 = (int.Parse(_arrMonthCallstts1[0].cnt10.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT10"].Value))).ToString("N0");
@@ -550,36 +548,36 @@ namespace AWCS
                             _arrMonthCallstts1[0].cnt14 = (int.Parse(_arrMonthCallstts1[0].cnt14.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT14"].Value))).ToString("N0");
                             _arrMonthCallstts1[0].cnt15 = (int.Parse(_arrMonthCallstts1[0].cnt15.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT15"].Value))).ToString("N0");
 
-                            int cnt1 = int.Parse(_arrMonthCallstts1[0].cnt10.Replace(",", "")) +
+                            int total = int.Parse(_arrMonthCallstts1[0].cnt10.Replace(",", "")) +
                                       int.Parse(_arrMonthCallstts1[0].cnt11.Replace(",", "")) +
                                       int.Parse(_arrMonthCallstts1[0].cnt12.Replace(",", "")) +
                                       int.Parse(_arrMonthCallstts1[0].cnt13.Replace(",", "")) +
                                       int.Parse(_arrMonthCallstts1[0].cnt14.Replace(",", "")) +
                                       int.Parse(_arrMonthCallstts1[0].cnt15.Replace(",", ""));
 
-                            _arrMonthCallstts1[0].all = cnt1.ToString("N0");
+                            _arrMonthCallstts1[0].all = total.ToString("N0");
 
                             //개별data
-                            if (i > 0)
+                            if (rowIndex > 0)
                             {
                                 // key takes the SCUST_KEY of the record being added.
-                                _arrMonthCallstts1[i].key = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["SCUST_KEY"].Value);
+                                _arrMonthCallstts1[rowIndex].key = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["SCUST_KEY"].Value);
 
-                                _arrMonthCallstts1[i].cnt10 = (int.Parse(_arrMonthCallstts1[i].cnt10.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT10"].Value))).ToString("N0");
-                                _arrMonthCallstts1[i].cnt11 = (int.Parse(_arrMonthCallstts1[i].cnt11.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT11"].Value))).ToString("N0");
-                                _arrMonthCallstts1[i].cnt12 = (int.Parse(_arrMonthCallstts1[i].cnt12.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT12"].Value))).ToString("N0");
-                                _arrMonthCallstts1[i].cnt13 = (int.Parse(_arrMonthCallstts1[i].cnt13.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT13"].Value))).ToString("N0");
-                                _arrMonthCallstts1[i].cnt14 = (int.Parse(_arrMonthCallstts1[i].cnt14.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT14"].Value))).ToString("N0");
-                                _arrMonthCallstts1[i].cnt15 = (int.Parse(_arrMonthCallstts1[i].cnt15.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT15"].Value))).ToString("N0");
+                                _arrMonthCallstts1[rowIndex].cnt10 = (int.Parse(_arrMonthCallstts1[rowIndex].cnt10.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT10"].Value))).ToString("N0");
+                                _arrMonthCallstts1[rowIndex].cnt11 = (int.Parse(_arrMonthCallstts1[rowIndex].cnt11.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT11"].Value))).ToString("N0");
+                                _arrMonthCallstts1[rowIndex].cnt12 = (int.Parse(_arrMonthCallstts1[rowIndex].cnt12.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT12"].Value))).ToString("N0");
+                                _arrMonthCallstts1[rowIndex].cnt13 = (int.Parse(_arrMonthCallstts1[rowIndex].cnt13.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT13"].Value))).ToString("N0");
+                                _arrMonthCallstts1[rowIndex].cnt14 = (int.Parse(_arrMonthCallstts1[rowIndex].cnt14.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT14"].Value))).ToString("N0");
+                                _arrMonthCallstts1[rowIndex].cnt15 = (int.Parse(_arrMonthCallstts1[rowIndex].cnt15.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT15"].Value))).ToString("N0");
 
-                                int cnt2 = int.Parse(_arrMonthCallstts1[i].cnt10.Replace(",", "")) +
-                                          int.Parse(_arrMonthCallstts1[i].cnt11.Replace(",", "")) +
-                                          int.Parse(_arrMonthCallstts1[i].cnt12.Replace(",", "")) +
-                                          int.Parse(_arrMonthCallstts1[i].cnt13.Replace(",", "")) +
-                                          int.Parse(_arrMonthCallstts1[i].cnt14.Replace(",", "")) +
-                                          int.Parse(_arrMonthCallstts1[i].cnt15.Replace(",", ""));
+                                int rowTotal = int.Parse(_arrMonthCallstts1[rowIndex].cnt10.Replace(",", "")) +
+                                          int.Parse(_arrMonthCallstts1[rowIndex].cnt11.Replace(",", "")) +
+                                          int.Parse(_arrMonthCallstts1[rowIndex].cnt12.Replace(",", "")) +
+                                          int.Parse(_arrMonthCallstts1[rowIndex].cnt13.Replace(",", "")) +
+                                          int.Parse(_arrMonthCallstts1[rowIndex].cnt14.Replace(",", "")) +
+                                          int.Parse(_arrMonthCallstts1[rowIndex].cnt15.Replace(",", ""));
 
-                                _arrMonthCallstts1[i].all = cnt2.ToString("N0");
+                                _arrMonthCallstts1[rowIndex].all = rowTotal.ToString("N0");
                             }
 
                             Mod_dbmySQL.myRs[8].MoveNext();
