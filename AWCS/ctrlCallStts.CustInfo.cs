@@ -49,59 +49,59 @@ namespace AWCS
                         // STARTTIME and ENDTIME must hold at least six digits, HHmmss. For
                         // example, 130342 gives stime 13:03 and stimeR 13:03:42. A shorter value
                         // throws, and the catch below leaves the grid empty.
-                        string s = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["STARTTIME"].Value);
-                        string e = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["ENDTIME"].Value);
+                        string startTime = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["STARTTIME"].Value);
+                        string endTime = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["ENDTIME"].Value);
                         // TIME_CNT must parse as an integer, or int.Parse throws. Values of 1 or
                         // less are shown as continuous.
-                        string t = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["TIME_CNT"].Value);
-                        string o = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["OBDAYS"].Value);
-                        string c = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CUST_COUNT"].Value);
+                        string timeGap = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["TIME_CNT"].Value);
+                        string obDays = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["OBDAYS"].Value);
+                        string custCount = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CUST_COUNT"].Value);
                         // For an INSERTDATE beginning 20210901, Substring(2, 6) gives 210901 and
                         // the two inserts give 21/09/01. The insert at 4 runs first so the insert
                         // at 2 does not shift it. Fewer than eight characters throws.
-                        string i1 = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["INSERTDATE"].Value);
-                        string u = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["UPDATEDATE"].Value);
-                        string m = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["MEMO"].Value);
-                        string tr = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["TRY_CNT"].Value);
-                        string so = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["STOPDATE"].Value);
+                        string insertDate = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["INSERTDATE"].Value);
+                        string updateDate = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["UPDATEDATE"].Value);
+                        string memoText = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["MEMO"].Value);
+                        string tryCnt = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["TRY_CNT"].Value);
+                        string stopDate = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["STOPDATE"].Value);
 
                         //통화시간
-                        if (int.Parse(t) <= 1)
-                            t = "연속";
+                        if (int.Parse(timeGap) <= 1)
+                            timeGap = "연속";
                         else
-                            t = Mod_etc.time_return(long.Parse(t));
+                            timeGap = Mod_etc.time_return(long.Parse(timeGap));
 
                         //일수
-                        if (o == "0")
-                            o = "무제한";
+                        if (obDays == "0")
+                            obDays = "무제한";
                         else
-                            o += "일";
+                            obDays += "일";
 
                         //회차
-                        if (c == "0")
-                            c = "무제한";
+                        if (custCount == "0")
+                            custCount = "무제한";
                         else
-                            c += "회";
+                            custCount += "회";
 
                         //시간 : 2021/09/01 13:03:42
-                        i1 = (i1).Substring(2, 6).Insert(4, "/").Insert(2, "/");
+                        insertDate = insertDate.Substring(2, 6).Insert(4, "/").Insert(2, "/");
 
                         //시간 : 2021/09/01 13:03:42
                         //널인 경우 널값
-                        u = string.IsNullOrEmpty(u) ? "" : (u).Substring(2, 6).Insert(4, "/").Insert(2, "/");
+                        updateDate = string.IsNullOrEmpty(updateDate) ? "" : updateDate.Substring(2, 6).Insert(4, "/").Insert(2, "/");
 
                         //시도횟수
-                        if (tr == "0")
-                            tr = "무제한";
+                        if (tryCnt == "0")
+                            tryCnt = "무제한";
                         else
-                            tr += "회";
+                            tryCnt += "회";
 
                         //시간 : 2021/09/01 13:03:42
                         //널인 경우 널값
-                        so = string.IsNullOrEmpty(so) ? "" : (so).Substring(2, 6).Insert(4, "/").Insert(2, "/");
+                        stopDate = string.IsNullOrEmpty(stopDate) ? "" : stopDate.Substring(2, 6).Insert(4, "/").Insert(2, "/");
 
                         //고객리스트
-                        var seq = new MOD_Define.CustInfo
+                        var custRow = new MOD_Define.CustInfo
                         {
                             orderby = (i + 1),
                             result = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["RESULT"].Value),
@@ -115,31 +115,31 @@ namespace AWCS
                             etc = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CUST_ETC"].Value),
                             telno = Mod_etc.TelNo_Ins(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["TELNO"].Value)),
                             sdate = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["STARTDATE"].Value),
-                            stime = (s).Substring(0, 4).Insert(2, ":"),
-                            stimeR = (s).Substring(0, 6).Insert(4, ":").Insert(2, ":"),
+                            stime = startTime.Substring(0, 4).Insert(2, ":"),
+                            stimeR = startTime.Substring(0, 6).Insert(4, ":").Insert(2, ":"),
                             edate = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["ENDDATE"].Value),
-                            etime = (e).Substring(0, 4).Insert(2, ":"),
-                            etimeR = (e).Substring(0, 6).Insert(4, ":").Insert(2, ":"),
-                            timegap = t,
-                            obdays = o,
-                            custcount = c,
-                            insertdt = i1,
-                            updatedt = u,
+                            etime = endTime.Substring(0, 4).Insert(2, ":"),
+                            etimeR = endTime.Substring(0, 6).Insert(4, ":").Insert(2, ":"),
+                            timegap = timeGap,
+                            obdays = obDays,
+                            custcount = custCount,
+                            insertdt = insertDate,
+                            updatedt = updateDate,
                             ment = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["MENT_NO"].Value),
                             custlevel = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CUST_LEVEL"].Value),
-                            trycnt = tr,
+                            trycnt = tryCnt,
                             insertnm = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["INSERTNAME"].Value),
-                            memo = m,
+                            memo = memoText,
                             campnm = "all",
                             makecnt = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["MAKE_CNT"].Value),
                             IsSelected = false,
                             custkey = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CUST_KEY"].Value),
                             resultnm = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["RESULTNM"].Value),
                             campkindcd = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CAMPKIND"].Value),
-                            stopdate = so
+                            stopdate = stopDate
                         };
 
-                        _CustInfo.Add(seq);
+                        _CustInfo.Add(custRow);
 
                         // Each pass reads the current record, so without MoveNext every row would
                         // repeat the first record.
