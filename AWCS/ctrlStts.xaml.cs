@@ -227,13 +227,10 @@ namespace AWCS
         {
             try
             {
-                string nyear;
-
-                nyear = DateTime.Today.Year.ToString();
                 if (btntoday.IsChecked == true)
                 {
-                    ToggleButton[] blistvv = { btntoday };
-                    foreach (ToggleButton ChildBtn1 in blistvv)
+                    ToggleButton[] blist = { btntoday };
+                    foreach (ToggleButton ChildBtn1 in blist)
                     {
                         ChildBtn1.IsChecked = true;
                     }
@@ -497,13 +494,13 @@ namespace AWCS
                             {
                                 // For example, "2월" becomes 2. If the text is not a number,
                                 // int.Parse throws and the exception is logged.
-                                int year1 = int.Parse(buttonContent.Text.Replace("월", ""));
+                                int month = int.Parse(buttonContent.Text.Replace("월", ""));
                                 // Gives the last day of the month, leap years included. For
                                 // February 2024 it returns 29, so the range is 2024-02-01 to
                                 // 2024-02-29.
-                                int carendardate = DateTime.DaysInMonth(int.Parse(nyear), year1);
-                                dpt1_1.SelectedDate = DateTime.Parse(nyear + "-" + year1.ToString() + "-01");
-                                dpt1_2.SelectedDate = new DateTime(int.Parse(nyear), year1, carendardate);
+                                int carendardate = DateTime.DaysInMonth(int.Parse(nyear), month);
+                                dpt1_1.SelectedDate = DateTime.Parse(nyear + "-" + month.ToString() + "-01");
+                                dpt1_2.SelectedDate = new DateTime(int.Parse(nyear), month, carendardate);
                             }
                                 // Re-checked explicitly so the clicked month always ends up
                                 // checked.
