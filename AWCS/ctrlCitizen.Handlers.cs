@@ -94,8 +94,6 @@ namespace AWCS
                 {
                     foreach (var item in selectedItems)
                     {
-                        string ORDERBY = item.ORDERBY.ToString();
-
                         string sQuery = " UPDATE TB_CITIZEN_INFO SET ";
                         sQuery += " CITIZEN_KIND = '2', ";
                         sQuery += " CHECK_ID = '" + SqlEscape(MOD_Define.gs_ID) + "', ";
@@ -140,9 +138,9 @@ namespace AWCS
                 // changed items. Nothing happens while the list is null or empty.
                 if (this._arrCitizenList != null && this._arrCitizenList.Any()) // ⬅️ 빈 리스트 방지
                 {
-                    foreach (var by in this._arrCitizenList)
+                    foreach (var item in this._arrCitizenList)
                     {
-                        by.IsSelected = true;
+                        item.IsSelected = true;
                     }
 
                     DataGrid1.Items.Refresh();
@@ -160,9 +158,9 @@ namespace AWCS
             {
                 if (this._arrCitizenList != null && this._arrCitizenList.Any()) // ⬅️ 빈 리스트 방지
                 {
-                    foreach (var by in this._arrCitizenList)
+                    foreach (var item in this._arrCitizenList)
                     {
-                        by.IsSelected = false;
+                        item.IsSelected = false;
                     }
 
                     DataGrid1.Items.Refresh();

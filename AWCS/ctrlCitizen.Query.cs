@@ -169,7 +169,7 @@ namespace AWCS
                                 CUST_KEY = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CUST_KEY"].Value),
                                 PRIMARY_GID = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["PRIMARY_GID"].Value),
                                 SECOND_GID = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["SECOND_GID"].Value),
-                                TELNO = Convert.ToString(Mod_etc.TelNo_Ins(Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TELNO"].Value))),
+                                TELNO = Mod_etc.TelNo_Ins(Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TELNO"].Value)),
                                 CITIZEN1_NAME = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CITIZEN1_NAME"].Value),
                                 CITIZEN2_NAME = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CITIZEN2_NAME"].Value),
                                 DEPT_GID = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["DEPT_GID"].Value),

@@ -14,8 +14,7 @@ namespace AWCS
         {
             if (DataGrid1.SelectedItem != null)
             {
-                MOD_Define.CitizenInfo ct_info = DataGrid1.SelectedItem as MOD_Define.CitizenInfo;
-                return ct_info;
+                return DataGrid1.SelectedItem as MOD_Define.CitizenInfo;
             }
             return null;
         }

@@ -147,7 +147,7 @@ namespace AWCS
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[0].RecordCount; i++)
                     {
-                        string strTemp = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["DEPTNAME"].Value);
+                        string deptName = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["DEPTNAME"].Value);
                         arrDeptKindList tb = new arrDeptKindList()
                         {
                             primarygid = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["PRIMARYGID"].Value),
@@ -164,7 +164,7 @@ namespace AWCS
                             trycnt = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TRYCNT"].Value)
                         };
                         _arrDeptKindList.Add(tb);
-                        cboDeptKind.Items.Add(strTemp);
+                        cboDeptKind.Items.Add(deptName);
                         Mod_dbmySQL.myRs[0].MoveNext();
                     }
                 }
@@ -189,13 +189,13 @@ namespace AWCS
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[0].RecordCount; i++)
                     {
-                        string strTemp = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["NAME"].Value);
+                        string stateName = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["NAME"].Value);
                         arrCitizenStateList tb = new arrCitizenStateList() {
                             cd = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CODE"].Value),
                             nm = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["NAME"].Value),
                         };
                         _arrCitizenStateList.Add(tb);
-                        cboState.Items.Add(strTemp);
+                        cboState.Items.Add(stateName);
                         Mod_dbmySQL.myRs[0].MoveNext();
                     }
                     // Inserted only on a successful query. If the query fails, the list stays
@@ -218,8 +218,8 @@ namespace AWCS
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[0].RecordCount; i++)
                     {
-                        string strTemp = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CITIZEN_AREA"].Value);
-                        cboCitizenArea.Items.Add(strTemp);
+                        string area = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CITIZEN_AREA"].Value);
+                        cboCitizenArea.Items.Add(area);
                         Mod_dbmySQL.myRs[0].MoveNext();
                     }
                 }
