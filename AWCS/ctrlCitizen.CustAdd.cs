@@ -44,16 +44,16 @@ namespace AWCS
                     string _enddate;
                     if (_custInfo.obdays == "0")
                     {
-                        DateTime testDate = DateTime.Today;
-                        testDate = testDate.AddDays(3650); // today 날짜로부터 원하는 날짜 더해서 날짜계산
-                        _enddate = testDate.ToString("yyyyMMdd");
+                        DateTime endDay = DateTime.Today;
+                        endDay = endDay.AddDays(3650); // today 날짜로부터 원하는 날짜 더해서 날짜계산
+                        _enddate = endDay.ToString("yyyyMMdd");
 
                     }
                     else
                     {
-                        DateTime testDate = DateTime.Today;
-                        testDate = testDate.AddDays(Double.Parse(_custInfo.obdays)); // today 날짜로부터 원하는 날짜 더해서 날짜계산
-                        _enddate = testDate.ToString("yyyyMMdd");
+                        DateTime endDay = DateTime.Today;
+                        endDay = endDay.AddDays(Double.Parse(_custInfo.obdays)); // today 날짜로부터 원하는 날짜 더해서 날짜계산
+                        _enddate = endDay.ToString("yyyyMMdd");
                     }
 
                     _custInfo.sdate = DateTime.Today.ToString("yyyyMMdd");
@@ -106,11 +106,11 @@ namespace AWCS
                         changeIMG = item.IMG_PATH;
                         originIMG = item.IMG_PATH2;
 
-                        var strName = item.IMG_PATH.Split('/');
-                        notInsetIMGFile = strName[strName.Length - 1];
+                        var pathParts = item.IMG_PATH.Split('/');
+                        notInsetIMGFile = pathParts[pathParts.Length - 1];
 
-                        var strName2 = originIMG.Split('/');
-                        notInsetIMGFile2 = strName2[strName2.Length - 1];
+                        var pathParts2 = originIMG.Split('/');
+                        notInsetIMGFile2 = pathParts2[pathParts2.Length - 1];
 
                         using (System.Net.WebClient wc = new System.Net.WebClient())
                         {
@@ -266,46 +266,46 @@ namespace AWCS
                     else
                     {
 
-                        string changeIMG111, originIMG222;
+                        string changeIMG, originIMG;
                         string imgPathInsertURL, imgPathInsertURL2;
                         imgPathInsertURL = "";
                         imgPathInsertURL2 = "";
 
-                        changeIMG111 = item.IMG_PATH;
-                        originIMG222 = item.IMG_PATH2;
+                        changeIMG = item.IMG_PATH;
+                        originIMG = item.IMG_PATH2;
 
-                        if (changeIMG111 != "")
+                        if (changeIMG != "")
                         {
-                            if (changeIMG111.Substring(0, 7) != "/IMAGE/")
+                            if (changeIMG.Substring(0, 7) != "/IMAGE/")
                             {
-                                imgPathInsertURL = MOD_Define.gs_IMGDownURL + "/IMAGE/" + changeIMG111;
+                                imgPathInsertURL = MOD_Define.gs_IMGDownURL + "/IMAGE/" + changeIMG;
                             }
                             else
                             {
-                                imgPathInsertURL = MOD_Define.gs_IMGDownURL + changeIMG111;
+                                imgPathInsertURL = MOD_Define.gs_IMGDownURL + changeIMG;
                             }
                         }
-                        if (originIMG222 != "")
+                        if (originIMG != "")
                         {
-                            if (originIMG222.Substring(0, 7) != "/IMAGE/")
+                            if (originIMG.Substring(0, 7) != "/IMAGE/")
                             {
-                                imgPathInsertURL2 = MOD_Define.gs_IMGDownURL + "/IMAGE/" + originIMG222;
+                                imgPathInsertURL2 = MOD_Define.gs_IMGDownURL + "/IMAGE/" + originIMG;
                             }
                             else
                             {
-                                imgPathInsertURL2 = MOD_Define.gs_IMGDownURL + originIMG222;
+                                imgPathInsertURL2 = MOD_Define.gs_IMGDownURL + originIMG;
                             }
                         }
 
-                        var strName1 = item.IMG_PATH.Split('/');
-                        notInsetIMGFile = strName1[strName1.Length - 1];
+                        var pathParts = item.IMG_PATH.Split('/');
+                        notInsetIMGFile = pathParts[pathParts.Length - 1];
 
-                        var strName2 = item.IMG_PATH2.Split('/');
-                        notInsetIMGFile2 = strName2[strName2.Length - 1];
+                        var pathParts2 = item.IMG_PATH2.Split('/');
+                        notInsetIMGFile2 = pathParts2[pathParts2.Length - 1];
 
                         using (System.Net.WebClient wc = new System.Net.WebClient())
                         {
-                            if (changeIMG111 != "")
+                            if (changeIMG != "")
                             using (MemoryStream stream = new MemoryStream(wc.DownloadData(imgPathInsertURL)))
                             {
                                 System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage();
@@ -334,7 +334,7 @@ namespace AWCS
                                     Mod_etc.SQL_log("실패2");
                                 }
                             }
-                            if (originIMG222 != "")
+                            if (originIMG != "")
                             using (MemoryStream stream = new MemoryStream(wc.DownloadData(imgPathInsertURL2)))
                             {
                                 System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage();
@@ -397,13 +397,13 @@ namespace AWCS
                             }
                             else
                             {
-                                string TELNO_test = item.TELNO.Replace("-", "");
+                                string telno = item.TELNO.Replace("-", "");
 
                                 sSQL = " INSERT INTO TB_OB_QUEUE (CAMPAIGN_CODE, PRIMARY_GID, CUST_KEY, TELNO, TIME_CNT, ";
                                 sSQL = sSQL + " TRY_CNT, MAKE_CNT, QTIME, RESULT, MENT_NO,";
                                 sSQL = sSQL + " INSERTDATE, CAMP_KIND, SECOND_GID ) VALUES (";
 
-                                sSQL = sSQL + " 'all', '" + MOD_Define.gs_GroupLoginCD + "', '" + strCustKey + "', '" + SqlText(TELNO_test) + "', '" + _custInfo.timegap + "',";
+                                sSQL = sSQL + " 'all', '" + MOD_Define.gs_GroupLoginCD + "', '" + strCustKey + "', '" + SqlText(telno) + "', '" + _custInfo.timegap + "',";
 
                                 sSQL = sSQL + " '" + _custInfo.trycnt + "', '0', '0', '1', '" + _custInfo.ment + "',";
                                 sSQL = sSQL + " '0', '" + campkind + "', '" + MOD_Define.gs_GroupLoginCD2 + "') ";
