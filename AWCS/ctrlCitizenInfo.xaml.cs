@@ -191,21 +191,21 @@ namespace AWCS
                     cbocampflag = false;
                     return;
                 }
-                ComboBox TargetKind = sender as ComboBox;
+                ComboBox campKindCombo = sender as ComboBox;
                 cboDeptKind.Items.Clear();
                 cboDeptKind.Items.Add("선택");
                 cboDeptKind.Text = (string)cboDeptKind.Items[0];
 
-                int idx = TargetKind.SelectedIndex;
-                object selectValue = TargetKind.SelectedItem;
+                int idx = campKindCombo.SelectedIndex;
+                object selectValue = campKindCombo.SelectedItem;
                 string searchStr = "";
-                int indexs = 0;
-                string targetKind = "";
+                int campKindIndex = 0;
+                string campKindCd = "";
                 if (selectValue != null && idx > 0)
                 {
                     searchStr = selectValue.ToString();
-                    indexs = _arrCampKindList.FindIndex(item => item.kind1nm == searchStr);
-                    targetKind = _arrCampKindList[indexs].kind1cd;
+                    campKindIndex = _arrCampKindList.FindIndex(item => item.kind1nm == searchStr);
+                    campKindCd = _arrCampKindList[campKindIndex].kind1cd;
                 }
 
                 _arrDeptKindList = new List<MOD_Define.arrDeptKindList>();
@@ -217,11 +217,11 @@ namespace AWCS
                                       + " AND USE_YN = 'Y'";
 
 
-                if (Mod_dbmySQL.myRs_Open(0, sqlstring, targetKind, targetKind) == 1)
+                if (Mod_dbmySQL.myRs_Open(0, sqlstring, campKindCd, campKindCd) == 1)
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[0].RecordCount; i++)
                     {
-                        object nm = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["DEPTNAME"].Value);
+                        string deptName = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["DEPTNAME"].Value);
 
                         _arrDeptKindList.Add(new MOD_Define.arrDeptKindList
                         {
@@ -241,7 +241,7 @@ namespace AWCS
 
 
 
-                        cboDeptKind.Items.Add(nm);
+                        cboDeptKind.Items.Add(deptName);
 
                         Mod_dbmySQL.myRs[0].MoveNext();
                     }
@@ -297,22 +297,22 @@ namespace AWCS
                         imgAfterPic.Source = image;
                         string[] fileNames = selectedFilePath.Split(new char[] { '\\' });
                         notInsetIMGFile = fileNames[(fileNames.Length - 1)];
-                        var tempKey = _ctrlCitizen.SelectCitizenKey;
-                        if (tempKey == "")
+                        var citizenKey = _ctrlCitizen.SelectCitizenKey;
+                        if (citizenKey == "")
                         {
                             return;
                         }
-                        string uploadFileName = tempKey + "_" + MOD_Define.gs_GroupLoginCD2 + "_" + fileNames[(fileNames.Length - 1)];
+                        string uploadFileName = citizenKey + "_" + MOD_Define.gs_GroupLoginCD2 + "_" + fileNames[(fileNames.Length - 1)];
 
                         url = Mod_etc.HttpUploadFile(stream, uploadFileName, file, coll, "", MOD_Define.gs_GroupLoginCD2);
                         url = url.Replace(@"\", "/");
-                        string reDT = DateTime.Now.ToString("yyyyMMddHHmmss");
+                        string insertDt = DateTime.Now.ToString("yyyyMMddHHmmss");
                         String sqlstring = "INSERT INTO TB_IMAGE_TABLE(CUST_KEY, IMG_PATH, INSERTDATE, INSERTID, INSERTNM) VALUES (";
-                        sqlstring = sqlstring + " '" + SqlEscape(tempKey) + "', '" + SqlEscape(url) + "', '" + reDT + "' , '" + MOD_Define.gs_ID + "', '" + MOD_Define.gs_Name + "') ";
+                        sqlstring = sqlstring + " '" + SqlEscape(citizenKey) + "', '" + SqlEscape(url) + "', '" + insertDt + "' , '" + MOD_Define.gs_ID + "', '" + MOD_Define.gs_Name + "') ";
                         if (Mod_dbmySQL.myRs_Execute(sqlstring) == 1)
                         {
                             Mod_etc.SQL_log("마우스 클릭 -이미지 저장");
-                            selectIMGData(tempKey);
+                            selectIMGData(citizenKey);
                             MessageBox.Show("이미지가 저장되었습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                         }
                         else
@@ -335,7 +335,7 @@ namespace AWCS
             try
             {
                 Mod_etc.SQL_log("imgBeforePic 이미지 클릭 ");
-                BitmapImage imgbitmap = (((((Image)sender)).Source)) as BitmapImage;
+                BitmapImage imgbitmap = ((Image)sender).Source as BitmapImage;
 
                 if ((_windowImagePopup == null) || !_windowImagePopup.IsVisible)
                 {
@@ -361,7 +361,7 @@ namespace AWCS
             try
             {
                 Mod_etc.SQL_log("imgAfterPic 이미지 클릭 ");
-                BitmapImage imgbitmap = (((((Image)sender)).Source)) as BitmapImage;
+                BitmapImage imgbitmap = ((Image)sender).Source as BitmapImage;
 
                 if ((_windowImagePopup == null) || !_windowImagePopup.IsVisible)
                 {
@@ -439,26 +439,26 @@ namespace AWCS
             try
             {
                 string SelectCitizenKey;
-                MOD_Define.CitizenInfo temp = new MOD_Define.CitizenInfo();
+                MOD_Define.CitizenInfo selectedInfo;
                 SelectCitizenKey = _ctrlCitizen.SelectCitizenKey;
-                temp = _ctrlCitizen.SelectCitizenList();
+                selectedInfo = _ctrlCitizen.SelectCitizenList();
                 if (SelectCitizenKey == "" || SelectCitizenKey == null)
                 {
                     MessageBox.Show("대상자를 선택 하지 않았습니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     return;
                 }
-                if (temp.SECOND_GID != MOD_Define.gs_GroupLoginCD2)
+                if (selectedInfo.SECOND_GID != MOD_Define.gs_GroupLoginCD2)
                 {
                     MessageBox.Show("등록된 부서의 대상자가 아니어서 삭제를 하지 못합니다.", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     return;
                 }
                 if (MessageBox.Show("대상자를 삭제 하시겠습니까?", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
-                    String sqlSelect = " INSERT INTO TB_DELETE_CITIZEN "
+                    String sqlBackup = " INSERT INTO TB_DELETE_CITIZEN "
                                      + " SELECT *, '" + DateTime.Now.ToString("yyyyMMddHHmmss") + "','" + MOD_Define.gs_ID + "','" + MOD_Define.gs_Name + "' "
                                      + " FROM TB_CITIZEN_INFO WHERE CUST_KEY = '" + SqlEscape(SelectCitizenKey) + "'";
 
-                    Mod_dbmySQL.myRs_Execute(sqlSelect);
+                    Mod_dbmySQL.myRs_Execute(sqlBackup);
 
                     //DELETE TB_CITIZEN KEY
                     String sqlstring = "DELETE FROM TB_CITIZEN_INFO WHERE CUST_KEY = '" + SqlEscape(SelectCitizenKey) + "'";
@@ -488,41 +488,35 @@ namespace AWCS
             try
             {
 
-                MOD_Define.CitizenInfo lcustInfo = new MOD_Define.CitizenInfo();
-
-                CheckcitizenInfo = new MOD_Define.CitizenInfo();
-
-
-                lcustInfo = citizenInfo;
                 CheckcitizenInfo = citizenInfo;
                 _ctrlCitizen.SelectCitizenKey = citizenInfo.CUST_KEY;
 
-                if (lcustInfo != null)
+                if (citizenInfo != null)
                 {
                     flagoverlapping = true;
 
                     //Combo Kind
-                    string searchStr = lcustInfo.DEPT_GID;
-                    int indexaaa = _arrCampKindList.FindIndex(item => item.kind1cd == searchStr);
+                    string searchStr = citizenInfo.DEPT_GID;
+                    int campKindIndex = _arrCampKindList.FindIndex(item => item.kind1cd == searchStr);
 
                     //Combo Local
-                    searchStr = lcustInfo.DEPT_GID;
-                    int indexbbb = _arrDeptKindList.FindIndex(item => item.deptgid == searchStr);
-                    if (indexbbb > 0)
+                    searchStr = citizenInfo.DEPT_GID;
+                    int deptKindIndex = _arrDeptKindList.FindIndex(item => item.deptgid == searchStr);
+                    if (deptKindIndex > 0)
                     {
-                        cboDeptKind.SelectedIndex = indexbbb;
+                        cboDeptKind.SelectedIndex = deptKindIndex;
                     }
                     else
                     {
                         cboDeptKind.SelectedIndex = 0;
                     }
 
-                    txtEtc.Text = lcustInfo.CUST_ETC;
-                    txtTelno.Text = lcustInfo.TELNO;
-                    txtMaintain.Text = lcustInfo.CITIZEN_DATE;
+                    txtEtc.Text = citizenInfo.CUST_ETC;
+                    txtTelno.Text = citizenInfo.TELNO;
+                    txtMaintain.Text = citizenInfo.CITIZEN_DATE;
                     
-                    selectIMGData(lcustInfo.CUST_KEY);
-                    citizenCheck(lcustInfo.CUST_KEY);
+                    selectIMGData(citizenInfo.CUST_KEY);
+                    citizenCheck(citizenInfo.CUST_KEY);
                 }
 
             }
@@ -547,19 +541,19 @@ namespace AWCS
                     _arrCitizenCheckList = new List<MOD_Define.arrCitizenCheckList>();
                     for (int j = 0; j < Mod_dbmySQL.myRs[0].RecordCount; j++)
                     {
-                        String ck = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CITIZEN_KIND"].Value);
+                        String citizenKind = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CITIZEN_KIND"].Value);
                         
-                        if (ck == "3")
-                        { ck = "반려"; } else if (ck == "2") { ck = "승인"; } else { ck = ""; }
-                        string temp2 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CHECK_DATE"].Value);
-                        temp2 = temp2 == "" ? "" : temp2.Insert(12, ":").Insert(10, ":").Insert(8, " ").Insert(6, "-").Insert(4, "-");
-                        var tempcustitem = new MOD_Define.arrCitizenCheckList()
+                        if (citizenKind == "3")
+                        { citizenKind = "반려"; } else if (citizenKind == "2") { citizenKind = "승인"; } else { citizenKind = ""; }
+                        string checkDate = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CHECK_DATE"].Value);
+                        checkDate = checkDate == "" ? "" : checkDate.Insert(12, ":").Insert(10, ":").Insert(8, " ").Insert(6, "-").Insert(4, "-");
+                        var checkItem = new MOD_Define.arrCitizenCheckList()
                         {
-                            citizenKind = ck,
-                            checkDate = temp2,
+                            citizenKind = citizenKind,
+                            checkDate = checkDate,
                             custkey = custkey
                         };
-                        _arrCitizenCheckList.Add(tempcustitem);
+                        _arrCitizenCheckList.Add(checkItem);
 
                         Mod_dbmySQL.myRs[0].MoveNext();
                     }
@@ -580,7 +574,7 @@ namespace AWCS
             try
             {
                 DataGrid1.ItemsSource = null;
-                imgBeforePic.Source = new BitmapImage(new Uri(newImagePath1, UriKind.RelativeOrAbsolute)); ;
+                imgBeforePic.Source = new BitmapImage(new Uri(newImagePath1, UriKind.RelativeOrAbsolute));
                 imgAfterPic.Source = new BitmapImage(new Uri(newImagePath2, UriKind.RelativeOrAbsolute));
                 String sqlstring = " SELECT * FROM TB_CITIZEN_INFO"
                                  + " WHERE CUST_KEY = '" + SqlEscape(custkey) + "' ORDER BY INSERTDATE DESC ";
@@ -591,16 +585,16 @@ namespace AWCS
                     _arrCitizenImageList = new List<MOD_Define.arrCitizenImageList>();
                     for (int j = 0; j < Mod_dbmySQL.myRs[0].RecordCount; j++)
                     {        // INSERTDATE 값을 날짜 형식 문자열로 변환
-                        String temp = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["INSERTDATE"].Value);
-                        temp = temp.Insert(12, ":").Insert(10, ":").Insert(8, " ").Insert(6, "-").Insert(4, "-");
-                        var tempcustitem = new MOD_Define.arrCitizenImageList()
+                        String insertDate = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["INSERTDATE"].Value);
+                        insertDate = insertDate.Insert(12, ":").Insert(10, ":").Insert(8, " ").Insert(6, "-").Insert(4, "-");
+                        var imageItem = new MOD_Define.arrCitizenImageList()
                         {
-                            insertdt = temp,
+                            insertdt = insertDate,
                             imgpath1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["IMG_PATH"].Value),
                             imgpath2 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["IMG_PATH2"].Value),
                             custkey = custkey
                         };
-                        _arrCitizenImageList.Add(tempcustitem);
+                        _arrCitizenImageList.Add(imageItem);
 
                         Mod_dbmySQL.myRs[0].MoveNext();
                     }
@@ -624,7 +618,7 @@ namespace AWCS
 
                 if (url == "")
                 {
-                    imgBeforePic.Source = new BitmapImage(new Uri(newImagePath1, UriKind.RelativeOrAbsolute)); ;
+                    imgBeforePic.Source = new BitmapImage(new Uri(newImagePath1, UriKind.RelativeOrAbsolute));
                     imgAfterPic.Source = new BitmapImage(new Uri(newImagePath2, UriKind.RelativeOrAbsolute));
                     return;
                 }
@@ -660,7 +654,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
-                imgBeforePic.Source = new BitmapImage(new Uri(newImagePath1, UriKind.RelativeOrAbsolute)); ;
+                imgBeforePic.Source = new BitmapImage(new Uri(newImagePath1, UriKind.RelativeOrAbsolute));
                 imgAfterPic.Source = new BitmapImage(new Uri(newImagePath2, UriKind.RelativeOrAbsolute));
                 Mod_etc.SQL_log("ctrlCitizenInfo.xaml.cs IMGDown Exception :" + ex.Message);
             }
@@ -773,8 +767,8 @@ namespace AWCS
         {
             try
             {
-                MOD_Define.CitizenInfo beforeInfo = new MOD_Define.CitizenInfo();
-                MOD_Define.CitizenInfo tempInfo = new MOD_Define.CitizenInfo();
+                MOD_Define.CitizenInfo beforeInfo;
+                MOD_Define.CitizenInfo tempInfo;
                 bool dept_yn = false;
                 bool reject_yn = false;
 
@@ -799,7 +793,6 @@ namespace AWCS
                 tempInfo = beforeInfo;
 
 
-                string custkey = _ctrlCitizen.SelectCitizenKey;
                 string uploadDt = DateTime.Now.ToString("yyyyMMddHHmmss");
                 flagoverlapping = false;
 
@@ -875,8 +868,8 @@ namespace AWCS
         {
             try
             {
-                MOD_Define.CitizenInfo beforeInfo = new MOD_Define.CitizenInfo();
-                MOD_Define.CitizenInfo tempInfo = new MOD_Define.CitizenInfo();
+                MOD_Define.CitizenInfo beforeInfo;
+                MOD_Define.CitizenInfo tempInfo;
 
                 beforeInfo = _ctrlCitizen.SelectCitizenList();
                 if (beforeInfo == null)
@@ -894,7 +887,6 @@ namespace AWCS
                 tempInfo = beforeInfo;
 
 
-                string custkey = _ctrlCitizen.SelectCitizenKey;
                 string uploadDt = DateTime.Now.ToString("yyyyMMddHHmmss");
                 flagoverlapping = false;
 
@@ -928,8 +920,8 @@ namespace AWCS
         {
             try
             {
-                MOD_Define.CitizenInfo beforeInfo = new MOD_Define.CitizenInfo();
-                MOD_Define.CitizenInfo tempInfo = new MOD_Define.CitizenInfo();
+                MOD_Define.CitizenInfo beforeInfo;
+                MOD_Define.CitizenInfo tempInfo;
 
                 beforeInfo = _ctrlCitizen.SelectCitizenList();
                 if (beforeInfo == null)
@@ -947,7 +939,6 @@ namespace AWCS
                 tempInfo = beforeInfo;
 
 
-                string custkey = _ctrlCitizen.SelectCitizenKey;
                 string uploadDt = DateTime.Now.ToString("yyyyMMddHHmmss");
                 flagoverlapping = false;
                 if (cboReject.SelectedIndex == -1)
@@ -1014,9 +1005,9 @@ namespace AWCS
                 }
 
             }
-            catch (Exception a)
+            catch (Exception ex)
             {
-                Mod_etc.SQL_log("ctrlCitizenInfo.xaml.cs cboReject_SelectionChanged Exception :" + a.Message);
+                Mod_etc.SQL_log("ctrlCitizenInfo.xaml.cs cboReject_SelectionChanged Exception :" + ex.Message);
             }
         }
         #endregion
