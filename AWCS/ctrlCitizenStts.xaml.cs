@@ -220,7 +220,6 @@ namespace AWCS
         {
             try
             {
-                string year = DateTime.Today.Year.ToString();
 
 
                 if (btntoday.IsChecked == true)
