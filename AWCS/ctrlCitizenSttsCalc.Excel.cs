@@ -32,10 +32,10 @@ namespace AWCS
 
                 // The grid rows are read as plain objects and bound dynamically below, so any row
                 // type with the expected property names works.
-                var DTable = DataGrid1.ItemsSource.Cast<object>().ToList();
+                var gridRows = DataGrid1.ItemsSource.Cast<object>().ToList();
 
                 // An empty grid stops here before any Excel process is started.
-                if (DTable == null || !DTable.Any())
+                if (gridRows == null || !gridRows.Any())
                 {
                     MessageBox.Show("데이터가 없습니다.");
                     return;
@@ -114,7 +114,7 @@ namespace AWCS
                     // Each item must expose every property read below by name. A missing one
                     // throws a binder exception into the inner catch, leaving the rows written so
                     // far in the sheet.
-                    foreach (dynamic item in DTable)
+                    foreach (dynamic item in gridRows)
                     {
                         // The column order must match the header row. Month n's quantity lands in
                         // column 5 + 2n and its settlement in 6 + 2n; for example, March uses
@@ -154,7 +154,7 @@ namespace AWCS
                     }
                     
                     // 데이터 셀들을 가운데 정렬하고 경계를 표시
-                    dynamic range3 = workSheet.Range[workSheet.Cells[6, 1], workSheet.Cells[DTable.Count + 5, 30]];
+                    dynamic range3 = workSheet.Range[workSheet.Cells[6, 1], workSheet.Cells[gridRows.Count + 5, 30]];
                     range3.Borders.LineStyle = Microsoft.Office.Interop.Excel.XlLineStyle.xlContinuous;
                     range3.Borders.Weight = Microsoft.Office.Interop.Excel.XlBorderWeight.xlThin;
                     range3.HorizontalAlignment = Microsoft.Office.Interop.Excel.XlHAlign.xlHAlignCenter;

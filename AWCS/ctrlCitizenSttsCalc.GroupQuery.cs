@@ -35,8 +35,8 @@ namespace AWCS
                         " WHERE USE_YN = 'Y' ORDER BY CITIZEN_GID, Level ASC, CITIZEN_NAME ASC, sortno ASC";
 
 
-                List<MOD_Define.CitizenGroupInfo> data = new List<MOD_Define.CitizenGroupInfo>();
-                Dictionary<string, MOD_Define.CitizenGroupInfo> temp = new Dictionary<string, MOD_Define.CitizenGroupInfo>();
+                List<MOD_Define.CitizenGroupInfo> rootGroups = new List<MOD_Define.CitizenGroupInfo>();
+                Dictionary<string, MOD_Define.CitizenGroupInfo> groupById = new Dictionary<string, MOD_Define.CitizenGroupInfo>();
 
                 if (Mod_dbmySQL.myRs_Open(0, strSQL) == 1)
                 {
@@ -46,7 +46,7 @@ namespace AWCS
                     {
 
                         // IDs are assumed to be five characters wide. A parent is found only by
-                        // matching its derived ID in temp, so the ID format fixes the whole tree
+                        // matching its derived ID in groupById, so the ID format fixes the whole tree
                         // shape.
                         string strID = Mod_etc.chk_null(Mod_dbmySQL.myRs[0].Fields["CITIZEN_GID"].Value.ToString(), "");
                         string strName = Mod_etc.chk_null(Mod_dbmySQL.myRs[0].Fields["CITIZEN_NAME"].Value.ToString(), "");
@@ -77,28 +77,28 @@ namespace AWCS
                         citizenGroupInfo.SubCitizenGroupInfo = new ObservableCollection<MOD_Define.CitizenGroupInfo>();
                         // If an ID appears twice, the later row replaces the earlier one as the
                         // parent for any children that follow.
-                        temp[strID] = citizenGroupInfo;
+                        groupById[strID] = citizenGroupInfo;
 
                         if (nLevel == 0 || nLevel == 1)        // 1레벨인 경우.
                         {
                             citizenGroupInfo.Expand = true;
 
-                            data.Add(citizenGroupInfo);
+                            rootGroups.Add(citizenGroupInfo);
                         }
                         else if (nLevel == 2)    // 1레벨의 하위인 2레벨인 경우.
                         {
                             // 1레벨이 생성되어 있다면.
-                            if (temp.ContainsKey(parentID))
+                            if (groupById.ContainsKey(parentID))
                             {
 
-                                temp[parentID].SubCitizenGroupInfo.Add(citizenGroupInfo);
+                                groupById[parentID].SubCitizenGroupInfo.Add(citizenGroupInfo);
                             }
                         }
                         else if (nLevel == 3)           // 1레벨의 하부에 2레벨의 하부에 3레벨에 속한다면.
                         {
-                            if(temp.ContainsKey(parentID))
+                            if(groupById.ContainsKey(parentID))
                             {
-                                temp[parentID].SubCitizenGroupInfo.Add(citizenGroupInfo);
+                                groupById[parentID].SubCitizenGroupInfo.Add(citizenGroupInfo);
                             }
                         }
 
@@ -107,7 +107,7 @@ namespace AWCS
                     }
                 }
 
-                citizenGroupInfoTreeView.Items = new ObservableCollection<MOD_Define.CitizenGroupInfo>(data);
+                citizenGroupInfoTreeView.Items = new ObservableCollection<MOD_Define.CitizenGroupInfo>(rootGroups);
 
                 citizenGroupTreeView.ItemsSource = citizenGroupInfoTreeView.Items;
 

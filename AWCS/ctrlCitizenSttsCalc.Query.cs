@@ -90,10 +90,8 @@ namespace AWCS
             {
                 #region 쿼리조회
 
-                string query = "";
-                DateTime dateTime = DateTime.Now;
                 // Only the current year, taken from the local clock at call time, is requested.
-                int year = dateTime.Year;
+                int year = DateTime.Now.Year;
                 // 응답내용
                 string responseBody = await Mod_Prodc.ExecuteHttpClient("piTH_ReportCitizenSttsCalc", new { AccYear = year });
 
@@ -120,8 +118,6 @@ namespace AWCS
 
             if (toggleButton != null)
             {
-                string buttonName = toggleButton.Name;
-                bool? checkStatus = toggleButton.IsChecked;
                 int myTag = (int)toggleButton.Tag;
                 //병합
                 if (myTag == 0 && toggleButton != null)
@@ -167,8 +163,7 @@ namespace AWCS
                 {
                     // The "as" cast gives null for an item of any other type, and that null is
                     // stored.
-                    MOD_Define.CitizenGroupInfo selectedItem = tree.SelectedItem as MOD_Define.CitizenGroupInfo;
-                    SelectedCitizenGroupInfo = selectedItem;
+                    SelectedCitizenGroupInfo = tree.SelectedItem as MOD_Define.CitizenGroupInfo;
                 }
             }
             catch (Exception ex)

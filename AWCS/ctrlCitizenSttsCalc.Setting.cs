@@ -84,8 +84,7 @@ namespace AWCS
                 strSQL += " OR A.CITIZEN_GID = '10000' ORDER BY CITIZEN_GID, LEVEL, sortno, INSERTNAME, DeptID";
 
 
-                int iRst = 0;
-                iRst = Mod_dbmySQL.myRs_Open(1, strSQL);
+                int iRst = Mod_dbmySQL.myRs_Open(1, strSQL);
                 // When the query fails, the arrays and nodeArea keep their previous contents.
                 if (iRst == 1)
                 {
@@ -113,7 +112,6 @@ namespace AWCS
 
                         string insertName = Mod_etc.chk_null(Convert.ToString(Mod_dbmySQL.myRs[1].Fields["INSERTNAME"].Value), "");
 
-                        arrMonthSttsCalc test;
                         arrMonthSttsCalc arrdt = new arrMonthSttsCalc();
                         arrdt.citizenID = arrayCitizenCD[i];
                         arrdt.citizenName = arrayCitizenNM[i];
@@ -131,8 +129,7 @@ namespace AWCS
                         
                         arrdt.deptID = arrayDeptCD[i];
                         arrdt.deptName = arrayDeptNM[i];
-                        test = arrdt;
-                        nodeArea.Add(test);
+                        nodeArea.Add(arrdt);
 
                         Mod_dbmySQL.myRs[1].MoveNext();
                     }
