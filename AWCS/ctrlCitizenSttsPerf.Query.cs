@@ -16,7 +16,7 @@ namespace AWCS {
             {
                 InitSetting();
                 Console.WriteLine("citizenGroupTreeView.SelectedItem : " + citizenGroupTreeView.SelectedItem);
-                MOD_Define.CitizenGroupInfo _temp = citizenGroupTreeView.SelectedItem as MOD_Define.CitizenGroupInfo;
+                MOD_Define.CitizenGroupInfo selectedGroup = citizenGroupTreeView.SelectedItem as MOD_Define.CitizenGroupInfo;
 
                 if (_isQueryRunning)
                 {
@@ -27,14 +27,12 @@ namespace AWCS {
                                         // 시간대 0으로 summary table에 Insert
                 SelectMonthAreaPerfInsert();
                 string ssql, ssql1, rSql, rSql1, sDtType1, sDtType2, comInfo, comJon;
-                string parDate1, parDate2;
-                DateTime dtm1, dtm2;
-                dtm1 = _ctrlCitizenStts.dpt1_2.SelectedDate.Value;
-                dtm2 = _ctrlCitizenStts.dpt1_1.SelectedDate.Value;
-                parDate1 = dtm1.ToString("yyyyMMdd");
-                parDate2 = dtm2.ToString("yyyyMMdd");
-                dtm1 = _ctrlCitizenStts.dpt1_2.SelectedDate.Value;
-                dtm2 = _ctrlCitizenStts.dpt1_1.SelectedDate.Value;
+                string toDate, fromDate;
+                DateTime dtTo, dtFrom;
+                dtTo = _ctrlCitizenStts.dpt1_2.SelectedDate.Value;
+                dtFrom = _ctrlCitizenStts.dpt1_1.SelectedDate.Value;
+                toDate = dtTo.ToString("yyyyMMdd");
+                fromDate = dtFrom.ToString("yyyyMMdd");
                 _arrMonthSttsPerf = new List<MOD_Define.arrMonthSttsPerf>();
                 _arrMonthSttsPerf1 = new List<MOD_Define.arrMonthSttsPerf>();
 
@@ -61,9 +59,9 @@ namespace AWCS {
                     //월별
                     comInfo = " SUBSTRING(" + sDtType1 + ", 5, 2) AS DT,";
                     sDtType1 = " SUBSTRING(" + sDtType1 + ", 5, 2)";
-                    for (int i = 1; i <= (12); i++)
+                    for (int i = 1; i <= 12; i++)
                     {
-                        string addCombo = (i).ToString("D2") + "월";
+                        string addCombo = i.ToString("D2") + "월";
                         _arrMonthSttsPerf.Add(new MOD_Define.arrMonthSttsPerf() { mon = addCombo, all = "0", cnt10 = "0", cnt11 = "0" });
                     }
                     _arrMonthSttsPerf.Insert(0, new MOD_Define.arrMonthSttsPerf() { mon = "합계", all = "0", cnt10 = "0", cnt11 = "0" });
@@ -71,15 +69,15 @@ namespace AWCS {
                 //기간 증감 별 후 차이 조회 주간은 제외
                 else if (rdoETime2.IsChecked == true || rdoETime4.IsChecked == true)
                 {
-                    TimeSpan years = _ctrlCitizenStts.dpt1_2.SelectedDate.Value - _ctrlCitizenStts.dpt1_1.SelectedDate.Value;
-                    int arry = years.Days;
+                    TimeSpan period = _ctrlCitizenStts.dpt1_2.SelectedDate.Value - _ctrlCitizenStts.dpt1_1.SelectedDate.Value;
+                    int days = period.Days;
                     comInfo = " SUBSTRING(" + sDtType1 + ", 3, 6) AS DT,";
                     sDtType1 = " SUBSTRING(" + sDtType1 + ", 3, 6)";
 
                     //일별 추가                    
                     if(rdoETime2.IsChecked == true)
                     {
-                        for (int i = 0; i <= arry; i++)
+                        for (int i = 0; i <= days; i++)
                         {
                             string addCombo = _ctrlCitizenStts.dpt1_1.SelectedDate.Value.AddDays(i).ToString("yy-MM-dd");
                             _arrMonthSttsPerf.Add(new MOD_Define.arrMonthSttsPerf() { mon = addCombo, all = "0", cnt10 = "0", cnt11 = "0" });
@@ -106,7 +104,7 @@ namespace AWCS {
                     sDtType1 = " SUBSTRING(" + sDtType1 + ", 9, 2)";
                     for (int i = 0; i <= 23; i++)
                     {
-                        string addCombo = (i).ToString("D2") + "시";
+                        string addCombo = i.ToString("D2") + "시";
                         _arrMonthSttsPerf.Add(new MOD_Define.arrMonthSttsPerf() { mon = addCombo, all = "0", cnt10 = "0", cnt11 = "0" });
                     }
                     _arrMonthSttsPerf.Insert(0, new MOD_Define.arrMonthSttsPerf() { mon = "합계", all = "0", cnt10 = "0", cnt11 = "0" });
@@ -131,15 +129,15 @@ namespace AWCS {
                     ssql += " JOIN TB_CITIZEN_GROUP C ON ( A.CITIZEN_AREA = C.CITIZEN_NAME) ";
                     if (_ctrlCitizenStts.cboDate.Text == "등록일자")
                     {
-                        ssql = ssql + " WHERE SUBSTRING(INSERTDATE,1,8) BETWEEN '" + parDate2 + "' AND '" + parDate1 + "'";
+                        ssql = ssql + " WHERE SUBSTRING(INSERTDATE,1,8) BETWEEN '" + fromDate + "' AND '" + toDate + "'";
                     }
                     else if (_ctrlCitizenStts.cboDate.Text == "승인일자")
                     {
-                        ssql = ssql + " WHERE SUBSTRING(CHECK_DATE,1,8) BETWEEN '" + parDate2 + "' AND '" + parDate1 + "'";
+                        ssql = ssql + " WHERE SUBSTRING(CHECK_DATE,1,8) BETWEEN '" + fromDate + "' AND '" + toDate + "'";
                     }
                     else
                     {
-                        ssql = ssql + " WHERE SUBSTRING(CITIZEN_DATE,1,8) BETWEEN '" + parDate2 + "' AND '" + parDate1 + "'";
+                        ssql = ssql + " WHERE SUBSTRING(CITIZEN_DATE,1,8) BETWEEN '" + fromDate + "' AND '" + toDate + "'";
                     }
 
                     //고객수
@@ -151,24 +149,24 @@ namespace AWCS {
 
                     if (_ctrlCitizenStts.cboDate.Text == "등록일자")
                     {
-                        ssql1 = ssql1 + " WHERE SUBSTRING(INSERTDATE,1,8) BETWEEN '" + parDate2 + "' AND '" + parDate1 + "'";
+                        ssql1 = ssql1 + " WHERE SUBSTRING(INSERTDATE,1,8) BETWEEN '" + fromDate + "' AND '" + toDate + "'";
                     }
                     else if (_ctrlCitizenStts.cboDate.Text == "승인일자")
                     {
-                        ssql1 = ssql1 + " WHERE SUBSTRING(CHECK_DATE,1,8) BETWEEN '" + parDate2 + "' AND '" + parDate1 + "'";
+                        ssql1 = ssql1 + " WHERE SUBSTRING(CHECK_DATE,1,8) BETWEEN '" + fromDate + "' AND '" + toDate + "'";
                     }
                     else
                     {
-                        ssql1 = ssql1 + " WHERE SUBSTRING(CITIZEN_DATE,1,8) BETWEEN '" + parDate2 + "' AND '" + parDate1 + "'";
+                        ssql1 = ssql1 + " WHERE SUBSTRING(CITIZEN_DATE,1,8) BETWEEN '" + fromDate + "' AND '" + toDate + "'";
                     }
 
-                    string citizenId = Convert.ToString(_temp.citizenID).Replace("\\", "\\\\").Replace("'", "''");
-                    if(_temp.level == 3)
+                    string citizenId = selectedGroup.citizenID.Replace("\\", "\\\\").Replace("'", "''");
+                    if(selectedGroup.level == 3)
                     {
                         ssql = ssql + " AND C.CITIZEN_GID = '" + citizenId + "' ";
                         ssql1 = ssql1 + " AND C.CITIZEN_GID = '" + citizenId + "' ";
                     }
-                    else if(_temp.level == 2)
+                    else if(selectedGroup.level == 2)
                     {
                         ssql = ssql + " AND C.PARENT_GID = '" + citizenId + "' ";
                         ssql1 = ssql1 + " AND C.PARENT_GID = '" + citizenId + "' ";
@@ -207,7 +205,7 @@ namespace AWCS {
                                     }
                                     else if (rdoETime2.IsChecked == true)
                                     {
-                                        searchStr = Convert.ToString(Mod_dbmySQL.myRs[7].Fields["DT"].Value).ToString();
+                                        searchStr = Convert.ToString(Mod_dbmySQL.myRs[7].Fields["DT"].Value);
                                         searchStr = searchStr.Insert(4, "-").Insert(2, "-");
                                     }
                                     else if(rdoETime3.IsChecked == true)
@@ -216,10 +214,10 @@ namespace AWCS {
                                     }
                                     else if (rdoETime4.IsChecked == true)
                                     {
-                                        string temp = Convert.ToString(Mod_dbmySQL.myRs[7].Fields["DT"].Value).ToString();
-                                        var year = int.Parse("20" + temp.Substring(0, 2));
-                                        var mon = int.Parse(temp.Substring(2, 2));
-                                        var day = int.Parse(temp.Substring(4, 2));
+                                        string dtText = Convert.ToString(Mod_dbmySQL.myRs[7].Fields["DT"].Value);
+                                        var year = int.Parse("20" + dtText.Substring(0, 2));
+                                        var mon = int.Parse(dtText.Substring(2, 2));
+                                        var day = int.Parse(dtText.Substring(4, 2));
 
                                         DateTime date = new DateTime(year,mon,day);
                                         searchStr = date.ToString("dddd", new System.Globalization.CultureInfo("ko-KR"));                                        
@@ -258,7 +256,7 @@ namespace AWCS {
 
                             for (int i = 0; i < Mod_dbmySQL.myRs[8].RecordCount; i++)
                             {
-                                string searchStr = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["DT"].Value).ToString();
+                                string searchStr = Convert.ToString(Mod_dbmySQL.myRs[8].Fields["DT"].Value);
                                 int pos = _arrMonthSttsPerf1.FindIndex(item => item.mon == searchStr);
                                 _arrMonthSttsPerf1[0].cnt10 = (Convert.ToInt32(_arrMonthSttsPerf1[0].cnt10.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT10"].Value))).ToString("N0");
                                 _arrMonthSttsPerf1[0].cnt11 = (Convert.ToInt32(_arrMonthSttsPerf1[0].cnt11.Replace(",", "")) + int.Parse(Convert.ToString(Mod_dbmySQL.myRs[8].Fields["CNT11"].Value))).ToString("N0");
