@@ -37,7 +37,7 @@ namespace AWCS
                 SQL = @" SELECT * FROM TB_CITIZEN_GROUP
                         WHERE USE_YN = 'Y' ORDER BY CITIZEN_GID, Level ASC, CITIZEN_NAME ASC, sortno ASC";
 
-                List<MOD_Define.CitizenGroupInfo> citizenGroupInfo = new List<MOD_Define.CitizenGroupInfo>();
+                List<MOD_Define.CitizenGroupInfo> rootGroups = new List<MOD_Define.CitizenGroupInfo>();
                 Dictionary<string, MOD_Define.CitizenGroupInfo> citizenGroup_dic = new Dictionary<string, MOD_Define.CitizenGroupInfo>();
 
                 if (Mod_dbmySQL.myRs_Open(0, SQL) == 1)
@@ -55,23 +55,23 @@ namespace AWCS
                         int level = int.Parse(Mod_etc.chk_null(Mod_dbmySQL.myRs[0].Fields["Level"].Value.ToString(), ""));
 
                         // Level 0 and any unknown level keep an empty parent ID.
-                        string iD = "";
+                        string parentID = "";
 
                         // For example, gid "12345" at level 3 gets parent "12300", and "12300" at
                         // level 2 gets "10000". A gid shorter than the prefix makes Substring
                         // throw.
                         if (level == 3)
                         {
-                            iD = gid.Substring(0, 3) + "00";
+                            parentID = gid.Substring(0, 3) + "00";
 
                         }
                         else if (level == 2)
                         {
-                            iD = gid.Substring(0, 1) + "0000";
+                            parentID = gid.Substring(0, 1) + "0000";
                         }
                         else if (level == 1)
                         {
-                            iD = "00000";
+                            parentID = "00000";
                         }
 
                         CitizenGroupInfo row = new CitizenGroupInfo
@@ -79,7 +79,7 @@ namespace AWCS
                             citizenID = gid,
                             citizenName = name,
                             level = level,
-                            parentID = iD,
+                            parentID = parentID,
 
                             Expand = false,
 
@@ -94,7 +94,7 @@ namespace AWCS
                         if (level == 0 || level == 1)
                         {
                             row.Expand = true;
-                            citizenGroupInfo.Add(row);
+                            rootGroups.Add(row);
                         }
                         else if (level == 2)
                         {
@@ -112,7 +112,7 @@ namespace AWCS
                     }
                 }
 
-                citizenGroupInfoTreeView.Items = new ObservableCollection<MOD_Define.CitizenGroupInfo>(citizenGroupInfo);
+                citizenGroupInfoTreeView.Items = new ObservableCollection<MOD_Define.CitizenGroupInfo>(rootGroups);
                 citizenGroupTreeView.ItemsSource = citizenGroupInfoTreeView.Items;
 
                 Mod_etc.ScrollToTop(citizenGroupTreeView);

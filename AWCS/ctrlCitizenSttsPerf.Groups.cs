@@ -26,8 +26,6 @@ namespace AWCS
             var tBtn = sender as System.Windows.Controls.Primitives.ToggleButton;
             if (tBtn != null)
             {
-                var dNm = tBtn.Name;
-                var isChecked = tBtn.IsChecked;
                 // Tag must hold a boxed Int32; a null or other type makes this unboxing cast
                 // throw.
                 if ((Int32)tBtn.Tag == 0)
@@ -36,12 +34,12 @@ namespace AWCS
                     {
                         // Walks every visual descendant of grpGroup, so nested toggles are
                         // unchecked too.
-                        foreach (var childA in GetVisualChildren(grpGroup))
+                        foreach (var child in GetVisualChildren(grpGroup))
                         {
-                            var tBtn2 = childA as System.Windows.Controls.Primitives.ToggleButton;
-                            if (tBtn2 != null && tBtn2.Name.StartsWith("btn") && tBtn2 != tBtn)
+                            var childBtn = child as System.Windows.Controls.Primitives.ToggleButton;
+                            if (childBtn != null && childBtn.Name.StartsWith("btn") && childBtn != tBtn)
                             {
-                                tBtn2.IsChecked = false;
+                                childBtn.IsChecked = false;
                             }
                         }
                     }
@@ -50,9 +48,9 @@ namespace AWCS
                 {
                     // Searches only direct children, so "btn_all" is found only if it sits
                     // straight inside grpGroup.
-                    var wBtn = grpGroup.Children.OfType<System.Windows.Controls.Primitives.ToggleButton>().FirstOrDefault(tb => tb.Name == "btn_all");
-                    if (wBtn != null)
-                        wBtn.IsChecked = false;
+                    var allBtn = grpGroup.Children.OfType<System.Windows.Controls.Primitives.ToggleButton>().FirstOrDefault(tb => tb.Name == "btn_all");
+                    if (allBtn != null)
+                        allBtn.IsChecked = false;
                 }
             }
         }
