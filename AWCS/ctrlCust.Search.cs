@@ -15,17 +15,14 @@ namespace AWCS
         /// </summary>
         public MOD_Define.CustInfo SelectCustList()
         {
-            MOD_Define.CustInfo cust = null;
-            cust = DataGrid1.SelectedItem as MOD_Define.CustInfo;
-            return cust;
+            return DataGrid1.SelectedItem as MOD_Define.CustInfo;
         }
 
         private void DataGrid1_SelectedCellsChanged(object sender, System.Windows.Controls.SelectedCellsChangedEventArgs e)
         {
             try
             {
-                MOD_Define.CustInfo cust = null;
-                cust = DataGrid1.SelectedItem as MOD_Define.CustInfo;
+                MOD_Define.CustInfo cust = DataGrid1.SelectedItem as MOD_Define.CustInfo;
                 // Null when the selection is cleared or the row isn't a CustInfo; the key and
                 // detail panel then keep the previous customer.
                 if (cust != null)
