@@ -81,8 +81,6 @@ namespace AWCS
         {
             try
             {
-                string sDateTime = DateTime.Now.ToString("yyyyMMddHHmmss");
-
                 List<MOD_Define.CustInfo> selectedItems = _arrCustList?.Where(item => item.IsSelected).ToList();
 
                 if (selectedItems != null && selectedItems.Any())
@@ -112,8 +110,7 @@ namespace AWCS
                             szSQL = $" SELECT * FROM TB_OB_QUEUE ";
                             szSQL = szSQL + $" WHERE CUST_KEY = '{SqlEscape(_arrCustList[index].custkey)}'";
 
-                            int iQueCount = Mod_dbmySQL.myRs_Open(0, szSQL);
-                            if (iQueCount != 1)
+                            if (Mod_dbmySQL.myRs_Open(0, szSQL) != 1)
                             {
                                 string str_campkind = "";
 

@@ -23,8 +23,8 @@ namespace AWCS
                 Thread.Sleep(300);
 
                 string sSql = "";
-                string EdateR = dpt1_1.SelectedDate.Value.ToString("yyyyMMdd");
-                string SdateR = dpt1_2.SelectedDate.Value.ToString("yyyyMMdd");
+                string SdateR = dpt1_1.SelectedDate.Value.ToString("yyyyMMdd");
+                string EdateR = dpt1_2.SelectedDate.Value.ToString("yyyyMMdd");
 
                 chkAll.IsChecked = false;
 
@@ -36,7 +36,7 @@ namespace AWCS
                 sSql += " JOIN TB_DEPT_INFO C ON (A.DEPT_GID = C.DEPTGID AND A.SECOND_GID = C.SECONDGID) ";
                 sSql += " JOIN TB_CUST_GROUP D ON (A.SECOND_GID = D.SECOND_GID) ";
                 sSql += " JOIN TB_CODEMAST E ON (C.CAMPKIND = E.CODE AND E.GUBUN ='CAMPKIND') ";
-                sSql += " WHERE SUBSTRING(UPDATEDATE,1,8) BETWEEN '" + EdateR + "' AND '" + SdateR + "'";
+                sSql += " WHERE SUBSTRING(UPDATEDATE,1,8) BETWEEN '" + SdateR + "' AND '" + EdateR + "'";
 
                 if (MOD_Define.gs_SearchFlag == "3")
                 {

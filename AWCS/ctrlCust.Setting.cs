@@ -25,7 +25,7 @@ namespace AWCS
             try
             {
                 string sql;
-                int pn_index = 0;
+                int loginGroupIndex = 0;
 
                 // 그룹 리스트 SELECT
                 cboGroup.Items.Clear();
@@ -43,7 +43,7 @@ namespace AWCS
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[0].RecordCount; i++)
                     {
-                        object _obj = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["SECOND_NAME"].Value);
+                        object _itemName = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["SECOND_NAME"].Value);
 
                         var _GroupList = new MOD_Define.arrGroupList
                         {
@@ -60,7 +60,7 @@ namespace AWCS
                             // at item i + 1. For example, a match on the third row (i = 2) selects
                             // item 3. If no row matches, this stays 0 and "전체" is shown; if
                             // several rows match, the last one wins.
-                            pn_index = i + 1;
+                            loginGroupIndex = i + 1;
                             if (MOD_Define.gs_SearchFlag == "3")
                             {
                                 // The group is locked only in search mode "3", and only once the
@@ -70,7 +70,7 @@ namespace AWCS
                         }
 
                         // 3. ComboBox 추가
-                        cboGroup.Items.Add(_obj);
+                        cboGroup.Items.Add(_itemName);
                         // The loop is driven by RecordCount, so each pass must advance the cursor
                         // itself. Without this, every pass would read the first row again.
                         Mod_dbmySQL.myRs[0].MoveNext();
@@ -86,7 +86,7 @@ namespace AWCS
                     });
                 }
 
-                cboGroup.Text = cboGroup.Items[pn_index] as string;
+                cboGroup.Text = cboGroup.Items[loginGroupIndex] as string;
 
                 // 캠페인1 : 캠페인2 리스트 SELECT
                 cboCampKind1.Items.Clear();
@@ -99,7 +99,7 @@ namespace AWCS
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[0].RecordCount; i++)
                     {
-                        object _obj = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["NAME"].Value);
+                        object _itemName = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["NAME"].Value);
 
                         var _CampKindList = new MOD_Define.arrCampKindList
                         {
@@ -109,7 +109,7 @@ namespace AWCS
                         _arrCampKindList.Add(_CampKindList);
 
                         // 3. ComboBox 추가
-                        cboCampKind1.Items.Add(_obj);
+                        cboCampKind1.Items.Add(_itemName);
                         Mod_dbmySQL.myRs[0].MoveNext();
                     }
 
@@ -133,7 +133,7 @@ namespace AWCS
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[0].RecordCount; i++)
                     {
-                        object _obj = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["DEPTNAME"].Value);
+                        object _itemName = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["DEPTNAME"].Value);
 
                         var _DeptKindList = new MOD_Define.arrDeptKindList
                         {
@@ -145,7 +145,7 @@ namespace AWCS
                         _arrDeptKindList.Add(_DeptKindList);
 
                         // 3. ComboBox 추가
-                        cboDeptKind2.Items.Add(_obj);
+                        cboDeptKind2.Items.Add(_itemName);
                         Mod_dbmySQL.myRs[0].MoveNext();
                     }
                 }
@@ -175,7 +175,7 @@ namespace AWCS
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[0].RecordCount; i++)
                     {
-                        object _obj = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["NAME"].Value);
+                        object _itemName = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["NAME"].Value);
 
                         var _StateList = new MOD_Define.arrStateList
                         {
@@ -185,7 +185,7 @@ namespace AWCS
                         _arrStateList.Add(_StateList);
 
                         // 3. ComboBox 추가
-                        cboState.Items.Add(_obj);
+                        cboState.Items.Add(_itemName);
                         Mod_dbmySQL.myRs[0].MoveNext();
                     }
 
