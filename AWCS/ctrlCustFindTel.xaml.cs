@@ -61,20 +61,20 @@ namespace AWCS
                 {
                     for (int i = 0; i < Mod_dbmySQL.myRs[3].RecordCount; i++)
                     {
-                        arrSecondList arrSecondList = new arrSecondList
+                        arrSecondList secondItem = new arrSecondList
                         {
                             secondCD = Convert.ToString(Mod_dbmySQL.myRs[3].Fields["SECOND_GID"].Value),
                             secondNM = Convert.ToString(Mod_dbmySQL.myRs[3].Fields["SECOND_NAME"].Value)
                         };
 
-                        if (MOD_Define.gs_SearchFlag == "3" && arrSecondList.secondNM == MOD_Define.gs_GroupLoginNM2)
+                        if (MOD_Define.gs_SearchFlag == "3" && secondItem.secondNM == MOD_Define.gs_GroupLoginNM2)
                         {
                             searchIDX = i;
                         }
 
-                        cboSecond.Items.Add(arrSecondList.secondNM);
+                        cboSecond.Items.Add(secondItem.secondNM);
 
-                        _arrSecondList.Add(arrSecondList);
+                        _arrSecondList.Add(secondItem);
                         Mod_dbmySQL.myRs[3].MoveNext();
                     }
                 }
@@ -130,14 +130,8 @@ namespace AWCS
 
                 var items = new[] { "전체", "받음", "안받음" };
                 items.ToList().ForEach(item => cboResult1.Items.Add(item));
-
-                items = new[] { "전체", "받음", "안받음" };
                 items.ToList().ForEach(item => cboResult2.Items.Add(item));
-
-                items = new[] { "전체", "받음", "안받음" };
                 items.ToList().ForEach(item => cboResult3.Items.Add(item));
-
-                items = new[] { "전체", "받음", "안받음" };
                 items.ToList().ForEach(item => cboResult4.Items.Add(item));
 
                 foreach (ComboBox cbo in cboBoxArr)
@@ -218,8 +212,8 @@ namespace AWCS
                         strTB[i] = "TB_CALL_" + dptArr[i].SelectedDate.Value.ToString("yyyyMM");
                         strTel[i] = txtTelArr[i].Text.Replace("-", "").Replace("\r\n", "").Replace("\\", "\\\\").Replace("'", "''");
                         strEndTime[i] = dptArr[i].SelectedDate.Value.ToString("yyyyMMdd") + cboHHArr[i].Text + cboMMArr[i].Text + "59";
-                        DateTime startTime = DateTime.ParseExact(strEndTime[i], "yyyyMMddHHmmss", null);
-                        strStartTime[i] = startTime.AddMinutes(-1).ToString("yyyyMMddHHmmss");
+                        DateTime endTime = DateTime.ParseExact(strEndTime[i], "yyyyMMddHHmmss", null);
+                        strStartTime[i] = endTime.AddMinutes(-1).ToString("yyyyMMddHHmmss");
                         strResult[i] = cboResults[i].SelectedIndex.ToString();
                     }
                 }
@@ -268,7 +262,7 @@ namespace AWCS
                                 result = "안받음";
                             }
 
-                            arrCustFindTel arrCustFindTel = new arrCustFindTel
+                            arrCustFindTel callItem = new arrCustFindTel
                             {
                                 idx = i + 1,
                                 kind = Convert.ToString(Mod_dbmySQL.myRs[3].Fields["NM"].Value),
@@ -279,7 +273,7 @@ namespace AWCS
                                 dur = Mod_etc.time_return(long.Parse(Convert.ToString(Mod_dbmySQL.myRs[3].Fields["DUR"].Value)))
                             };
 
-                            _arrCustFindTel.Add(arrCustFindTel);
+                            _arrCustFindTel.Add(callItem);
                             Mod_dbmySQL.myRs[3].MoveNext();
                         }
                     }
@@ -290,14 +284,14 @@ namespace AWCS
                         {
                             string cnt = Convert.ToString(Mod_dbmySQL.myRs[3].Fields["CNT"].Value);
 
-                            arrCustFindTelCnt arrCustFindTelCnt = new arrCustFindTelCnt
+                            arrCustFindTelCnt cntItem = new arrCustFindTelCnt
                             {
                                 telno = Mod_etc.TelNo_Ins(Convert.ToString(Mod_dbmySQL.myRs[3].Fields["TELNO"].Value)),
                                 obcnt = int.Parse(cnt).ToString("N0"),
                                 custKey = Mod_etc.TelNo_Ins(Convert.ToString(Mod_dbmySQL.myRs[3].Fields["CUST_KEY"].Value))
                             };
 
-                            _arrCustFindTelCnt.Add(arrCustFindTelCnt);
+                            _arrCustFindTelCnt.Add(cntItem);
                             Mod_dbmySQL.myRs[3].MoveNext();
                         }
                     }
@@ -327,12 +321,11 @@ namespace AWCS
         {
             try
             {
-                arrCustFindTelCnt arrDataGrid2 = ((DataGrid)sender).SelectedItem as arrCustFindTelCnt;
+                arrCustFindTelCnt selectedCnt = ((DataGrid)sender).SelectedItem as arrCustFindTelCnt;
 
-                if (arrDataGrid2 != null)
+                if (selectedCnt != null)
                 {
-                    string tel = arrDataGrid2.telno;
-                    _ctrlCust.txtTelno.Text = tel.Replace("-", "");
+                    _ctrlCust.txtTelno.Text = selectedCnt.telno.Replace("-", "");
                     _ctrlCust.btnSearch.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
                 }
             }
