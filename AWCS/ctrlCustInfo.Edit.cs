@@ -135,8 +135,8 @@ namespace AWCS
                 // 대화 상자 열기 및 파일 선택 여부 확인
                 if (openFileDialog.ShowDialog() == true)
                 {
-                    imgPic.Source = new BitmapImage(new Uri(newImagePath, UriKind.RelativeOrAbsolute));
-                    imgPicSave.Source = new BitmapImage(new Uri(newImagePath, UriKind.RelativeOrAbsolute));
+                    imgPic.Source = new BitmapImage(new Uri(defaultImagePath, UriKind.RelativeOrAbsolute));
+                    imgPicSave.Source = new BitmapImage(new Uri(defaultImagePath, UriKind.RelativeOrAbsolute));
                     
                     string pPath = openFileDialog.FileName;
 
@@ -150,21 +150,21 @@ namespace AWCS
                         bi.EndInit();
                         imgPic.Source = bi;
                         imgPicSave.Source = bi;
-                        string[] test1 = pPath.Split('\\');
-                        notInsetIMGFile = test1[test1.Length - 1];
+                        string[] pathParts = pPath.Split('\\');
+                        notInsetIMGFile = pathParts[pathParts.Length - 1];
 
                         string CustKey = _ctrlCust.SelectCusyKey;
                         if (CustKey == "")
                         {
                             return;
                         }
-                        string serverPutPath = CustKey + "_" + MOD_Define.gs_GroupLoginCD2 + "_" + test1[test1.Length - 1];
+                        string serverPutPath = CustKey + "_" + MOD_Define.gs_GroupLoginCD2 + "_" + pathParts[pathParts.Length - 1];
 
                         tData = Mod_etc.HttpUploadFile(pms, serverPutPath, paramName, nvc, "", MOD_Define.gs_GroupLoginCD2);
                         tData = tData.Replace(@"\", "/").Replace("'", "''");
-                        string a0 = DateTime.Now.ToString("yyyyMMddHHmmss");
+                        string sDateTime = DateTime.Now.ToString("yyyyMMddHHmmss");
                         string strSQL = "INSERT INTO TB_IMAGE_TABLE(CUST_KEY, IMG_PATH, INSERTDATE, INSERTID, INSERTNM) VALUES (";
-                        strSQL += " '" + CustKey + "', '" + tData + "', '" + a0 + "' , '" + MOD_Define.gs_ID + "', '" + MOD_Define.gs_Name + "') ";
+                        strSQL += " '" + CustKey + "', '" + tData + "', '" + sDateTime + "' , '" + MOD_Define.gs_ID + "', '" + MOD_Define.gs_Name + "') ";
 
                         if (Mod_dbmySQL.myRs_Execute(strSQL) == 1)
                         {
@@ -180,9 +180,9 @@ namespace AWCS
                     }
                 }
             }
-            catch (Exception r)
+            catch (Exception ex)
             {
-                Mod_etc.SQL_log("MenuItemImgadd1_Click  Exception :" + r.Message);
+                Mod_etc.SQL_log("MenuItemImgadd1_Click  Exception :" + ex.Message);
             }
         }
 
@@ -205,9 +205,9 @@ namespace AWCS
                     _windowImagePopup.Activate();
                 }
             }
-            catch (Exception r)
+            catch (Exception ex)
             {
-                Mod_etc.SQL_log("ctrlCustInfo imgPic_MouseLeftButtonDown Exception :" + r.Message);
+                Mod_etc.SQL_log("ctrlCustInfo imgPic_MouseLeftButtonDown Exception :" + ex.Message);
             }
         }
 
@@ -217,9 +217,9 @@ namespace AWCS
             {
                 ClearData();
             }
-            catch (Exception r)
+            catch (Exception ex)
             {
-                Mod_etc.SQL_log("ctrlCustInfo btnClear_Click Exception :" + r.Message);
+                Mod_etc.SQL_log("ctrlCustInfo btnClear_Click Exception :" + ex.Message);
             }
         }
 
@@ -286,8 +286,8 @@ namespace AWCS
                 flagoverlapping = false;
                 CheckcustInfo = null;
 
-                imgPic.Source = new BitmapImage(new Uri(newImagePath, UriKind.RelativeOrAbsolute));
-                imgPicSave.Source = new BitmapImage(new Uri(newImagePath, UriKind.RelativeOrAbsolute));
+                imgPic.Source = new BitmapImage(new Uri(defaultImagePath, UriKind.RelativeOrAbsolute));
+                imgPicSave.Source = new BitmapImage(new Uri(defaultImagePath, UriKind.RelativeOrAbsolute));
                 DataGrid1.ItemsSource = null;
 
                 if (_windowImagePopup == null || _windowImagePopup.IsVisible == false)
@@ -301,9 +301,9 @@ namespace AWCS
 
                 _ctrlCust.SelectCusyKey = "";
             }
-            catch (Exception r)
+            catch (Exception ex)
             {
-                Mod_etc.SQL_log("ctrlCustInfo ClearData Exception :" + r.Message);
+                Mod_etc.SQL_log("ctrlCustInfo ClearData Exception :" + ex.Message);
             }
         }
 
@@ -351,9 +351,9 @@ namespace AWCS
 
                 }
             }
-            catch (Exception r)
+            catch (Exception ex)
             {
-                Mod_etc.SQL_log("ctrlCustInfo btnDelete_Click Exception :" + r.Message);
+                Mod_etc.SQL_log("ctrlCustInfo btnDelete_Click Exception :" + ex.Message);
             }
         }
 
@@ -367,7 +367,7 @@ namespace AWCS
 
                 string fData;
                 string chkTel;
-                string a0 = DateTime.Now.ToString("yyyyMMddHHmmss");
+                string sDateTime = DateTime.Now.ToString("yyyyMMddHHmmss");
 
                 string returnData;
 
@@ -429,8 +429,7 @@ namespace AWCS
                 {
                     if (rdoGapTime2.IsChecked == true)
                     {
-                        string a1 = cboGapTimeH.Text + ":" + cboGapTimeM.Text + ":" + cboGapTimeS.Text;
-                        _custinfo.timegap = Mod_etc.sec_return(a1);
+                        _custinfo.timegap = Mod_etc.sec_return(cboGapTimeH.Text + ":" + cboGapTimeM.Text + ":" + cboGapTimeS.Text);
                     }
                     else
                     {
@@ -449,13 +448,11 @@ namespace AWCS
 
                 if (_custinfo.obdays == "0")
                 {
-                    string a2 = DateTime.Today.AddDays(3650).ToString("yyyyMMdd");
-                    _custinfo.edate = a2;
+                    _custinfo.edate = DateTime.Today.AddDays(3650).ToString("yyyyMMdd");
                 }
                 else
                 {
-                    string a2 = DateTime.Today.AddDays(Double.Parse(_custinfo.obdays)).ToString("yyyyMMdd");
-                    _custinfo.edate = a2;
+                    _custinfo.edate = DateTime.Today.AddDays(Double.Parse(_custinfo.obdays)).ToString("yyyyMMdd");
                 }
 
                 _custinfo.sdate = DateTime.Today.ToString("yyyyMMdd");
@@ -529,7 +526,7 @@ namespace AWCS
 
 
                     Random rand = new Random();
-                    _selectCustKey = a0 + "_" + MOD_Define.gs_ID + "_" + rand.Next(1, 100).ToString("000");
+                    _selectCustKey = sDateTime + "_" + MOD_Define.gs_ID + "_" + rand.Next(1, 100).ToString("000");
 
 
                     //불러온 이미지가 있으나, 불러온 이미지 없는 상태 아님
@@ -557,7 +554,7 @@ namespace AWCS
                             if (returnData != "")
                             {
                                 string strSQL = "INSERT INTO TB_IMAGE_TABLE(CUST_KEY, IMG_PATH, INSERTDATE, INSERTID, INSERTNM) VALUES (";
-                                strSQL += " '" + _selectCustKey + "', '" + returnData.Replace("'", "''") + "', '" + a0 + "' , '" + MOD_Define.gs_ID + "', '" + MOD_Define.gs_Name + "') ";
+                                strSQL += " '" + _selectCustKey + "', '" + returnData.Replace("'", "''") + "', '" + sDateTime + "' , '" + MOD_Define.gs_ID + "', '" + MOD_Define.gs_Name + "') ";
 
                                 if (Mod_dbmySQL.myRs_Execute(strSQL) == 1)
                                 {
@@ -592,9 +589,9 @@ namespace AWCS
 
                     if (Mod_dbmySQL.myRs_Execute(SQL, _selectCustKey, MOD_Define.gs_GroupLoginCD, MOD_Define.gs_GroupLoginCD2, _custinfo.deptcd, _custinfo.custnm,
                                                  _custinfo.telno, returnData, _custinfo.timegap, _custinfo.trycnt, MOD_Define.gs_ID,
-                                                 MOD_Define.gs_Name, a0,
+                                                 MOD_Define.gs_Name, sDateTime,
                                                  _custinfo.ment, _custinfo.etc, _custinfo.memo,
-                                                 a0, _custinfo.custcount, _custinfo.obdays,
+                                                 sDateTime, _custinfo.custcount, _custinfo.obdays,
                                                  _custinfo.sdate, _custinfo.edate, _custinfo.stime, _custinfo.etime) == 1)
                     {
                         SQL = " INSERT INTO TB_OB_QUEUE (CAMPAIGN_CODE, PRIMARY_GID, CUST_KEY, TELNO, TIME_CNT, ";
@@ -642,7 +639,7 @@ namespace AWCS
                     SQL += " STOPYN = 'N', STOPDATE = ''";
                     SQL += " WHERE CUST_KEY = ?";
 
-                    if (Mod_dbmySQL.myRs_Execute(SQL, a0, _custinfo.deptcd,
+                    if (Mod_dbmySQL.myRs_Execute(SQL, sDateTime, _custinfo.deptcd,
                                                  _custinfo.custnm, _custinfo.timegap,
                                                  _custinfo.trycnt, _custinfo.ment,
                                                  _custinfo.etc, _custinfo.memo,
@@ -700,17 +697,17 @@ namespace AWCS
                 }
 
                 SQL = " INSERT INTO TB_CUST_INSERT (INSERTDATE, INSERTID, INSERTNM, PRIMARY_GID, SECOND_GID, DEPT_GID, CUST_KEY) VALUES (";
-                SQL += " '" + a0 + "', '" + MOD_Define.gs_ID + "', '" + MOD_Define.gs_Name + "', ";
+                SQL += " '" + sDateTime + "', '" + MOD_Define.gs_ID + "', '" + MOD_Define.gs_Name + "', ";
                 SQL += " '" + MOD_Define.gs_GroupLoginCD + "', '" + MOD_Define.gs_GroupLoginCD2 + "', '" + _custinfo.deptcd + "', '" + _selectCustKey + "') ";
 
                 Mod_dbmySQL.myRs_Execute(SQL);
 
                 ClearData();
             }
-            catch (Exception r)
+            catch (Exception ex)
             {
-                MessageBox.Show("저장 중 오류가 발생했습니다: " + r.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
-                Mod_etc.SQL_log("ctrlCustInfo btnSave_Click Exception :" + r.Message);
+                MessageBox.Show("저장 중 오류가 발생했습니다: " + ex.Message, MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                Mod_etc.SQL_log("ctrlCustInfo btnSave_Click Exception :" + ex.Message);
             }
         }
         #endregion

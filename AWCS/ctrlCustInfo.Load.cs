@@ -20,21 +20,16 @@ namespace AWCS
         {
             try
             {
-                MOD_Define.CustInfo cInfo = new MOD_Define.CustInfo();
-
-                CheckcustInfo = new MOD_Define.CustInfo();
-
-                cInfo = custInfo;
                 CheckcustInfo = custInfo;
                 _ctrlCust.SelectCusyKey = custInfo.custkey;
 
                 // 선택한곳이 있으면
-                if (cInfo != null)
+                if (custInfo != null)
                 {
                     flagoverlapping = true;
 
                     // 캠페인 구분별 코드
-                    string searchStr = cInfo.campkindcd;                                            // 찾을 문자열
+                    string searchStr = custInfo.campkindcd;                                            // 찾을 문자열
 
                     int index = _arrCampKindList.FindIndex(item => item.kind1cd == searchStr);      // 찾으면 인덱스번호, 못 찾으면 -1 반환
 
@@ -44,7 +39,7 @@ namespace AWCS
                     }
 
                     // 담당부서별 코드
-                    searchStr = cInfo.deptcd;                                                       // 찾을 문자열
+                    searchStr = custInfo.deptcd;                                                       // 찾을 문자열
 
                     index = _arrDeptKindList.FindIndex(item => item.deptgid == searchStr);          // 찾으면 인덱스번호, 못 찾으면 -1 반환
 
@@ -58,14 +53,14 @@ namespace AWCS
                         index = 0;                                  // 유형이 없으면 "전체" 항목과 비교 (기본값 없음)
                     }
 
-                    this.txtCustNM.Text = cInfo.custnm; // 업체명
-                    this.txtEtc.Text = cInfo.etc; // 기타사항
-                    this.txtTelno.Text = cInfo.telno;   // 전화번호
-                    this.txtMemo.Text = cInfo.memo; // 메모
+                    this.txtCustNM.Text = custInfo.custnm; // 업체명
+                    this.txtEtc.Text = custInfo.etc; // 기타사항
+                    this.txtTelno.Text = custInfo.telno;   // 전화번호
+                    this.txtMemo.Text = custInfo.memo; // 메모
 
                     ////-----------------------------------------------
                     // '아웃바운드전용 발신시간
-                    if (this._arrDeptKindList[index].stime == cInfo.stimeR.Replace(":", ""))
+                    if (this._arrDeptKindList[index].stime == custInfo.stimeR.Replace(":", ""))
                     {
                         this.rdoSTime1.IsChecked = true;
                     }
@@ -73,7 +68,7 @@ namespace AWCS
                     {
                         // The first two characters of stime are the hour. They are used directly
                         // as an index into cboSTime, so item n of that combo must be hour n.
-                        string cboStimeResult = cInfo.stime.Substring(0, 2);   // 시작시간이 11:00 일때 => 11 으로 들어가있음 그래서 
+                        string cboStimeResult = custInfo.stime.Substring(0, 2);   // 시작시간이 11:00 일때 => 11 으로 들어가있음 그래서 
 
                         int cboTimeNumber = int.Parse(cboStimeResult);     // string cboTime -> int cboTimeNumber
 
@@ -84,14 +79,14 @@ namespace AWCS
 
                     ////-----------------------------------------------
                     // ~'아웃바운드전용 발신종료 시
-                    if (this._arrDeptKindList[index].etime == cInfo.etimeR.Replace(":", ""))
+                    if (this._arrDeptKindList[index].etime == custInfo.etimeR.Replace(":", ""))
                     {
                         this.rdoETime1.IsChecked = true;
                     }
                     else
                     {
                         // The end hour is used the same way, as an index into cboETime.
-                        string cboEtimeResult = cInfo.etime.Substring(0, 2);   // 종료시간이 11:00 일때 => 11 으로 들어가있음 그래서 
+                        string cboEtimeResult = custInfo.etime.Substring(0, 2);   // 종료시간이 11:00 일때 => 11 으로 들어가있음 그래서 
 
                         int cboTimeNumber = int.Parse(cboEtimeResult);     // string cboTime -> int cboTimeNumber
 
@@ -103,7 +98,7 @@ namespace AWCS
 
                     ////-----------------------------------------------
                     // ~'아웃바운드전용 재시도(콜백) 시간
-                    string secResult = Mod_etc.sec_return(cInfo.timegap);
+                    string secResult = Mod_etc.sec_return(custInfo.timegap);
 
                     // The department default is checked first, so it wins even when the converted
                     // gap is "1".
@@ -120,7 +115,7 @@ namespace AWCS
                         this.rdoGapTime2.IsChecked = true;
                         // timegap is "H:M:S". Each part indexes its own combo, so "01:30:15"
                         // selects item 1, item 30 and item 15.
-                        string[] gaptime = cInfo.timegap.Split(':');
+                        string[] gaptime = custInfo.timegap.Split(':');
 
                         cboGapTimeH.Text = (string)cboGapTimeH.Items[int.Parse(gaptime[0])];
                         cboGapTimeM.Text = (string)cboGapTimeM.Items[int.Parse(gaptime[1])];
@@ -129,7 +124,7 @@ namespace AWCS
 
                     ////-----------------------------------------------
                     // ~'아웃바운드전용 미션처리기간(일)
-                    if ("0" == cInfo.obdays.Replace("일", "").Replace("무제한", "0"))
+                    if ("0" == custInfo.obdays.Replace("일", "").Replace("무제한", "0"))
                     {
                         this.rdoOBDays1.IsChecked = true;
                         this.txtOBdays.Text = "";
@@ -137,11 +132,11 @@ namespace AWCS
                     else
                     {
                         this.rdoOBDays2.IsChecked = true;
-                        this.txtOBdays.Text = cInfo.obdays.Replace("일", "");
+                        this.txtOBdays.Text = custInfo.obdays.Replace("일", "");
                     }
                     ////-----------------------------------------------
                     // ~'아웃바운드전용 미션처리시도 횟수(일)
-                    if (cInfo.trycnt.Replace("무제한", "") == "")
+                    if (custInfo.trycnt.Replace("무제한", "") == "")
                     {
                         this.rdoTrycnt1.IsChecked = true;
                         this.txtTrycnts.Text = "";
@@ -149,12 +144,11 @@ namespace AWCS
                     else
                     {
                         this.rdoTrycnt2.IsChecked = true;
-                        string a = cInfo.trycnt.Replace("회", "");
-                        this.txtTrycnts.Text = a;
+                        this.txtTrycnts.Text = custInfo.trycnt.Replace("회", "");
                     }
                     ////-----------------------------------------------
                     // ~'아웃바운드전용 유효호 종료 횟수(건)
-                    if (cInfo.custcount == "무제한")
+                    if (custInfo.custcount == "무제한")
                     {
                         this.rdoConcnt1.IsChecked = true;
                         this.txtConcnts.Text = "";
@@ -162,20 +156,19 @@ namespace AWCS
                     else
                     {
                         this.rdoConcnt2.IsChecked = true;
-                        string a = cInfo.custcount.Replace("회", "");
-                        this.txtConcnts.Text = a;
+                        this.txtConcnts.Text = custInfo.custcount.Replace("회", "");
                     }
 
                     ////-----------------------------------------------
                     // '상담원 멘트구분
-                    if (this._arrDeptKindList[index].ment == cInfo.ment)
+                    if (this._arrDeptKindList[index].ment == custInfo.ment)
                     {
                         this.rdoMent1.IsChecked = true;
                     }
                     else
                     {
                         // 멘트코드로 찾기
-                        searchStr = cInfo.ment;                                      // 찾을 문자열
+                        searchStr = custInfo.ment;                                      // 찾을 문자열
 
                         int indexMent = _arrMentList.FindIndex(item => item.mentcd == searchStr);           // 찾으면 인덱스번호, 못 찾으면 -1 반환
 
@@ -191,7 +184,7 @@ namespace AWCS
                         }
                     }
 
-                    this.selectIMGData(cInfo.custkey);
+                    this.selectIMGData(custInfo.custkey);
                 }
             }
             catch (Exception e)
@@ -213,8 +206,8 @@ namespace AWCS
                 // stays on screen.
                 this.DataGrid1.ItemsSource = null;
 
-                this.imgPic.Source = new BitmapImage(new Uri(newImagePath, UriKind.RelativeOrAbsolute));
-                this.imgPicSave.Source = new BitmapImage(new Uri(newImagePath, UriKind.RelativeOrAbsolute));
+                this.imgPic.Source = new BitmapImage(new Uri(defaultImagePath, UriKind.RelativeOrAbsolute));
+                this.imgPicSave.Source = new BitmapImage(new Uri(defaultImagePath, UriKind.RelativeOrAbsolute));
 
                 // SQL
                 string strSQL = " SELECT * FROM TB_IMAGE_TABLE WHERE CUST_KEY = '" + EscapeSql(custkey) + "' ORDER BY INSERTDATE DESC ";
@@ -243,8 +236,7 @@ namespace AWCS
 
                         arrImageListDetail.custkey = custkey;
 
-                        MOD_Define.arrImageList next = arrImageListDetail;
-                        _arrImageList.Add(next);
+                        _arrImageList.Add(arrImageListDetail);
 
                         Mod_dbmySQL.myRs[0].MoveNext();
                     }
@@ -270,28 +262,28 @@ namespace AWCS
                 // server.
                 if (url == "")
                 {
-                    this.imgPic.Source = new BitmapImage(new Uri(newImagePath, UriKind.RelativeOrAbsolute));
-                    this.imgPicSave.Source = new BitmapImage(new Uri(newImagePath, UriKind.RelativeOrAbsolute));
+                    this.imgPic.Source = new BitmapImage(new Uri(defaultImagePath, UriKind.RelativeOrAbsolute));
+                    this.imgPicSave.Source = new BitmapImage(new Uri(defaultImagePath, UriKind.RelativeOrAbsolute));
                     return;
                 }
 
-                string temp;
+                string imgUrl;
 
                 // Paths without the "/IMAGE/" prefix get it added. "a.jpg" becomes gs_IMGDownURL +
                 // "/IMAGE/a.jpg", and "/IMAGE/a.jpg" is appended as is.
                 if (!url.StartsWith("/IMAGE/", StringComparison.Ordinal))
                 {
-                    temp = MOD_Define.gs_IMGDownURL + "/IMAGE/" + url;
+                    imgUrl = MOD_Define.gs_IMGDownURL + "/IMAGE/" + url;
                 }
                 else
                 {
-                    temp = MOD_Define.gs_IMGDownURL + url;
+                    imgUrl = MOD_Define.gs_IMGDownURL + url;
                 }
                          
 
                 using (WebClient wc = new WebClient())
                 {
-                    using (MemoryStream ms = new MemoryStream(wc.DownloadData(temp)))
+                    using (MemoryStream ms = new MemoryStream(wc.DownloadData(imgUrl)))
                     {
                         BitmapImage bi = new BitmapImage();
                         bi.BeginInit();
@@ -310,7 +302,7 @@ namespace AWCS
             {
                 // On a failed download only imgPic is reset. imgPicSave keeps whatever it showed
                 // before.
-                this.imgPic.Source = new BitmapImage(new Uri(newImagePath, UriKind.RelativeOrAbsolute));
+                this.imgPic.Source = new BitmapImage(new Uri(defaultImagePath, UriKind.RelativeOrAbsolute));
                 Mod_etc.SQL_log("ctrlCustInfo IMGDown Exception :" + e.Message);
             }
         }
@@ -319,17 +311,17 @@ namespace AWCS
         {
             try
             {
-                MOD_Define.arrImageList temp = this.DataGrid1.SelectedItem as MOD_Define.arrImageList;
+                MOD_Define.arrImageList selectedImage = this.DataGrid1.SelectedItem as MOD_Define.arrImageList;
 
                 // Nothing happens when no grid row is selected.
-                if (temp != null)
+                if (selectedImage != null)
                 {
-                    string custKey = temp.custkey;
-                    string imgPath = temp.imgpath;
+                    string custKey = selectedImage.custkey;
+                    string imgPath = selectedImage.imgpath;
                     // Removing the spaces, dashes and colons turns the display date back into the
                     // raw 14-digit INSERTDATE. The delete needs that form to match the row on all
                     // three columns.
-                    string insertDt = temp.insertdt.Replace(" ", "").Replace("-", "").Replace(":", "");
+                    string insertDt = selectedImage.insertdt.Replace(" ", "").Replace("-", "").Replace(":", "");
 
                     string strSQL = " DELETE FROM TB_IMAGE_TABLE ";
                     strSQL = strSQL + " WHERE CUST_KEY = '" + EscapeSql(custKey) + "'";

@@ -20,7 +20,7 @@ namespace AWCS
         private windowImagePopup _windowImagePopup;
 
         private MOD_Define.CustInfo CheckcustInfo = null;
-        private String newImagePath = "/AWCS;component/Resources/pic.png";
+        private String defaultImagePath = "/AWCS;component/Resources/pic.png";
         MOD_Define.CustInfo _Selectcustinfo = new MOD_Define.CustInfo();
 
         private bool flagoverlapping;
@@ -226,15 +226,15 @@ namespace AWCS
                 // campkind is read as a position in cboCampKind.Items, not as a code. A value that
                 // doesn't parse as an int, or is past the item count, ends in the catch below and
                 // the campaign text stays unchanged.
-                int i = int.Parse(_arrDeptKindList[index].campkind);
+                int campIndex = int.Parse(_arrDeptKindList[index].campkind);
                 // This is set before cboCampKind.Text changes, so it is already true while that
                 // change is processed. It is set only when the campaign actually changes, since
                 // otherwise no selection change comes to reset it and the next reload is skipped.
-                if (cboCampKind.SelectedIndex != i)
+                if (cboCampKind.SelectedIndex != campIndex)
                 {
                     cbocampflag = true;
 
-                    cboCampKind.Text = cboCampKind.Items[i] as string;
+                    cboCampKind.Text = cboCampKind.Items[campIndex] as string;
                 }
 
 
