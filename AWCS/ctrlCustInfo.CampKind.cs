@@ -31,14 +31,14 @@ namespace AWCS
                     return;
                 }
 
-                ComboBox switchdata = sender as ComboBox;
+                ComboBox campCombo = sender as ComboBox;
 
                 cboDeptKind.Items.Clear();
                 cboDeptKind.Items.Add("선택");
                 cboDeptKind.Text = cboDeptKind.Items[0].ToString();
 
-                int cboindexnum = switchdata.SelectedIndex;
-                object cboget = switchdata.SelectedItem;
+                int cboindexnum = campCombo.SelectedIndex;
+                object cboget = campCombo.SelectedItem;
                 string searchStr = "";
                 int arrIndex = 0;
                 string kind1cd = "";
@@ -58,8 +58,8 @@ namespace AWCS
 
                 // Backslashes are doubled and single quotes doubled so the group codes fit inside
                 // the single-quoted MySQL literals below.
-                string primaryGid = Convert.ToString(MOD_Define.gs_GroupLoginCD).Replace("\\", "\\\\").Replace("'", "''");
-                string secondGid = Convert.ToString(MOD_Define.gs_GroupLoginCD2).Replace("\\", "\\\\").Replace("'", "''");
+                string primaryGid = MOD_Define.gs_GroupLoginCD.Replace("\\", "\\\\").Replace("'", "''");
+                string secondGid = MOD_Define.gs_GroupLoginCD2.Replace("\\", "\\\\").Replace("'", "''");
 
                 string mysqlStr = " SELECT * FROM TB_DEPT_INFO ";
                 mysqlStr += " WHERE PRIMARYGID = '" + primaryGid + "' AND SECONDGID ='" + secondGid + "' AND USE_YN = 'Y'";
@@ -76,7 +76,7 @@ namespace AWCS
                     for (int i = 0; i < Mod_dbmySQL.myRs[0].RecordCount; i++)
                     {
                         var dept_name = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["DEPTNAME"].Value);
-                        MOD_Define.arrDeptKindList temprolekind = new MOD_Define.arrDeptKindList
+                        MOD_Define.arrDeptKindList deptItem = new MOD_Define.arrDeptKindList
                         {
                             primarygid = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["PRIMARYGID"].Value),
                             secondgid = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["SECONDGID"].Value),
@@ -91,7 +91,7 @@ namespace AWCS
                             timegap = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TIME_CNT"].Value),
                             trycnt = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TRYCNT"].Value)
                         };
-                        _arrDeptKindList.Add(temprolekind);
+                        _arrDeptKindList.Add(deptItem);
                         cboDeptKind.Items.Add(dept_name);
                         // Fields always read the current row. Without this call every entry would
                         // repeat the first row.

@@ -28,21 +28,21 @@ namespace AWCS {
                 strSql += " LEFT JOIN TB_CODEMAST D ON (C.CAMPKIND = D.CODE AND GUBUN = 'CAMPKIND') ";
                 // Backslashes and quotes are escaped in both literals, and the search is limited
                 // to the current login group.
-                strSql = strSql + " WHERE A.TELNO = '" + vtelno.Replace("\\", "\\\\").Replace("'", "''") + "' AND A.SECOND_GID = '" + Convert.ToString(MOD_Define.gs_GroupLoginCD2).Replace("\\", "\\\\").Replace("'", "''") + "'";
+                strSql = strSql + " WHERE A.TELNO = '" + vtelno.Replace("\\", "\\\\").Replace("'", "''") + "' AND A.SECOND_GID = '" + MOD_Define.gs_GroupLoginCD2.Replace("\\", "\\\\").Replace("'", "''") + "'";
                 // 1 is a match and 0 is free to save. A negative value is a failed query.
                 int iRet = Mod_dbmySQL.myRs_Open(0, strSql);
                 if(iRet == 1) {
                     MOD_Define.CustInfo ci = new MOD_Define.CustInfo();
-                    string stime = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["STARTTIME"].Value).ToString();
-                    string etime = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["ENDTIME"].Value).ToString();
-                    string timeCnt1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TIME_CNT"].Value).ToString();
-                    string obdays1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["OBDAYS"].Value).ToString();
-                    string concnt1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CUST_COUNT"].Value).ToString();
-                    string insertDate1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["INSERTDATE"].Value).ToString();
-                    string updateDate1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["UPDATEDATE"].Value).ToString();
-                    string memo1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["MEMO"].Value).ToString();
-                    string tryCnt1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TRY_CNT"].Value).ToString();
-                    string stopDate1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["STOPDATE"].Value).ToString();
+                    string stime = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["STARTTIME"].Value);
+                    string etime = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["ENDTIME"].Value);
+                    string timeCnt1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TIME_CNT"].Value);
+                    string obdays1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["OBDAYS"].Value);
+                    string concnt1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CUST_COUNT"].Value);
+                    string insertDate1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["INSERTDATE"].Value);
+                    string updateDate1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["UPDATEDATE"].Value);
+                    string memo1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["MEMO"].Value);
+                    string tryCnt1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TRY_CNT"].Value);
+                    string stopDate1 = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["STOPDATE"].Value);
                     // int.Parse throws on an empty or non-numeric TIME_CNT. The catch below tells
                     // the user and clears the flag.
                     if(int.Parse(timeCnt1) <= 1) {
