@@ -43,7 +43,6 @@ namespace AWCS
                 string sDatetime;
                 string sNewkindcd;
                 MOD_Define.CustInfo tmpCust = new MOD_Define.CustInfo();
-                MOD_Define.CustInfo beforCust = new MOD_Define.CustInfo();
                 bool bMent = false;
                 bool bDept = false;
                 bool bStime = false;
@@ -91,9 +90,8 @@ namespace AWCS
                     return;
                 }
 
-                MOD_Define.CustInfo tmpCust2 = tmpCust;
                 // The key from the stored row is the one the main UPDATE targets.
-                tmpCust2.custkey = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CUST_KEY"].Value);
+                tmpCust.custkey = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["CUST_KEY"].Value);
                 string sTelno = Convert.ToString(Mod_dbmySQL.myRs[0].Fields["TELNO"].Value);
 
                 // Index 0 is treated as no category chosen.
@@ -174,7 +172,7 @@ namespace AWCS
                     if (tmpCust.obdays == "0")
                     {
                         dtOut = DateTime.Today;
-                        dtOut = dtOut.AddDays(Convert.ToDouble(3650));
+                        dtOut = dtOut.AddDays(3650);
                         strEdate = dtOut.ToString("yyyyMMdd");
                     }
                     else
@@ -217,7 +215,6 @@ namespace AWCS
                 if (Convert.ToString(Mod_dbmySQL.myRs[0].Fields["MENT_NO"].Value) != tmpCust.ment) { bMent = true; }
 
 
-                sNewkindcd = "0";
                 // Category "5" is written to the queue as CAMP_KIND "2", and any other category as
                 // "0".
                 if (tmpCust.campkindcd == "5")
