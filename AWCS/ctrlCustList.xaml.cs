@@ -408,18 +408,18 @@ namespace AWCS
                 {
                     // ROW_O and ROW_X colour a whole row after saving, and CELL colours one
                     // invalid cell.
-                    DataGridRow cell = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromIndex(irow);
-                    if (cell != null)
+                    DataGridRow row = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromIndex(irow);
+                    if (row != null)
                     {
-                        cell.Background = new SolidColorBrush(Colors.SkyBlue); // 색상 원하는 걸로 바꾸시면 될듯
+                        row.Background = new SolidColorBrush(Colors.SkyBlue); // 색상 원하는 걸로 바꾸시면 될듯
                     }
                 }
                 else if (flag == "ROW_X")
                 {
-                    DataGridRow cell = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromIndex(irow);
-                    if (cell != null)
+                    DataGridRow row = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromIndex(irow);
+                    if (row != null)
                     {
-                        cell.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#F78F8F")); // 색상 원하는 걸로 바꾸시면 될듯
+                        row.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#F78F8F")); // 색상 원하는 걸로 바꾸시면 될듯
                     }
                 }
             }
@@ -445,8 +445,7 @@ namespace AWCS
                 }
                 if (presenter != null)
                 {
-                    DataGridCell cell = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(columnIndex);
-                    return cell;
+                    return (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(columnIndex);
                 }
             }
             return null;
@@ -558,8 +557,7 @@ namespace AWCS
         {
             try
             {
-                List<MOD_Define.CustInfo> orgCustInfo = new List<MOD_Define.CustInfo>();
-                orgCustInfo = updateCustData;
+                List<MOD_Define.CustInfo> orgCustInfo = updateCustData;
 
                 string flag = "CELL"; // 값에 이상이 있을 시 셀에 "CELL"값으로 백그라운드 처리를 실시함.
 
@@ -669,15 +667,14 @@ namespace AWCS
                 else
                 {
                     string sSQL;
-                    List<MOD_Define.CustInfo> orgCustInfo = new List<MOD_Define.CustInfo>();
-                    orgCustInfo = updateCustData;
+                    List<MOD_Define.CustInfo> orgCustInfo = updateCustData;
 
                     string filepath = this.excelFolderPath;
 
                     string sCurrDate1 = DateTime.Now.ToString("yyyyMMddHHmmss");
 
-                    int retval = 0;
-                    int retval2 = 0;
+                    int okCount = 0;
+                    int failCount = 0;
 
                     for (int i = 0; i < orgCustInfo.Count; i++)
                     {
@@ -887,10 +884,10 @@ namespace AWCS
                                 // Green marks a row whose customer and queue writes both
                                 // succeeded.
                                 DataGridBackground(i, 0, "ROW_O");
-                                retval = retval + 1;
+                                okCount = okCount + 1;
                             } else {
                                 DataGridBackground(i, 0, "ROW_X");
-                                retval2 = retval2 + 1;
+                                failCount = failCount + 1;
                             }
 
                             // TB_CUST_INSERT
@@ -903,13 +900,13 @@ namespace AWCS
 
                         } else {
                             DataGridBackground(i, 0, "ROW_X");
-                            retval2 = retval2 + 1;
+                            failCount = failCount + 1;
                         }
                     }
 
 
                     // Reports how many rows were queued and how many failed.
-                    MessageBox.Show("등록을 완료 했습니다. \r\n등록성공[ " + retval + " ]\r\n등록실패[ " + retval2 + " ]확인 부탁드립니다. ", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
+                    MessageBox.Show("등록을 완료 했습니다. \r\n등록성공[ " + okCount + " ]\r\n등록실패[ " + failCount + " ]확인 부탁드립니다. ", MOD_Define.gs_PROGRAM_LOG, MessageBoxButton.OK);
                     this.checkFlag = false;
                 }
             }
@@ -960,8 +957,7 @@ namespace AWCS
                     string fileName = custkey + "_" + MOD_Define.gs_GroupLoginCD2 + "_" + dirList[dirList.Count - 1];
                     // Backslashes in the returned path are turned into forward slashes before the
                     // path is stored.
-                    string returnvalue = Mod_etc.HttpUploadFile(stream, fileName, description, dic, "", MOD_Define.gs_GroupLoginCD2).Replace("\\", "/");
-                    return returnvalue;
+                    return Mod_etc.HttpUploadFile(stream, fileName, description, dic, "", MOD_Define.gs_GroupLoginCD2).Replace("\\", "/");
                 }
             }
             catch (Exception ex)
