@@ -151,7 +151,7 @@ namespace AWCS
                     // Shows Excel on failure so the partly filled workbook is not left hidden.
                     excelApp.Visible = true;
                     MessageBox.Show("엑셀 데이터 출력 중 오류가 발생했습니다: " + ex.Message);
-                    Mod_etc.SQL_log("ucAgentCallList btnExcel_Click 엑셀 데이터 출력 중 오류가 발생했습니다. Exception : " + ex.Message);
+                    Mod_etc.SQL_log("ctrlCallStts ExcelExport 엑셀 데이터 출력 중 오류가 발생했습니다. Exception : " + ex.Message);
                 }
                 finally
                 {

@@ -167,7 +167,7 @@ namespace AWCS
                     // close it.
                     excel.Visible = true;
                     MessageBox.Show($"엑셀 데이터 출력 중 오류가 발생했습니다: {ex.Message}");
-                    Mod_etc.SQL_log("ucAgentCallList btnExcel_Click 엑셀 데이터 출력 중 오류가 발생했습니다. Exception : " + ex.Message);
+                    Mod_etc.SQL_log("ctrlCitizen ExcelExport 엑셀 데이터 출력 중 오류가 발생했습니다. Exception : " + ex.Message);
                 }
                 finally
                 {

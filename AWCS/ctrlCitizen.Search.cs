@@ -39,7 +39,7 @@ namespace AWCS
             catch (Exception ex)
             {
                 // Failures in the steps above are logged here rather than rethrown.
-                Mod_etc.SQL_log("ctrlHome DataGrid1_SelectedCellsChanged Exception :" + ex.Message);
+                Mod_etc.SQL_log("ctrlCitizen DataGrid1_SelectedCellsChanged Exception :" + ex.Message);
             }
 
         }

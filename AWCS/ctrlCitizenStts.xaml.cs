@@ -564,7 +564,7 @@ namespace AWCS
             catch (Exception ex)
             {
 
-                Mod_etc.SQL_log("WinMenu tabControl_SelectionChanged :" + ex.Message);
+                Mod_etc.SQL_log("ctrlCitizenStts TabMain_SelectionChanged :" + ex.Message);
             }
         }
         /// <summary>

@@ -33,7 +33,7 @@ namespace AWCS
                 }
             }catch(Exception ex)
             {
-                Mod_etc.SQL_log("ctrlHome DataGrid1_SelectedCellsChanged Exception :" + ex.Message);
+                Mod_etc.SQL_log("ctrlCust DataGrid1_SelectedCellsChanged Exception :" + ex.Message);
             }
 
         }

@@ -209,7 +209,7 @@ namespace AWCS
             {
                 // The exception is only logged. Any combo box not filled before the failure stays
                 // as it was.
-                Mod_etc.SQL_log("ctrlHome SelectGroup Exception :" + ex.Message);
+                Mod_etc.SQL_log("ctrlCust initSetting Exception :" + ex.Message);
                 return;
             }
         }

@@ -582,7 +582,7 @@ namespace AWCS
             }
             catch (Exception ex)
             {
-                SQL_log("WinMenu tabControl_SelectionChanged :" + ex.Message);
+                SQL_log("ctrlStts TabMain_SelectionChanged :" + ex.Message);
             }
         }
 
