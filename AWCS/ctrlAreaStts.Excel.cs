@@ -161,9 +161,13 @@ namespace AWCS
                 {
                     // Only the .NET references are released here; the workbook stays open in Excel
                     // for the user.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
+                    // The Excel stand-in's objects are plain .NET objects, for which ReleaseComObject throws.
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(excelApp))
+                    {
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
+                    }
                 }
             }
             catch (Exception ex)

@@ -156,9 +156,13 @@ namespace AWCS
                 finally
                 {
                     // 엑셀 객체는 항상 해제
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
+                    // The Excel stand-in's objects are plain .NET objects, for which ReleaseComObject throws.
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(excelApp))
+                    {
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
+                    }
                 }
             }
             catch (Exception ex)

@@ -173,9 +173,13 @@ namespace AWCS
                 {
                     // Only the references held here are released. Quit is never called, so the
                     // shown Excel window stays open for the user.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(excel);
+                    // The Excel stand-in's objects are plain .NET objects, for which ReleaseComObject throws.
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(excel))
+                    {
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(excel);
+                    }
                 }
             }
             catch (Exception ex)

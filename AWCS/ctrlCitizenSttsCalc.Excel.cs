@@ -180,9 +180,13 @@ namespace AWCS
                 {
                     // Only the references are released, in reverse order of creation. Excel is not
                     // quit, so the workbook stays open for the user.
-                    Marshal.ReleaseComObject(workSheet);
-                    Marshal.ReleaseComObject(workBook);
-                    Marshal.ReleaseComObject(excelApp);
+                    // The Excel stand-in's objects are plain .NET objects, for which ReleaseComObject throws.
+                    if (Marshal.IsComObject(excelApp))
+                    {
+                        Marshal.ReleaseComObject(workSheet);
+                        Marshal.ReleaseComObject(workBook);
+                        Marshal.ReleaseComObject(excelApp);
+                    }
                 }
             }
             catch (Exception exception)

@@ -178,14 +178,18 @@ namespace AWCS
                 }
                 finally
                 {
-                    // 1. 시트 해제
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
+                    // The Excel stand-in's objects are plain .NET objects, for which ReleaseComObject throws.
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(excelApp))
+                    {
+                        // 1. 시트 해제
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(worksheet);
 
-                    // 2. 워크북 해제
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
+                        // 2. 워크북 해제
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
 
-                    // 3. Excel 앱 해제
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
+                        // 3. Excel 앱 해제
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(excelApp);
+                    }
                 }
             }
             catch (Exception ex)

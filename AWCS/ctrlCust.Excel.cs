@@ -171,9 +171,13 @@ namespace AWCS
                 }
                 finally
                 {
-                    Marshal.ReleaseComObject(sheet);
-                    Marshal.ReleaseComObject(wbok);
-                    Marshal.ReleaseComObject(excelapp);
+                    // The Excel stand-in's objects are plain .NET objects, for which ReleaseComObject throws.
+                    if (Marshal.IsComObject(excelapp))
+                    {
+                        Marshal.ReleaseComObject(sheet);
+                        Marshal.ReleaseComObject(wbok);
+                        Marshal.ReleaseComObject(excelapp);
+                    }
 
                 }
 

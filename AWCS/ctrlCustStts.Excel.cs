@@ -193,9 +193,13 @@ namespace AWCS
                 {
                     // These calls drop the interop references without closing Excel, so the
                     // workbook stays open for the user.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(wb);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(xlApp);
+                    // The Excel stand-in's objects are plain .NET objects, for which ReleaseComObject throws.
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(xlApp))
+                    {
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(ws);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(wb);
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(xlApp);
+                    }
                 }
 
             }
